@@ -34,7 +34,7 @@ public class AssetBundleDownloadHelper
 				System.IO.Directory.CreateDirectory(dirPath);
 			System.IO.File.WriteAllBytes(dirPath + abName + ".tt", bytes);
 			System.IO.File.Move(dirPath + abName + ".tt", dirPath + abName);
-			LogManager.LogInfo("AB File Saved:::" + abName);
+			ULog.LogInfo("AB File Saved:::" + abName);
 		}
 		catch (Exception e)
 		{
@@ -69,7 +69,7 @@ public class AssetBundleDownloadHelper
 				{
 					fileIsSaved = System.IO.File.Exists(savedFilePath);
 				}
-				LogManager.LogInfo("startload:::" + abName + ", localPath:::" + localFilePath + ", isLocal:::" + fileIsLocal + ", savedPath:::" + savedFilePath + ", isSaved:::" + fileIsSaved);
+				ULog.LogInfo("startload:::" + abName + ", localPath:::" + localFilePath + ", isLocal:::" + fileIsLocal + ", savedPath:::" + savedFilePath + ", isSaved:::" + fileIsSaved);
 				
 				if (!fileIsLocal && !fileIsSaved)
 				{
@@ -97,7 +97,7 @@ public class AssetBundleDownloadHelper
 							abTool.webRequestCache.Add(abName, uwr);
 						abDownloadState = ABDownloadState.Downloading;
 					}
-					LogManager.LogInfo("Downloading AB Remote Path::: " + remoteFilePath + ":::At Time:::" + Time.realtimeSinceStartup);
+					ULog.LogInfo("Downloading AB Remote Path::: " + remoteFilePath + ":::At Time:::" + Time.realtimeSinceStartup);
 				}
 				else if (autoLoad)
 				{
@@ -144,7 +144,7 @@ public class AssetBundleDownloadHelper
 						curLoadingLocalABCount--;
 						abDownloadState = ABDownloadState.Downloaded;
 						ab = abcr.assetBundle;
-						LogManager.LogInfo("LoadFromFileAsync:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
+						ULog.LogInfo("LoadFromFileAsync:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
 						
 						if (ab == null)
 						{
@@ -256,7 +256,7 @@ public class AssetBundleDownloadHelper
 									}
 									
 									ab = abcr.assetBundle;
-									LogManager.LogInfo("AB Download Complete:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
+									ULog.LogInfo("AB Download Complete:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
 									
 									EvvaraHttpHelper.totalRequestCount--;
 									
@@ -284,7 +284,7 @@ public class AssetBundleDownloadHelper
 							}
 							else
 							{
-								LogManager.LogInfo("autoLoad:::false:::AB Download Complete:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
+								ULog.LogInfo("autoLoad:::false:::AB Download Complete:::" + abName + ":::At Time:::" + Time.realtimeSinceStartup);
 											
 								EvvaraHttpHelper.totalRequestCount--;
 								

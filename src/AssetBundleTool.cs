@@ -148,7 +148,7 @@ public class AssetBundleTool : MonoBehaviour
             {
                 completeaction.Invoke();
             }
-            LogManager.LogError("abVersion:::" + CurABVersion);
+            ULog.LogError("abVersion:::" + CurABVersion);
         }));
     }
 
@@ -158,8 +158,8 @@ public class AssetBundleTool : MonoBehaviour
         if(string.IsNullOrEmpty(data)){
             return;
         }
-        LogManager.LogInfo("extra data:::" + data);
-        LogManager.LogError("version code:::" + VersionCode);
+        ULog.LogInfo("extra data:::" + data);
+        ULog.LogError("version code:::" + VersionCode);
         Dictionary<string,object> dic = RiseJson.Deserialize(data) as Dictionary<string,object>;
         if(dic.ContainsKey("ABVersion")){
             var obj = RiseJson.Deserialize(RiseJson.Serialize(dic["ABVersion"]));
@@ -174,7 +174,7 @@ public class AssetBundleTool : MonoBehaviour
                     _curABVersion = null;
                     var abv = CurABVersion;
                 }catch(Exception e){
-                    LogManager.LogError("XGlobal, ABVersionData error:\n" + e.Message + "\n" + e.StackTrace);
+                    ULog.LogError("XGlobal, ABVersionData error:\n" + e.Message + "\n" + e.StackTrace);
                 }
             }
         }
@@ -357,7 +357,7 @@ public class AssetBundleTool : MonoBehaviour
     {
         try
         {
-            LogManager.LogError(abNames[0] + "---" + abGroupName);
+            ULog.LogError(abNames[0] + "---" + abGroupName);
             lock (downloadABGroupCache)
             {
                 if (mainABDownstate == ABDownloadState.Downloading)
@@ -827,7 +827,7 @@ public class AssetBundleTool : MonoBehaviour
                             curFile = files[i];
                             if (curFile != null && curFile.Name.Contains (tmpStr)) {
                                 curFile.Delete ();
-                                LogManager.LogError("Deleted Old AB:::" + curFile.Name);
+                                ULog.LogError("Deleted Old AB:::" + curFile.Name);
                             }
                         }
                     }

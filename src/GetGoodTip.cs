@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using XGameConfigs;
+using static XGameConfigs;
 using GoodType = XGlobal.GoodType;
 
 public class GetGoodTip: BaseTip

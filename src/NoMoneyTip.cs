@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using XGameConfigs;
+using static XGameConfigs;
 
 public class NoMoneyTip : BaseTip
 {

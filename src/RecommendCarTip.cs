@@ -39,7 +39,7 @@ public class RecommendCarTip : BaseUI
             {
                 LocalDB.UpdateGuideDottingState("UpgradeTip", true);
                 XGlobal.TrackEvent_Firebase("tutorial_upgrade_button_click", null);
-                LogManager.LogInfo("===============tutorial_upgrade_button_click==");
+                ULog.LogInfo("===============tutorial_upgrade_button_click==");
             }
         }
     }

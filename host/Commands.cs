@@ -1,0 +1,102 @@
+// The start's commands: wait S, click PATH, show Screen|Popup|Tip NAME, dump [PATH].
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Commands
+    {
+        // runs one command line; returns an error text, or null
+        public static string Run(string line, TextWriter output)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return null;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "wait":
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) return "wait needs seconds";
+                    Engine.Run(seconds);
+                    return null;
+                case "click":
+                    return Click(arg) ? null : "nothing active at " + arg;
+                case "show":
+                    string[] parts = arg.Split(' ');
+                    if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
+                    return Show(parts[0], parts[1]) ? null : "no " + parts[0] + " named " + parts[1];
+                case "dump":
+                    return Dump(arg, output) ? null : "nothing active at " + arg;
+                default:
+                    return "unknown command " + words[0];
+            }
+        }
+
+        // a tap: pointer down, up and click on the first object up the hierarchy that handles each, then a frame
+        public static bool Click(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null) return false;
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            Engine.Step();
+            return true;
+        }
+
+        // opens a UI whose opener is in code that doesn't exist yet
+        public static bool Show(string type, string name)
+        {
+            BaseUI ui = SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<BaseUI>(true))
+                .FirstOrDefault(u => u.uiName == name && u.uIType.ToString() == type);
+            if (ui == null) return false;
+            ui.show(null, null);
+            Engine.Step();
+            return true;
+        }
+
+        public static bool Dump(string path, TextWriter output)
+        {
+            if (path.Length > 0)
+            {
+                GameObject go = GameObject.Find(path);
+                if (go == null) return false;
+                Write(go.transform, 0, output);
+                return true;
+            }
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects()) if (root.activeInHierarchy) Write(root.transform, 0, output);
+            return true;
+        }
+
+        static void Write(Transform t, int depth, TextWriter output)
+        {
+            output.WriteLine(new string(' ', depth * 2) + t.name + Shows(t.gameObject));
+            foreach (Transform child in t)
+                if (child.gameObject.activeSelf) Write(child, depth + 1, output);
+        }
+
+        // what an object shows: its text, toggle, slider, input or sprite
+        static string Shows(GameObject go)
+        {
+            string s = "";
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled) s += " \"" + text.text + "\"";
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null) s += toggle.isOn ? " [x]" : " [ ]";
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null) s += " <" + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + ">";
+            InputField input = go.GetComponent<InputField>();
+            if (input != null) s += " {" + input.text + "}";
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null) s += " (" + image.sprite.name + ")";
+            if (go.GetComponent<Button>() != null) s += " [button]";
+            return s;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// The start: builds the first scene as Unity would load it, runs the engine loop and obeys the commands read
+// from standard input, one a line (see Commands).
+using System;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Scenes.Register();
+            Scenes.LoadFirst();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string error = Commands.Run(line, Console.Out);
+                if (error != null) Console.WriteLine("? " + error);
+            }
+        }
+    }
+}

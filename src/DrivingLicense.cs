@@ -1,0 +1,9 @@
+public enum DrivingLicense
+{
+    None,
+    D,
+    C,
+    B,
+    A,
+    S
+}

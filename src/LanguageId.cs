@@ -1,0 +1,13 @@
+public enum LanguageId
+{
+    English,
+    ChineseSimplified,
+    ChineseTraditional,
+    Japanese,
+    Korean,
+    German,
+    French,
+    Spanish,
+    Portuguese,
+    Russian
+}

@@ -1,0 +1,6 @@
+// The game's kinds of toast notice.
+public enum UINoticeType
+{
+    Normal,
+    NetWorking
+}

@@ -1,0 +1,6 @@
+public enum fly_type
+{
+    Coin,
+    Gem,
+    exp
+}

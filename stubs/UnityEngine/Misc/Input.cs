@@ -1,0 +1,25 @@
+// Unity engine stand-in: Input is inert. No touches, keys, mouse buttons or tilt: the game is driven by the start's
+// commands and its own buttons.
+using System;
+
+namespace UnityEngine
+{
+    public enum KeyCode { None = 0, L = 108 }
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public TouchPhase phase { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+    }
+
+    public static class Input
+    {
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+    }
+}

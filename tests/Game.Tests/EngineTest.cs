@@ -1,0 +1,25 @@
+// Each test starts from an empty scene, the clock at zero and its own save folder.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        Engine.Reset();
+        PlayerPrefs.Load();
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+}
