@@ -50,13 +50,11 @@ namespace Host
             return true;
         }
 
-        // opens a UI whose opener is in code that doesn't exist yet
+        // opens a UI whose opener is in code that doesn't exist, through UIManager
         public static bool Show(string type, string name)
         {
-            BaseUI ui = SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<BaseUI>(true))
-                .FirstOrDefault(u => u.uiName == name && u.uIType.ToString() == type);
-            if (ui == null) return false;
-            ui.show(null, null);
+            if (!System.Enum.TryParse(type, out UIType uiType) || UIManager.Instance.GetUI(name) == null) return false;
+            UIManager.Instance.ShowUI(uiType, name);
             Engine.Step();
             return true;
         }

@@ -1,6 +1,8 @@
 // The scene builders: the stand-in for the game's scene files. Each builds the objects of one scene as Unity
-// would load them, with the prefab builder filling their serialized fields.
+// would load them, with the prefab builder filling their serialized fields and Resources/ their inspector data.
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -14,7 +16,7 @@ namespace Host
             Engine.RegisterScene(First, BuildFirst);
         }
 
-        // loads the first scene and runs its first frame
+        // loads the first scene and runs its first frames
         public static void LoadFirst()
         {
             SceneManager.LoadScene(First);
@@ -24,27 +26,56 @@ namespace Host
 
         static void BuildFirst()
         {
-            Prefab.Create<XGamePrefabs>("XGamePrefabs");
-            var uiRoot = new GameObject("UIRoot");
-            uiRoot.AddComponent<Canvas>();
-            Transform tips = Prefab.Child(uiRoot, "Tips").transform;
-            Tip<QuitGameTip>(tips, "QuitGame", "YesBtn", "NoBtn");
-            Tip<LicenseTip>(tips, "License", "CloseBtn");
-            Tip<NeedCarTip>(tips, "NeedCar", "CloseBtn");
-            Tip<SeasonLimitedTip>(tips, "SeasonLimited", "BtnClose");
-            Tip<ServerCrashTip>(tips, "ServerCrash", "BtnClose");
-            Tip<UpdateApkTip>(tips, "UpdateApk", "BtnUpdate", "BtnLater", "CloseBtn");
+            var global = new GameObject("XGlobal");
+            Inspector(Prefab.Add<XGameConfigs>(global), "Config/XGameConfigsScene");
+            PrefabAssets(global.AddComponent<XGamePrefabs>());
+            Prefab.Add<XGamePrefabs>(global);
+            Inspector(Prefab.Add<XGlobal>(global), "Config/XGlobalScene");
+
+            new GameObject("UICamera").AddComponent<Camera>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            UIManager ui = Prefab.Create<UIManager>("UIManager");
+            Transform popups = Parent(ui, "popupUIParent");
+            Transform tips = Parent(ui, "tipUIParent");
+            UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
+            UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick");
+            UI<QuitGameTip>(tips, UITip.QuitGame.ToString(), UIType.Tip, "OnClick", "YesBtn", "NoBtn");
+            UI<ServerCrashTip>(tips, UITip.ServerCrash.ToString(), UIType.Tip, "OnClick", "BtnClose");
+            UI<UpdateApkTip>(tips, UITip.UpdateApk.ToString(), UIType.Tip, "OnClick", "BtnUpdate", "BtnLater", "CloseBtn");
+            UI<LicenseTip>(tips, "License", UIType.Tip, "OnClick", "CloseBtn");
+            UI<NeedCarTip>(tips, "NeedCar", UIType.Tip, "OnClick", "CloseBtn");
+            UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
+            UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
+            UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
         }
 
-        // a tip as its prefab holds it: inactive, named, its buttons wired to OnClick(GameObject)
-        public static T Tip<T>(Transform parent, string name, params string[] buttons) where T : BaseTip
+        // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method
+        public static T UI<T>(Transform parent, string name, UIType type, string clickMethod, params string[] buttons) where T : BaseUI
         {
-            T tip = Prefab.Create<T>(name, parent);
-            tip.uiName = name;
-            tip.uIType = UIType.Tip;
-            Prefab.Wire(tip, "OnClick", buttons);
-            tip.gameObject.SetActive(false);
-            return tip;
+            T ui = Prefab.Create<T>(name, parent);
+            ui.uiName = name;
+            ui.uIType = type;
+            Prefab.Wire(ui, clickMethod, buttons);
+            ui.gameObject.SetActive(false);
+            return ui;
+        }
+
+        static Transform Parent(UIManager ui, string field)
+        {
+            return (Transform)typeof(UIManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
+        }
+
+        // the values the scene file sets in a component's inspector
+        static void Inspector(Component c, string path)
+        {
+            JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>(path).text, c);
+        }
+
+        // prefab references point at prefab assets, not at objects of the scene
+        static void PrefabAssets(Component c)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields())
+                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Resources.Load<GameObject>(f.Name));
         }
     }
 }

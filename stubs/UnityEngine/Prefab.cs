@@ -1,6 +1,7 @@
 // Unity engine stand-in, an addition Unity hasn't: the prefab builder. Unity fills a component's serialized
 // fields from its prefab; the start builds its objects with this instead. Each null serialized reference field
-// of a Component or GameObject type gets a child object named after the field, carrying that component; other
+// of a Component or GameObject type gets a child object named after the field, carrying that component (or the
+// component of that type on the object itself or its parent, where there is one); other
 // null serialized values get what Unity's deserializer gives (empty strings, arrays, lists, new [Serializable]
 // objects), and art or asset fields a blank placeholder. Wire joins buttons to a dialog method that takes the
 // clicked GameObject (OnClick(GameObject) and the like), as the prefab's button events do.
@@ -90,6 +91,12 @@ namespace UnityEngine
             if (typeof(GameObject) == t || typeof(Component).IsAssignableFrom(t))
             {
                 if (!(owner is Component host) || depth >= MaxDepth || t.IsAbstract || t.IsInterface || chain.Contains(t)) return null;
+                if (t != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(t))
+                {
+                    Transform up = host.transform.parent;
+                    Component own = host.gameObject.GetComponent(t) ?? (up == null ? null : up.gameObject.GetComponent(t));
+                    if (own != null) return own;
+                }
                 GameObject child = Child(host.gameObject, name);
                 if (t == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(t)) return child.transform;

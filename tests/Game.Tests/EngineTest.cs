@@ -17,6 +17,13 @@ public abstract class EngineTest : IDisposable
         PlayerPrefs.Load();
     }
 
+    // the first scene, built and started as the start does
+    protected static void LoadFirstScene()
+    {
+        Host.Scenes.Register();
+        Host.Scenes.LoadFirst();
+    }
+
     public void Dispose()
     {
         Engine.Reset();

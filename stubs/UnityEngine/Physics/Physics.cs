@@ -113,7 +113,7 @@ namespace UnityEngine
         }
         static float Get(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
 
-        float Radius(Vector3 axis)
+        public float Radius(Vector3 axis)
         {
             return Math.Abs(Vector3.Dot(ax[0], axis)) * h.x + Math.Abs(Vector3.Dot(ax[1], axis)) * h.y + Math.Abs(Vector3.Dot(ax[2], axis)) * h.z;
         }

@@ -28,27 +28,24 @@ namespace UnityEngine
             Engine.physicsStep += Step;
         }
 
-        public static System.Diagnostics.Stopwatch sw1 = new System.Diagnostics.Stopwatch(), sw2 = new System.Diagnostics.Stopwatch(), sw3 = new System.Diagnostics.Stopwatch();
         static void Step(float dt)
         {
             bodies.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(c => c.destroyed);
+            List<Entry> before = null;
             foreach (Rigidbody rb in bodies.ToArray())
             {
-                sw1.Start();
-                if (rb.Dynamic) Integrate(rb, dt);
+                if (rb.Dynamic) Integrate(rb, dt, ref before);
                 rb.ClearForces();
-                sw1.Stop();
             }
-            sw2.Start();
-            Wheels(dt);
-            sw2.Stop(); sw3.Start();
-            Contacts();
-            sw3.Stop();
+            List<Entry> live = Snapshot();
+            Wheels(live, dt);
+            foreach (Entry e in live) if (e.rb != null) Measure(e);
+            Contacts(live);
         }
 
         // ---- rigidbodies
-        static void Integrate(Rigidbody rb, float dt)
+        static void Integrate(Rigidbody rb, float dt, ref List<Entry> world)
         {
             float invMass = rb.mass > 0f ? 1f / rb.mass : 0f;
             Vector3 v = rb.velocity + (rb.force * invMass + rb.acceleration + (rb.useGravity ? Physics.gravity : Vector3.zero)) * dt
@@ -58,9 +55,13 @@ namespace UnityEngine
 
             Transform t = rb.transform;
             Quaternion rot = t.rotation;
-            Vector3 inertia = Inertia(rb);
+            Vector3 w = rb.angularVelocity;
             Vector3 momentum = Quaternion.Inverse(rot) * (rb.torque * dt + rb.angularImpulse);
-            Vector3 w = rb.angularVelocity + rot * new Vector3(momentum.x / inertia.x, momentum.y / inertia.y, momentum.z / inertia.z);
+            if (momentum != Vector3.zero)
+            {
+                Vector3 inertia = Inertia(rb);
+                w += rot * new Vector3(momentum.x / inertia.x, momentum.y / inertia.y, momentum.z / inertia.z);
+            }
             w *= Math.Max(0f, 1f - rb.angularDrag * dt);
             if (w.magnitude > rb.maxAngularVelocity) w = w.normalized * rb.maxAngularVelocity;
             rb.angularVelocity = w = rb.Freeze(w, 16);
@@ -72,7 +73,26 @@ namespace UnityEngine
                 t.rotation = Quaternion.Normalize(turn * rot);
                 t.position = com + turn * (t.position - com);
             }
-            t.position += v * dt;
+            t.position += Sweep(rb, v * dt, ref world);
+        }
+
+        // continuous detection, simply: a fast body heading into the static world stops at what its centre's ray
+        // meets head-on instead of passing through it within one step
+        static Vector3 Sweep(Rigidbody rb, Vector3 move, ref List<Entry> world)
+        {
+            float dist = move.magnitude;
+            if (rb.collisionDetectionMode == CollisionDetectionMode.Discrete || dist < 0.5f) return move;
+            Vector3 dir = move / dist, from = rb.worldCenterOfMass;
+            float reach = 0f;
+            foreach (Collider c in OwnColliders(rb))
+            {
+                Box b = c.WorldBox();
+                reach = Math.Max(reach, Vector3.Dot(b.c - from, dir) + b.Radius(dir));
+            }
+            if (world == null) world = Snapshot();
+            if (!Cast(world, from, dir, dist + reach, o => !o.isTrigger && o.attachedRigidbody == null, out RaycastHit hit)
+                || Vector3.Dot(hit.normal, dir) > -0.7f) return move;
+            return dir * Math.Max(0f, hit.distance - reach);
         }
 
         // a solid box's inertia, from the box around the body's colliders in its own axes
@@ -105,22 +125,20 @@ namespace UnityEngine
         static Vector3 Set(Vector3 v, int i, float f) { if (i == 0) v.x = f; else if (i == 1) v.y = f; else v.z = f; return v; }
         static IEnumerable<Collider> OwnColliders(Rigidbody rb)
         {
-            return colliders.Where(c => c.Live && c.Solid && c.transform.IsChildOf(rb.transform) && c.attachedRigidbody == rb);
+            return rb.GetComponentsInChildren<Collider>().Where(c => c.Live && c.Solid && !c.isTrigger && c.attachedRigidbody == rb);
         }
 
         // ---- wheels
-        static void Wheels(float dt)
+        static void Wheels(List<Entry> live, float dt)
         {
             var grounded = new Dictionary<Rigidbody, List<WheelCollider>>();
-            List<Entry> live = null;
             foreach (Collider c in colliders.ToArray())
             {
                 if (!(c is WheelCollider w) || !w.Live) continue;
                 Rigidbody rb = w.attachedRigidbody;
                 float r = w.WorldRadius;
-                if (live == null) live = Snapshot();
                 w.isGrounded = Cast(live, w.Top, -w.transform.up, r + w.suspensionDistance,
-                    o => !o.isTrigger && (rb == null || o.attachedRigidbody != rb) && LayersCollide(o.gameObject.layer, w.gameObject.layer), out RaycastHit hit);
+                    o => !o.isTrigger && (rb == null || !ReferenceEquals(o.attachedRigidbody, rb)) && LayersCollide(o.gameObject.layer, w.gameObject.layer), out RaycastHit hit);
                 if (!w.isGrounded) continue;
                 Vector3 fwd = w.Forward;
                 w.hitDistance = hit.distance;
@@ -227,24 +245,31 @@ namespace UnityEngine
             return !((a == flash && (b == vehicle || b == flash)) || (b == flash && a == vehicle));
         }
 
-        // the solid colliders as they stand, with their boxes and the world boxes around them
+        // the solid colliders as they stand, with their boxes and the world boxes around them (the bodies' ones are
+        // measured again after the wheels have moved them)
         static List<Entry> Snapshot()
         {
             var live = new List<Entry>();
             foreach (Collider c in colliders)
             {
                 if (!c.Live || !c.Solid) continue;
-                Box box = c.WorldBox();
-                Vector3 e = box.Extents() + Vector3.one * Skin;
-                live.Add(new Entry { c = c, rb = c.attachedRigidbody, box = box, min = box.c - e, max = box.c + e });
+                var entry = new Entry { c = c, rb = c.attachedRigidbody };
+                Measure(entry);
+                live.Add(entry);
             }
             return live;
         }
+        static void Measure(Entry entry)
+        {
+            entry.box = entry.c.WorldBox();
+            Vector3 e = entry.box.Extents() + Vector3.one * Skin;
+            entry.min = entry.box.c - e;
+            entry.max = entry.box.c + e;
+        }
 
         // ---- contacts
-        static void Contacts()
+        static void Contacts(List<Entry> live)
         {
-            List<Entry> live = Snapshot();
             var moving = new List<int>();
             for (int i = 0; i < live.Count; i++) if (live[i].rb != null) moving.Add(i);
             var current = new Dictionary<(int, int), Pair>();
@@ -252,11 +277,11 @@ namespace UnityEngine
                 for (int j = 0; j < live.Count; j++)
                 {
                     Entry a = live[i], b = live[j];
-                    if (a.rb == b.rb || (b.rb != null && j < i)) continue;
+                    if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y || a.max.z < b.min.z || b.max.z < a.min.z) continue;
+                    if (ReferenceEquals(a.rb, b.rb) || (b.rb != null && j < i)) continue;
                     bool trigger = a.c.isTrigger || b.c.isTrigger;
                     bool dynA = a.rb != null && a.rb.Dynamic, dynB = b.rb != null && b.rb.Dynamic;
                     if (!trigger && !dynA && !dynB) continue;
-                    if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y || a.max.z < b.min.z || b.max.z < a.min.z) continue;
                     if (!LayersCollide(a.c.gameObject.layer, b.c.gameObject.layer)) continue;
                     if (!a.box.Overlaps(b.box, Skin, out Vector3 n, out float depth)) continue;
                     var pair = new Pair { a = a.c, b = b.c, trigger = trigger };

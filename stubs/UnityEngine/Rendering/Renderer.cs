@@ -1,5 +1,5 @@
-// Unity engine stand-in: Renderer and MeshRenderer keep their materials and
-// flags; `material` hands each renderer its own copy of the shared material, as Unity does. Nothing is drawn.
+// Unity engine stand-in: Renderer and MeshRenderer keep their materials and flags; `material` hands each renderer
+// its own copy of the shared material, as Unity does. Nothing is drawn.
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }

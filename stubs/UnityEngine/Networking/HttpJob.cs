@@ -1,0 +1,93 @@
+// Unity engine stand-in, an addition Unity hasn't: one HTTP exchange of UnityWebRequest or WWW. It runs on a task
+// through HttpClient; the engine loop polls it once a frame and hands the answer to the game on a later frame.
+// Simulated time doesn't pass while the network works: a poll waits up to 2 s of real time for the answer.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    internal sealed class HttpJob
+    {
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
+        const int pollWaitMs = 2000;
+
+        readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        readonly AsyncOperation op;
+        readonly int startFrame;
+        Task<HttpResponseMessage> request;
+        Task<byte[]> body;
+
+        public bool done;
+        public long responseCode;
+        public byte[] data;
+        public string error;
+        public Dictionary<string, string> headers;
+
+        public HttpJob(string method, string url, byte[] content, string contentType, int timeoutSeconds, AsyncOperation op)
+        {
+            this.op = op;
+            startFrame = Time.frameCount;
+            if (timeoutSeconds > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
+            try
+            {
+                var message = new HttpRequestMessage(new HttpMethod(method), url);
+                if (content != null)
+                {
+                    message.Content = new ByteArrayContent(content);
+                    if (contentType != null) message.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(contentType);
+                }
+                request = Task.Run(() => client.SendAsync(message, cancel.Token));
+                body = request.ContinueWith(t => t.Result.Content.ReadAsByteArrayAsync(cancel.Token), TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
+            }
+            catch (Exception e)
+            {
+                Finish(e);
+                return;
+            }
+            Engine.Schedule(0f, Poll);
+        }
+
+        void Poll()
+        {
+            if (done) return;
+            if (Time.frameCount == startFrame || !((IAsyncResult)body).AsyncWaitHandle.WaitOne(pollWaitMs) && !request.IsFaulted && !request.IsCanceled)
+            {
+                Engine.Schedule(0f, Poll);
+                return;
+            }
+            if (request.IsFaulted || request.IsCanceled || !body.IsCompletedSuccessfully)
+            {
+                Exception e = request.Exception ?? body.Exception;
+                Finish(cancel.IsCancellationRequested ? new TimeoutException("Request timeout") : (Exception)e?.GetBaseException() ?? new TimeoutException("Request timeout"));
+                return;
+            }
+            HttpResponseMessage response = request.Result;
+            responseCode = (long)response.StatusCode;
+            data = body.Result;
+            headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var h in response.Headers) headers[h.Key] = string.Join(", ", h.Value);
+            foreach (var h in response.Content.Headers) headers[h.Key] = string.Join(", ", h.Value);
+            Finish(null);
+        }
+
+        void Finish(Exception e)
+        {
+            if (e != null) error = e is TimeoutException ? "Request timeout" : "Cannot connect to destination host: " + e.Message;
+            done = true;
+            op?.Finish();
+        }
+
+        public void Abort()
+        {
+            if (done) return;
+            cancel.Cancel();
+            error = "Request aborted";
+            done = true;
+            op?.Finish();
+        }
+    }
+}
