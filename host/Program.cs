@@ -8,6 +8,7 @@ namespace Host
     {
         public static void Main(string[] args)
         {
+            Server.Start();
             Scenes.Register();
             Scenes.LoadFirst();
             string line;

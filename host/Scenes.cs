@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -35,10 +36,26 @@ namespace Host
             new GameObject("UICamera").AddComponent<Camera>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UIManager ui = Prefab.Create<UIManager>("UIManager");
+            Transform screens = Parent(ui, "stateUIParent");
             Transform popups = Parent(ui, "popupUIParent");
             Transform tips = Parent(ui, "tipUIParent");
+
+            UIMainMenu mainMenu = UI<UIMainMenu>(screens, UIScreen.MainMenu.ToString(), UIType.Screen, null);
+            Skeleton(mainMenu, "Cover/In");
+            Skeleton(mainMenu, "Cover/Idle");
+            OnClick(mainMenu.transform.Find("touristBtn"), mainMenu.onTouristLogin);
+            OnClick(mainMenu.transform.Find("facebookBtn"), mainMenu.onFBLogin);
+            // the garage screen's own script is not in src: a plain BaseUI stands for it
+            UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null).monopolistic = true;
+
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
-            UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick");
+            ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick");
+            foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
+                Prefab.Child(shop.freeCoinBtn.gameObject, path).AddComponent<Text>();
+            Prefab.Child(shop.freeCoinBtn.gameObject, "FreeDiamond").AddComponent<Image>();
+            Prefab.Child(shop.freeCoinBtn.gameObject, "TextFree");
+            Prefab.Child(shop.freeCoinBtn.gameObject, "VideoMask");
+            shop.freeCoinBtn.gameObject.AddComponent<Button>();
             UI<QuitGameTip>(tips, UITip.QuitGame.ToString(), UIType.Tip, "OnClick", "YesBtn", "NoBtn");
             UI<ServerCrashTip>(tips, UITip.ServerCrash.ToString(), UIType.Tip, "OnClick", "BtnClose");
             UI<UpdateApkTip>(tips, UITip.UpdateApk.ToString(), UIType.Tip, "OnClick", "BtnUpdate", "BtnLater", "CloseBtn");
@@ -47,6 +64,8 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
+
+            new GameObject("GameLoader").AddComponent<GameLoader>();
         }
 
         // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method
@@ -55,9 +74,20 @@ namespace Host
             T ui = Prefab.Create<T>(name, parent);
             ui.uiName = name;
             ui.uIType = type;
-            Prefab.Wire(ui, clickMethod, buttons);
+            if (clickMethod != null) Prefab.Wire(ui, clickMethod, buttons);
             ui.gameObject.SetActive(false);
             return ui;
+        }
+
+        static void Skeleton(BaseUI ui, string path)
+        {
+            Prefab.Child(ui.gameObject, path).AddComponent<Spine.Unity.SkeletonGraphic>();
+        }
+
+        // a button the prefab wired to a method without arguments
+        static void OnClick(Transform t, UnityEngine.Events.UnityAction action)
+        {
+            (t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>()).onClick.AddListener(action);
         }
 
         static Transform Parent(UIManager ui, string field)

@@ -1,4 +1,3 @@
-using Core.Engine;
 using UnityEngine;
 using System;
 using System.IO;
@@ -101,7 +100,7 @@ public class AssetBundleTool : MonoBehaviour
         DontDestroyOnLoad(this);
 
         //初始化AssetBundle资源目录
-        abRemotePath = "http://cdn.assets-host.example/2689/";
+        abRemotePath = Environment.GetEnvironmentVariable("GAME_CDN_URL") ?? "http://127.0.0.1:5055/cdn/";
         abLocalPath = Application.streamingAssetsPath + "/Android/";
         //AssetBundle下载后的保存路径
         abSavePath = Application.persistentDataPath + "/abCache/";

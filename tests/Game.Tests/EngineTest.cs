@@ -13,6 +13,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        Server.Start();
         Engine.Reset();
         PlayerPrefs.Load();
     }
@@ -22,6 +23,17 @@ public abstract class EngineTest : IDisposable
     {
         Host.Scenes.Register();
         Host.Scenes.LoadFirst();
+    }
+
+    // runs frames until the condition holds, at most the given simulated seconds
+    protected static bool RunUntil(Func<bool> condition, float seconds = 10f)
+    {
+        for (float t = 0f; t < seconds; t += Engine.frameTime)
+        {
+            if (condition()) return true;
+            Engine.Step();
+        }
+        return condition();
     }
 
     public void Dispose()

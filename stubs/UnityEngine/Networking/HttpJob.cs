@@ -1,8 +1,10 @@
 // Unity engine stand-in, an addition Unity hasn't: one HTTP exchange of UnityWebRequest or WWW. It runs on a task
 // through HttpClient; the engine loop polls it once a frame and hands the answer to the game on a later frame.
-// Simulated time doesn't pass while the network works: a poll waits up to 2 s of real time for the answer.
+// Simulated time doesn't pass while the network works: a poll waits for the answer, up to 2 s of real time in all for
+// one request (an answer from this machine comes in milliseconds), and after that frames go on while it's pending.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading;
@@ -13,11 +15,12 @@ namespace UnityEngine.Networking
     internal sealed class HttpJob
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
-        const int pollWaitMs = 2000;
+        const int waitBudgetMs = 2000;
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly AsyncOperation op;
         readonly int startFrame;
+        readonly Stopwatch waited = new Stopwatch();
         Task<HttpResponseMessage> request;
         Task<byte[]> body;
 
@@ -25,6 +28,7 @@ namespace UnityEngine.Networking
         public long responseCode;
         public byte[] data;
         public string error;
+        public string reason;
         public Dictionary<string, string> headers;
 
         public HttpJob(string method, string url, byte[] content, string contentType, int timeoutSeconds, AsyncOperation op)
@@ -51,27 +55,39 @@ namespace UnityEngine.Networking
             Engine.Schedule(0f, Poll);
         }
 
+        // the answer goes to the game on a frame after the one that sent the request
         void Poll()
         {
             if (done) return;
-            if (Time.frameCount == startFrame || !((IAsyncResult)body).AsyncWaitHandle.WaitOne(pollWaitMs) && !request.IsFaulted && !request.IsCanceled)
+            if (Time.frameCount == startFrame || !WaitFor(body))
             {
                 Engine.Schedule(0f, Poll);
                 return;
             }
-            if (request.IsFaulted || request.IsCanceled || !body.IsCompletedSuccessfully)
+            if (!body.IsCompletedSuccessfully)
             {
-                Exception e = request.Exception ?? body.Exception;
-                Finish(cancel.IsCancellationRequested ? new TimeoutException("Request timeout") : (Exception)e?.GetBaseException() ?? new TimeoutException("Request timeout"));
+                Exception e = request.IsCompletedSuccessfully ? body.Exception : request.Exception;
+                Finish(cancel.IsCancellationRequested || e == null ? new TimeoutException() : e.GetBaseException());
                 return;
             }
-            HttpResponseMessage response = request.Result;
-            responseCode = (long)response.StatusCode;
-            data = body.Result;
-            headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            foreach (var h in response.Headers) headers[h.Key] = string.Join(", ", h.Value);
-            foreach (var h in response.Content.Headers) headers[h.Key] = string.Join(", ", h.Value);
+            using (HttpResponseMessage response = request.Result)
+            {
+                responseCode = (long)response.StatusCode;
+                reason = response.ReasonPhrase;
+                data = body.Result;
+                headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                foreach (var h in response.Headers) headers[h.Key] = string.Join(", ", h.Value);
+                foreach (var h in response.Content.Headers) headers[h.Key] = string.Join(", ", h.Value);
+            }
             Finish(null);
+        }
+
+        bool WaitFor(Task task)
+        {
+            waited.Start();
+            try { return task.Wait((int)Math.Max(0, waitBudgetMs - waited.ElapsedMilliseconds)); }
+            catch (AggregateException) { return true; }
+            finally { waited.Stop(); }
         }
 
         void Finish(Exception e)

@@ -1,0 +1,94 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : EngineTest
+{
+    // a returning player: the forced in-race tutorial is done
+    static UIMainMenu StartToTitle()
+    {
+        LocalDB.updateInnerGameForceGuide(false);
+        LoadFirstScene();
+        var title = (UIMainMenu)UIManager.Instance.GetUI(UIScreen.MainMenu.ToString());
+        Assert.True(RunUntil(() => title.transform.Find("touristBtn").gameObject.activeSelf));
+        return title;
+    }
+
+    [Fact]
+    public void TitleLoadsTheCarBundlesThenOffersLogin()
+    {
+        UIMainMenu title = StartToTitle();
+        Assert.Equal("100%", title.transform.Find("progressTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(title.transform.Find("facebookBtn").gameObject.activeSelf);
+        Assert.False(title.transform.Find("progressPanel").gameObject.activeSelf);
+        foreach (XGameConfigs.Car car in XGameConfigs.instance.cars)
+            Assert.True(car.standard != null && car.lowpoly != null, car.name);
+        Assert.Equal(UIScreen.MainMenu.ToString(), UIManager.Instance.GetTopUIName());
+    }
+
+    [Fact]
+    public void NewPlayerIsSentToTheTutorialRace()
+    {
+        LoadFirstScene();
+        var title = UIManager.Instance.GetUI(UIScreen.MainMenu.ToString());
+        Assert.True(RunUntil(() => !title.isShow));
+        Assert.NotEqual(UIScreen.Garage.ToString(), UIManager.Instance.GetTopScreenName());
+    }
+
+    [Fact]
+    public void TouristEntersTheGarageAndFacebookIsRefused()
+    {
+        UIMainMenu title = StartToTitle();
+        Commands.Click("UIManager/stateUIParent/MainMenu/facebookBtn");
+        Engine.Run(0.5f);
+        Assert.True(title.isShow);
+        Assert.Equal(UIScreen.MainMenu.ToString(), UIManager.Instance.GetTopUIName());
+
+        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        Assert.Equal(UIScreen.Garage.ToString(), UIManager.Instance.GetTopUIName());
+        Assert.False(title.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BackClosesAPopupThenAsksToQuit()
+    {
+        StartToTitle();
+        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        UIManager.Instance.ShowUI(UIType.Popup, UIPopup.Shop.ToString());
+        Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
+
+        MsgFacade.sendMsg(MsgType.OnBack);
+        Assert.False(UIManager.Instance.GetUI(UIPopup.Shop.ToString()).gameObject.activeSelf);
+        Assert.Equal(UIScreen.Garage.ToString(), UIManager.Instance.GetTopUIName());
+
+        MsgFacade.sendMsg(MsgType.OnBack);
+        Assert.Equal(UITip.QuitGame.ToString(), UIManager.Instance.GetTopUIName());
+    }
+
+    [Fact]
+    public void MaintainDialogRepairsForGoldOrSendsToTheShop()
+    {
+        StartToTitle();
+        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        LocalDB.updateCarUnlocked(1, "Evo", true);
+        LocalDB.updateCurCarIdx(1);
+        LocalDB.updateCarReducedMaintainNum("Evo", 50f);
+        int price = 50 * 1 * 3;
+        LocalDB.updateGold(price - 1 - LocalDB.gold);
+
+        MsgFacade.sendMsg(MsgType.ShowMaintainDlg);
+        BaseUI maintain = UIManager.Instance.GetUI("Maintain");
+        Assert.True(maintain.isShow);
+        Assert.Equal(price.ToString(), maintain.transform.Find("goldNumTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair");
+        Assert.Equal(price - 1, LocalDB.gold);
+        Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
+
+        MsgFacade.sendMsg(MsgType.OnBack);
+        LocalDB.updateGold(1);
+        MsgFacade.sendMsg(MsgType.ShowMaintainDlg);
+        Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair");
+        Assert.Equal(0, LocalDB.gold);
+        Assert.False(maintain.isShow);
+    }
+}
