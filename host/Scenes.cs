@@ -49,7 +49,8 @@ namespace Host
             UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null).monopolistic = true;
 
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
-            ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick");
+            ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",
+                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "VipBuy", "Box Free 1", "Box Free 2");
             foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
                 Prefab.Child(shop.freeCoinBtn.gameObject, path).AddComponent<Text>();
             Prefab.Child(shop.freeCoinBtn.gameObject, "FreeDiamond").AddComponent<Image>();

@@ -27,6 +27,19 @@ public class StartTests : EngineTest
     }
 
     [Fact]
+    public void TitleStillOffersLoginWhenTheCdnIsDown()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_CDN_URL", "http://127.0.0.1:9/cdn/");
+        try
+        {
+            StartToTitle();
+            Assert.NotNull(XGameConfigs.instance.cars[0].standard);
+            Assert.Null(XGameConfigs.instance.cars[2].standard);
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_CDN_URL", null); }
+    }
+
+    [Fact]
     public void NewPlayerIsSentToTheTutorialRace()
     {
         LoadFirstScene();
@@ -63,6 +76,28 @@ public class StartTests : EngineTest
 
         MsgFacade.sendMsg(MsgType.OnBack);
         Assert.Equal(UITip.QuitGame.ToString(), UIManager.Instance.GetTopUIName());
+    }
+
+    [Fact]
+    public void ShopTradesDiamondsForGoldOnlyWhenTheyAreThere()
+    {
+        LoadFirstScene();
+        LocalDB.updateDiamond(4 - LocalDB.diamond);
+        int gold = LocalDB.gold;
+        UIManager.Instance.ShowUI(UIType.Popup, UIPopup.Shop.ToString());
+        Commands.Click("UIManager/popupUIParent/Shop/Box 1");
+        Assert.Equal(gold, LocalDB.gold);
+        Assert.Equal(4, LocalDB.diamond);
+
+        LocalDB.updateDiamond(1);
+        Commands.Click("UIManager/popupUIParent/Shop/Box 1");
+        Assert.Equal(gold + 2500, LocalDB.gold);
+        Assert.Equal(0, LocalDB.diamond);
+
+        Commands.Click("UIManager/popupUIParent/Shop/Box 2");
+        Engine.Run(0.1f);
+        Assert.Equal(gold + 2500, LocalDB.gold);
+        Assert.Equal(0, LocalDB.diamond);
     }
 
     [Fact]
