@@ -26,9 +26,6 @@ public class CameraPathAnimator : MonoBehaviour
     float percentage;
     bool playing;
 
-    public bool isPlaying { get { return playing; } }
-    public float currentPercentage { get { return percentage; } }
-
     public void Play() { playing = true; }
     public void Seek(float value) { percentage = Mathf.Clamp01(value); }
 

@@ -10,8 +10,6 @@ namespace I2.Loc
     {
         public string mTerm = "";
 
-        public string Term { get { return mTerm; } set { SetTerm(value); } }
-
         void OnEnable() { OnLocalize(); }
 
         public void SetTerm(string primary)

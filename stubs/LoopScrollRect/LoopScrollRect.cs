@@ -42,7 +42,6 @@ namespace UnityEngine.UI
         float scrollSpeed;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 

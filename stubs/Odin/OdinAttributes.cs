@@ -3,7 +3,7 @@ using System;
 
 namespace Sirenix.OdinInspector
 {
-    public enum ButtonStyle { CompactBox, FoldoutButton, Box }
+    public enum ButtonStyle { FoldoutButton = 1, Box = 2 }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class LabelTextAttribute : Attribute { public LabelTextAttribute(string text) { } }
@@ -17,7 +17,6 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class ShowIfAttribute : Attribute
     {
-        public ShowIfAttribute(string condition, bool animate = true) { }
         public ShowIfAttribute(string condition, object optionalValue, bool animate = true) { }
     }
 

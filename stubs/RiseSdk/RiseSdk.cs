@@ -11,7 +11,7 @@ using UnityEngine;
 public sealed class RiseSdk
 {
     public enum AdEventType { LOADED }
-    public enum NetworkStatus { NOT_REACHABLE, REACHABLE }
+    public enum NetworkStatus { REACHABLE = 1 }
     public enum SnsEventType { LOGIN, LOGOUT }
 
     public const int PAYMENT_RESULT_SUCCESS = 1;
@@ -47,8 +47,6 @@ public sealed class RiseSdk
         bool shown = rewardAdAvailable;
         Later(() => RiseSdkListener.RaiseRewardAd(shown, rewardId));
     }
-    public void ShowAd(string tag) { }
-    public void ShowBanner(int pos) { }
     public void CloseBanner() { }
     public void CloseNativeAd(string tag) { }
 

@@ -17,7 +17,7 @@ public static class Server
     // a request as the routes see it: the path after the route's prefix and the fields of the query and the form
     public sealed class Request
     {
-        public string method, path;
+        public string path;
         public Dictionary<string, string> fields = new Dictionary<string, string>();
     }
 
@@ -101,7 +101,7 @@ public static class Server
 
     static Request Read(HttpListenerRequest req, string path)
     {
-        var request = new Request { method = req.HttpMethod, path = path };
+        var request = new Request { path = path };
         foreach (string key in req.QueryString.AllKeys.Where(k => k != null)) request.fields[key] = req.QueryString[key];
         if (req.HasEntityBody && (req.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
         {

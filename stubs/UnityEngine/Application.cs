@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
@@ -14,12 +14,8 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool quitRequested { get; private set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.game.drift"; } }
-        public static int targetFrameRate { get; set; } = 60;
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
         public static string persistentDataPath
@@ -48,13 +44,11 @@ namespace UnityEngine
             quitRequested = true;
             Debug.Log("Application.Quit");
         }
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
         internal static void RaiseLog(string condition, string stack, LogType type) { logMessageReceived?.Invoke(condition, stack, type); }
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 }

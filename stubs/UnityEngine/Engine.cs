@@ -1,6 +1,6 @@
 // Unity engine stand-in, an addition Unity hasn't: the engine loop. It owns the scene's objects, calls Unity's
 // messages in Unity's order (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy),
-// resumes coroutines, fires Invoke and delayed Destroy, and loads scenes through the builders the start registers.
+// resumes coroutines, fires delayed Destroy, and loads scenes through the builders the start registers.
 // Time is simulated: it moves only when Step or Run is called.
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        class Timer { public float at, repeat; public Action action; public MonoBehaviour owner; public string method; }
+        class Timer { public float at; public Action action; }
         static readonly List<Timer> timers = new List<Timer>();
 
         // ---- the scene's objects
@@ -42,7 +42,6 @@ namespace UnityEngine
 
         // ---- scenes
         public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
-        internal static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
         internal static string[] SceneNames() { return sceneBuilders.Keys.ToArray(); }
 
         // objects made between BeginLoad and EndLoad get Awake/OnEnable together at EndLoad, as a loaded scene does
@@ -133,20 +132,8 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) Deactivate(child.gameObject);
         }
 
-        // ---- timers, Invoke and Destroy
-        internal static void Schedule(float delay, Action action) { timers.Add(new Timer { at = Time.time + delay, repeat = -1f, action = action }); }
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
-        {
-            timers.Add(new Timer { at = Time.time + delay, repeat = repeat > 0f ? repeat : -1f, owner = owner, method = method });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return timers.Any(t => t.owner == (object)owner && t.method == method);
-        }
+        // ---- timers and Destroy
+        internal static void Schedule(float delay, Action action) { timers.Add(new Timer { at = Time.time + delay, action = action }); }
         internal static void QueueDestroy(Object o) { if (!destroyQueue.Contains(o)) destroyQueue.Add(o); }
 
         // ---- the loop
@@ -187,10 +174,8 @@ namespace UnityEngine
             Send("Update");
             foreach (Timer t in timers.Where(t => t.at <= Time.time).OrderBy(t => t.at).ToArray())
             {
-                if (t.repeat > 0f) t.at += t.repeat; else timers.Remove(t);
-                if (t.action != null) t.action();
-                else if (t.owner != null && !t.owner.destroyed) Call(t.owner, t.method);
-                else timers.Remove(t);
+                timers.Remove(t);
+                t.action();
             }
             Resume(Coroutine.Phase.Update);
             SceneManagement.SceneManager.Advance();

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -32,8 +31,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get { return tagValue; } set { tagValue = value; } }
         public bool CompareTag(string t) { return tagValue == t; }
-        public Scene scene { get { return SceneManager.GetActiveScene(); } }
-        public bool isStatic { get; set; }
 
         public bool activeSelf { get { return activeSelfValue; } }
         internal void SetActiveRaw(bool value) { activeSelfValue = value; }
@@ -60,8 +57,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return transform;
             if (type == typeof(RectTransform)) return transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null && !req.m_Type0.IsAbstract) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectRef = this;
             components.Add(c);
@@ -75,22 +71,11 @@ namespace UnityEngine
             foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
-        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -118,25 +103,12 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour) Engine.Call(c, methodName, value == null ? new object[0] : new[] { value });
-        }
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            SendMessage(methodName, value);
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -155,15 +127,6 @@ namespace UnityEngine
                 return null;
             }
             return Engine.AllObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Engine.AllObjects().FirstOrDefault(go => go.tagValue == tag && go.activeInHierarchy);
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.AllObjects().Where(go => go.tagValue == tag && go.activeInHierarchy).ToArray();
         }
 
         internal override void DestroyNow()

@@ -1,41 +1,19 @@
-// Unity engine stand-in: JsonUtility, real. Like Unity's it reads and writes the serialized fields (public, or
-// [SerializeField]) of [Serializable] classes and structs, arrays and lists, enums as numbers; object references
-// are written as {"instanceID":n} and not read back.
+// Unity engine stand-in: JsonUtility, real. Like Unity's it reads the serialized fields (public, or [SerializeField])
+// of [Serializable] classes and structs, arrays and lists, enums as numbers; object references are not read.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
-            object obj = Activator.CreateInstance(type, true);
-            using (JsonDocument doc = JsonDocument.Parse(json)) obj = Fill(obj, doc.RootElement);
-            return obj;
-        }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using (JsonDocument doc = JsonDocument.Parse(json)) Fill(objectToOverwrite, doc.RootElement);
-        }
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            var sb = new StringBuilder();
-            WriteObject(sb, obj);
-            if (!prettyPrint) return sb.ToString();
-            using (JsonDocument doc = JsonDocument.Parse(sb.ToString()))
-                return JsonSerializer.Serialize(doc.RootElement, new JsonSerializerOptions { WriteIndented = true });
         }
 
         // ---- which fields Unity serializes
@@ -102,47 +80,6 @@ namespace UnityEngine
             if (v.ValueKind != JsonValueKind.Object) return current;
             object target = current ?? Activator.CreateInstance(t, true);
             return Fill(target, v);
-        }
-
-        // ---- writing
-        static void WriteObject(StringBuilder sb, object obj)
-        {
-            sb.Append('{');
-            bool first = true;
-            foreach (FieldInfo f in SerializedFields(obj.GetType()))
-            {
-                if (!first) sb.Append(',');
-                first = false;
-                sb.Append('"').Append(f.Name).Append("\":");
-                WriteValue(sb, f.GetValue(obj), f.FieldType);
-            }
-            sb.Append('}');
-        }
-        static void WriteValue(StringBuilder sb, object v, Type t)
-        {
-            if (t == typeof(string)) { sb.Append(JsonSerializer.Serialize((string)v ?? "")); return; }
-            if (t == typeof(bool)) { sb.Append((bool)v ? "true" : "false"); return; }
-            if (t.IsEnum) { sb.Append(Convert.ToInt64(v).ToString(CultureInfo.InvariantCulture)); return; }
-            if (t == typeof(float)) { sb.Append(((float)v).ToString("R", CultureInfo.InvariantCulture)); return; }
-            if (t == typeof(double)) { sb.Append(((double)v).ToString("R", CultureInfo.InvariantCulture)); return; }
-            if (t.IsPrimitive) { sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture)); return; }
-            if (typeof(Object).IsAssignableFrom(t)) { sb.Append("{\"instanceID\":").Append(v is Object o && o ? o.GetInstanceID() : 0).Append('}'); return; }
-            Type elem = ElementType(t);
-            if (elem != null)
-            {
-                sb.Append('[');
-                bool first = true;
-                if (v != null)
-                    foreach (object item in (IEnumerable)v)
-                    {
-                        if (!first) sb.Append(',');
-                        first = false;
-                        WriteValue(sb, item, elem);
-                    }
-                sb.Append(']');
-                return;
-            }
-            WriteObject(sb, v ?? Activator.CreateInstance(t, true));
         }
     }
 }

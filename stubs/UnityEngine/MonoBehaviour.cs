@@ -1,4 +1,4 @@
-// Unity engine stand-in: MonoBehaviour with coroutines and Invoke, run by the engine loop (Engine.cs).
+// Unity engine stand-in: MonoBehaviour with coroutines, run by the engine loop (Engine.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -25,21 +24,7 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.Call(this, methodName)); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray()) if (co.Runs(routine)) co.Stop();
-        }
         public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToArray()) co.Stop(); }
-
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -59,25 +44,12 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish()
         {
@@ -99,7 +71,6 @@ namespace UnityEngine
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
-        internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
         internal bool Ready(Phase now)

@@ -5,14 +5,11 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get { return SceneUtility.GetBuildIndexByScenePath(name); } }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
         public GameObject[] GetRootGameObjects() { return Engine.Roots(); }
     }
 
@@ -21,7 +18,6 @@ namespace UnityEngine.SceneManagement
         static Scene active;
         static readonly List<(AsyncOperation op, string name, int frames)> pending = new List<(AsyncOperation, string, int)>();
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get { return Engine.SceneNames().Length; } }
 
         public static Scene GetActiveScene() { return active; }
         internal static void SetActive(string name) { active = new Scene { name = name }; }
@@ -29,7 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { pending.Add((null, sceneName, 1)); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(Engine.SceneNames()[sceneBuildIndex]); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -87,7 +82,6 @@ namespace UnityEngine.Events
             return c;
         }
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
@@ -102,7 +96,6 @@ namespace UnityEngine.Events
         }
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
     }
 }

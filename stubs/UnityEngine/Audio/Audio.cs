@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        float startedAt, pausedAt = -1f;
+        float startedAt;
         bool playing;
 
         public AudioClip clip { get; set; }
@@ -19,24 +19,17 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
 
-        float Elapsed { get { return pausedAt >= 0f ? pausedAt : Time.unscaledTime - startedAt; } }
+        float Elapsed { get { return Time.unscaledTime - startedAt; } }
 
         public bool isPlaying
         {
             get
             {
                 if (playing && !loop && (clip == null || Elapsed >= clip.length)) playing = false;
-                return playing && pausedAt < 0f;
+                return playing;
             }
-        }
-        public float time
-        {
-            get { return playing && clip != null ? (loop ? Elapsed % clip.length : System.Math.Min(Elapsed, clip.length)) : 0f; }
-            set { startedAt = Time.unscaledTime - value; if (pausedAt >= 0f) pausedAt = value; }
         }
 
         public void Play()
@@ -44,18 +37,12 @@ namespace UnityEngine
             if (clip == null) return;
             playing = true;
             startedAt = Time.unscaledTime;
-            pausedAt = -1f;
         }
-        public void Stop() { playing = false; pausedAt = -1f; }
-        public void Pause() { if (isPlaying) pausedAt = Time.unscaledTime - startedAt; }
-        public void UnPause() { if (pausedAt >= 0f) { startedAt = Time.unscaledTime - pausedAt; pausedAt = -1f; } }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void Stop() { playing = false; }
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

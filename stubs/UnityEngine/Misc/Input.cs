@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, L = 108 }
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum KeyCode { L = 108 }
+    public enum TouchPhase { Moved = 1, Ended = 3 }
 
     public struct Touch
     {

@@ -15,16 +15,13 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             job = new HttpJob("GET", url, null, null, 0, null);
         }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             job = new HttpJob("POST", url, form.data, form.contentType, 0, null);
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return job.done; } }
         public float progress { get { return job.done ? 1f : 0f; } }
         public override bool keepWaiting { get { return !job.done; } }

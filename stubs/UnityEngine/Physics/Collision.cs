@@ -6,9 +6,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         // points out of the other collider, toward the one receiving the message
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-        public float separation { get; internal set; }
     }
 
     // what this side of a touching pair hit: the other collider and, when it has one, its rigidbody
@@ -21,7 +18,5 @@ namespace UnityEngine
         // the other body's velocity less this one's
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
     }
 }

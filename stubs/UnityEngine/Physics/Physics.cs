@@ -6,14 +6,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
+    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1 }
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
-        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionY = 4, FreezeRotationY = 32, FreezeRotation = 112
     }
 
     public struct RaycastHit
@@ -21,9 +19,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get; internal set; }
-        public Transform transform { get { return collider == null ? null : (collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform); } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     [Serializable]
@@ -38,11 +33,8 @@ namespace UnityEngine
 
         [SerializeField] int m_Mask;
         public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 
         public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -59,21 +51,12 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        // triggers are hit too, as with Unity's default (queries hit triggers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide
-                || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-            return PhysicsWorld.Cast(origin, direction, maxDistance, c => (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger), out hitInfo);
+            return PhysicsWorld.Cast(origin, direction, maxDistance, c => (layerMask & (1 << c.gameObject.layer)) != 0, out RaycastHit hit);
         }
 
         // the world box around a box given in the transform's local space

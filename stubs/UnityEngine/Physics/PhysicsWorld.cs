@@ -140,25 +140,16 @@ namespace UnityEngine
                 w.isGrounded = Cast(live, w.Top, -w.transform.up, r + w.suspensionDistance,
                     o => !o.isTrigger && (rb == null || !ReferenceEquals(o.attachedRigidbody, rb)) && LayersCollide(o.gameObject.layer, w.gameObject.layer), out RaycastHit hit);
                 if (!w.isGrounded) continue;
-                Vector3 fwd = w.Forward;
                 w.hitDistance = hit.distance;
-                w.hit = new WheelHit { point = hit.point, normal = hit.normal, collider = hit.collider, forwardDir = fwd, sidewaysDir = Vector3.Cross(hit.normal, fwd) * -1f };
+                w.hit = new WheelHit { point = hit.point, normal = hit.normal };
                 if (rb == null) continue;
-                w.rpm = Vector3.Dot(rb.GetPointVelocity(hit.point), fwd) / (2f * Mathf.PI * Math.Max(r, 1e-3f)) * 60f;
                 if (!grounded.TryGetValue(rb, out List<WheelCollider> list)) grounded[rb] = list = new List<WheelCollider>();
                 list.Add(w);
             }
             foreach (var entry in grounded)
             {
                 Rigidbody rb = entry.Key;
-                List<WheelCollider> wheels = entry.Value;
-                foreach (WheelCollider w in wheels)
-                {
-                    WheelHit h = w.hit;
-                    h.force = rb.mass * Physics.gravity.magnitude / wheels.Count;
-                    w.hit = h;
-                }
-                if (rb.Dynamic) Hold(rb, wheels, dt);
+                if (rb.Dynamic) Hold(rb, entry.Value, dt);
             }
         }
 
@@ -171,7 +162,7 @@ namespace UnityEngine
             Vector3 up = Vector3.zero, normal = Vector3.zero;
             foreach (WheelCollider w in wheels)
             {
-                float rest = w.WorldRadius + w.suspensionDistance * (1f - w.suspensionSpring.targetPosition);
+                float rest = w.WorldRadius + w.suspensionDistance * 0.5f;
                 lift += Math.Max(0f, rest - w.hitDistance);
                 up += w.transform.up;
                 normal += w.hit.normal;
@@ -233,7 +224,7 @@ namespace UnityEngine
                 if (!accept(e.c) || !e.box.Ray(origin, dir, out float d, out Vector3 n) || d > best) continue;
                 best = d;
                 found = true;
-                hit = new RaycastHit { point = origin + dir * d, normal = n, distance = d, collider = e.c };
+                hit = new RaycastHit { point = origin + dir * d, normal = n, distance = d };
             }
             return found;
         }
@@ -292,12 +283,12 @@ namespace UnityEngine
                         pair.forA = new Collision
                         {
                             collider = b.c, rigidbody = b.rb, relativeVelocity = vb - va,
-                            contacts = new[] { new ContactPoint { point = point, normal = n, thisCollider = a.c, otherCollider = b.c, separation = -depth } },
+                            contacts = new[] { new ContactPoint { point = point, normal = n } },
                         };
                         pair.forB = new Collision
                         {
                             collider = a.c, rigidbody = a.rb, relativeVelocity = va - vb,
-                            contacts = new[] { new ContactPoint { point = point, normal = -n, thisCollider = b.c, otherCollider = a.c, separation = -depth } },
+                            contacts = new[] { new ContactPoint { point = point, normal = -n } },
                         };
                         Separate(dynA ? a.rb : null, dynB ? b.rb : null, n, depth);
                     }

@@ -31,10 +31,7 @@ namespace UnityEngine
         public Vector3 angularVelocity { get { return angularVelocityValue; } set { angularVelocityValue = value; } }
         public Vector3 centerOfMass { get { return centerOfMassValue ?? Vector3.zero; } set { centerOfMassValue = value; } }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
             switch (mode)
@@ -45,14 +42,11 @@ namespace UnityEngine
                 default: velocityChange += f; break;
             }
         }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(f), mode); }
         public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force)
         {
             if (mode == ForceMode.Force || mode == ForceMode.Acceleration) torque += t;
             else angularImpulse += t;
         }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(t), mode); }
         public void AddForceAtPosition(Vector3 f, Vector3 at) { AddForceAtPosition(f, at, ForceMode.Force); }
         public void AddForceAtPosition(Vector3 f, Vector3 at, ForceMode mode)
         {
@@ -73,14 +67,6 @@ namespace UnityEngine
             Vector3 dir = (com - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
             AddForce(dir * explosionForce * scale, mode);
         }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocityValue + Vector3.Cross(angularVelocityValue, worldPoint - worldCenterOfMass); }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
         // zeroes the world axes that the constraints freeze (first = 2 for position, 16 for rotation)
         internal Vector3 Freeze(Vector3 v, int first)

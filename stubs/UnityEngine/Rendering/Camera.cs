@@ -2,7 +2,7 @@
 // else the first enabled camera. Nothing is rendered.
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2 }
 
     public class Camera : Behaviour
     {

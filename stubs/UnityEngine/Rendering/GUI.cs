@@ -11,8 +11,7 @@ namespace UnityEngine
 
     public class GUIContent
     {
-        public string text { get; set; }
-        public GUIContent(string text) { this.text = text; }
+        public GUIContent(string text) { }
     }
 
     public static class GUI

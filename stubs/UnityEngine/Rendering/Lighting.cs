@@ -4,7 +4,7 @@ namespace UnityEngine
     public sealed class Light : Behaviour { }
     public sealed class LensFlare : Behaviour { }
 
-    public enum LightmapsMode { NonDirectional = 0, CombinedDirectional = 1 }
+    public enum LightmapsMode { NonDirectional = 0 }
 
     public sealed class LightmapData
     {

@@ -23,7 +23,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
 
         public Material() { shader = Shader.Find("Standard"); }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             shader = source.shader;
@@ -32,15 +31,12 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         // the standard shaders' colour and main texture are always there
         public bool HasProperty(string name) { return properties.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public Color GetColor(string name) { return properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public Texture GetTexture(string name) { return properties.TryGetValue(name, out object v) ? v as Texture : null; }
     }
 }

@@ -5,12 +5,9 @@ namespace UnityEngine
     {
         Color startColorValue = Color.white;
         public bool isPlaying { get; private set; }
-        public bool isPaused { get; private set; }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
 
-        public void Play() { isPlaying = true; isPaused = false; }
-        public void Stop() { isPlaying = false; isPaused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
 
         public MainModule main { get { return new MainModule(this); } }
 

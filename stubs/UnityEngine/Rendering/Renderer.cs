@@ -2,8 +2,8 @@
 // its own copy of the shared material, as Unity does. Nothing is drawn.
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
-    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
+    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1 }
 }
 
 namespace UnityEngine
@@ -14,7 +14,6 @@ namespace UnityEngine
         bool enabledValue = true;
 
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
-        public bool isVisible { get { return enabledValue && gameObject.activeInHierarchy; } }
         public bool receiveShadows { get; set; } = true;
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
         public bool useLightProbes { get; set; } = true;
@@ -25,7 +24,6 @@ namespace UnityEngine
             get { return shared.Length > 0 ? shared[0] : null; }
             set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
         }
-        public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); } }
 
         // the first read copies the shared material into one this renderer owns
         public Material material
@@ -44,7 +42,7 @@ namespace UnityEngine
                 for (int i = 0; i < shared.Length; i++) if (shared[i] != null) shared[i] = Own(shared[i]);
                 return (Material[])shared.Clone();
             }
-            set { sharedMaterials = value; }
+            set { shared = (Material[])value.Clone(); }
         }
         Material Own(Material m)
         {

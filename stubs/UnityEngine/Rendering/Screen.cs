@@ -1,9 +1,8 @@
-// Unity engine stand-in: Screen, a fixed 1280x720 landscape screen.
+// Unity engine stand-in: Screen, a fixed landscape screen 720 pixels high.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class RenderTexture : Texture
@@ -28,14 +27,13 @@ namespace UnityEngine
     // a sprite is a textured quad: four vertices and two triangles over its rect
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; } = new Rect(0f, 0f, 64f, 64f);
         public Vector2 pivot { get; private set; } = new Vector2(32f, 32f);
         public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
+            return new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
         }
 
         public Bounds bounds

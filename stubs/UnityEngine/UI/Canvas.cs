@@ -11,7 +11,6 @@ namespace UnityEngine
         float alphaValue = 1f;
         public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 }

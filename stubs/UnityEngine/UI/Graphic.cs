@@ -1,56 +1,30 @@
 // Unity UI stand-in: Graphic, MaskableGraphic, Image, RawImage and Text hold their values; nothing is drawn.
-// Rebuild still makes a Graphic's mesh in a VertexHelper and passes it through its mesh effects, as Unity does.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { Normal = 0, Bold = 1 }
 }
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4 }
-
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
         public virtual void SetAllDirty() { SetVerticesDirty(); }
         public virtual void SetVerticesDirty() { }
         public virtual void SetNativeSize() { }
-
-        // the graphic's own quad, then every mesh effect on the object
-        public virtual void Rebuild(CanvasUpdate update)
-        {
-            if (update != CanvasUpdate.PreRender) return;
-            var vh = new VertexHelper();
-            OnPopulateMesh(vh);
-            foreach (IMeshModifier m in GetComponents<IMeshModifier>()) m.ModifyMesh(vh);
-        }
-
-        protected virtual void OnPopulateMesh(VertexHelper vh)
-        {
-            Rect r = rectTransform.rect;
-            vh.Clear();
-            vh.AddVert(new Vector3(r.xMin, r.yMin), color, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(r.xMin, r.yMax), color, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMax), color, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMin), color, new Vector2(1f, 0f));
-            vh.AddTriangle(0, 1, 2);
-            vh.AddTriangle(2, 3, 0);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public enum Type { Simple = 0 }
 
         Sprite m_Sprite, m_OverrideSprite;
         [SerializeField] Type m_Type = Type.Simple;

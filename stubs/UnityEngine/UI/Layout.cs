@@ -7,11 +7,7 @@ namespace UnityEngine
     [System.Serializable]
     public class RectOffset
     {
-        public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
+        public int left;
     }
 }
 
@@ -35,11 +31,10 @@ namespace UnityEngine.UI
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+        public enum Constraint { Flexible = 0, FixedColumnCount = 1 }
         [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Spacing = Vector2.zero;
         [SerializeField] Constraint m_Constraint = Constraint.Flexible;
@@ -48,11 +43,6 @@ namespace UnityEngine.UI
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
         public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
         public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Mathf.Max(1, value); } }
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
     }
 
     public static class LayoutUtility

@@ -1,6 +1,5 @@
 // Unity UI stand-in: ScrollRect holds its content and velocity; inertia moves the content and slows the velocity to
-// rest each frame as Unity's does (nothing is clamped: nothing is laid out). InputField holds its text and events.
-using UnityEngine.Events;
+// rest each frame as Unity's does (nothing is clamped: nothing is laid out). InputField holds its text.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -15,10 +14,6 @@ namespace UnityEngine.UI
         Vector2 m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
         protected override void OnDisable() { m_Velocity = Vector2.zero; base.OnDisable(); }
@@ -41,25 +36,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
-        public class OnChangeEvent : UnityEvent<string> { }
-
         [SerializeField] protected string m_Text = "";
-        SubmitEvent m_OnEndEdit = new SubmitEvent();
-        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public string text
-        {
-            get { return m_Text; }
-            set
-            {
-                value = value ?? "";
-                if (m_Text == value) return;
-                m_Text = value;
-                m_OnValueChanged.Invoke(m_Text);
-            }
-        }
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 }
