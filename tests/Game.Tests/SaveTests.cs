@@ -99,4 +99,18 @@ public class SaveTests : EngineTest
         Assert.False(activity.CheckNeedBuyReplay());
         Assert.Equal(1, activity.GetWinCount());
     }
+
+    [Fact]
+    public void ActivityUnlocksAtBattlePassLevelThreeAndStaysUnlocked()
+    {
+        LoadFirstScene();
+        ActivityMatchData activity = XGlobal.instance.activityMatchData;
+        string eventId = "E2689_" + XGameConfigs.instance.battlePassEvent.eventInfo.eventTag;
+        LocalDB.updateEventScore(eventId, 39);
+        Assert.False(activity.CheckActivityUnLock());
+        LocalDB.updateEventScore(eventId, 40);
+        Assert.True(activity.CheckActivityUnLock());
+        LocalDB.updateEventScore(eventId, 0);
+        Assert.True(activity.CheckActivityUnLock());
+    }
 }
