@@ -57,6 +57,10 @@ namespace Host
             Prefab.Child(shop.freeCoinBtn.gameObject, "TextFree");
             Prefab.Child(shop.freeCoinBtn.gameObject, "VideoMask");
             shop.freeCoinBtn.gameObject.AddComponent<Button>();
+            DownloadABDlg download = UI<DownloadABDlg>(tips, UITip.AssetBundleTip.ToString(), UIType.Tip, null);
+            OnClick(download.transform.Find("downloadBtn"), download.onWantDownload);
+            OnClick(download.transform.Find("closeBtn"), download.onCloseDlg);
+            download.transform.Find("sceneName").gameObject.AddComponent<I2.Loc.Localize>();
             UI<QuitGameTip>(tips, UITip.QuitGame.ToString(), UIType.Tip, "OnClick", "YesBtn", "NoBtn");
             UI<ServerCrashTip>(tips, UITip.ServerCrash.ToString(), UIType.Tip, "OnClick", "BtnClose");
             UI<UpdateApkTip>(tips, UITip.UpdateApk.ToString(), UIType.Tip, "OnClick", "BtnUpdate", "BtnLater", "CloseBtn");
