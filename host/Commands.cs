@@ -25,6 +25,7 @@ namespace Host
                     Engine.Run(seconds);
                     return null;
                 case "click":
+                    if (EventSystem.current == null) return "input is blocked (no active EventSystem)";
                     return Click(arg) ? null : "nothing active at " + arg;
                 case "show":
                     string[] parts = arg.Split(' ');

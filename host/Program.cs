@@ -1,5 +1,5 @@
 // The start: builds the first scene as Unity would load it, runs the engine loop and obeys the commands read
-// from standard input, one a line (see Commands).
+// from standard input, one a line (see Commands), until the input ends or the game quits.
 using System;
 
 namespace Host
@@ -12,7 +12,7 @@ namespace Host
             Scenes.Register();
             Scenes.LoadFirst();
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!UnityEngine.Application.quitRequested && (line = Console.ReadLine()) != null)
             {
                 string error = Commands.Run(line, Console.Out);
                 if (error != null) Console.WriteLine("? " + error);

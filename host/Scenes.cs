@@ -46,7 +46,7 @@ namespace Host
             OnClick(mainMenu.transform.Find("touristBtn"), mainMenu.onTouristLogin);
             OnClick(mainMenu.transform.Find("facebookBtn"), mainMenu.onFBLogin);
             // the garage screen's own script is not in src: a plain BaseUI stands for it
-            UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null).monopolistic = true;
+            UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null);
 
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",

@@ -14,7 +14,7 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static bool isPlaying { get { return true; } }
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 

@@ -227,6 +227,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             timers.Clear();
             errors.Clear();
+            Application.quitRequested = false;
             Time.ResetClock();
         }
     }

@@ -72,7 +72,7 @@ namespace UnityEngine
             if (!dirty || values == null) return;
             var sb = new StringBuilder();
             foreach (var kv in values) sb.Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value)).Append('\n');
-            File.WriteAllText(loadedFrom, sb.ToString(), Encoding.UTF8);
+            File.WriteAllText(loadedFrom, sb.ToString(), new UTF8Encoding(false));
             dirty = false;
         }
     }
