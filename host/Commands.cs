@@ -25,8 +25,7 @@ namespace Host
                     Engine.Run(seconds);
                     return null;
                 case "click":
-                    if (EventSystem.current == null) return "input is blocked (no active EventSystem)";
-                    return Click(arg) ? null : "nothing active at " + arg;
+                    return Click(arg) ? null : "nothing active at " + arg + ", or input blocked (no active EventSystem)";
                 case "show":
                     string[] parts = arg.Split(' ');
                     if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
@@ -38,11 +37,12 @@ namespace Host
             }
         }
 
-        // a tap: pointer down, up and click on the first object up the hierarchy that handles each, then a frame
+        // a tap: pointer down, up and click on the first object up the hierarchy that handles each, then a frame;
+        // as in Unity, no input arrives while no EventSystem is active
         public static bool Click(string path)
         {
             GameObject go = GameObject.Find(path);
-            if (go == null) return false;
+            if (go == null || EventSystem.current == null) return false;
             var data = new PointerEventData(EventSystem.current);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);

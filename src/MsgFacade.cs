@@ -21,7 +21,8 @@ public static class MsgFacade
 
     public static void sendMsg(MsgType msgId, object body = null, Action action1 = null, Action action2 = null)
     {
-        //发送过程中可能有接收者注销自己，所以遍历副本
+        //发送过程中可能有接收者注销自己，所以遍历副本; 已销毁的界面不再接收
+        mediators.RemoveAll(m => m is UnityEngine.Object obj && obj == null);
         MsgMediator[] receivers = mediators.ToArray();
         for (int i = 0; i < receivers.Length; i++)
         {

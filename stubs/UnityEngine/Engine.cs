@@ -53,18 +53,19 @@ namespace UnityEngine
         }
         internal static void LoadScene(string name)
         {
+            if (!sceneBuilders.TryGetValue(name, out Action builder))
+            {
+                string error = "Scene '" + name + "' couldn't be loaded because it has not been added to the build settings";
+                errors.Add(new InvalidOperationException(error));
+                Debug.LogError(error);
+                return;
+            }
             foreach (GameObject r in Roots()) if (!r.dontDestroy) r.DestroyNow();
             Time.timeSinceLevelLoad = 0f;
             SceneManagement.SceneManager.SetActive(name);
-            if (!sceneBuilders.TryGetValue(name, out Action builder))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
             BeginLoad();
             try { builder(); }
             finally { EndLoad(); }
-            SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
         // ---- messages
@@ -219,14 +220,17 @@ namespace UnityEngine
                     if (co.Ready(phase)) co.Advance();
         }
 
-        // tests start each case from an empty scene and the clock at zero
+        // tests start each case from an empty scene, no loaded assets and the clock at zero; what the old
+        // scene's OnDestroy throws stays in errors
         public static void Reset()
         {
+            errors.Clear();
             foreach (GameObject r in Roots()) r.DestroyNow();
             roots.Clear();
             destroyQueue.Clear();
             timers.Clear();
-            errors.Clear();
+            SceneManagement.SceneManager.pending.Clear();
+            Resources.cache.Clear();
             Application.quitRequested = false;
             Time.ResetClock();
         }

@@ -14,7 +14,9 @@ namespace UnityEngine
             if (routine == null) throw new ArgumentNullException(nameof(routine));
             if (!gameObjectRef.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                string error = "Coroutine couldn't be started because the the game object '" + name + "' is inactive!";
+                Engine.errors.Add(new InvalidOperationException(error));
+                Debug.LogError(error);
                 return null;
             }
             var co = new Coroutine(this, routine);
@@ -49,13 +51,10 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
         internal void Finish()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
@@ -67,6 +66,7 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waiting;
         float resumeAt;
+        int yieldFrame;
         internal Phase phase = Phase.Update;
         internal bool done;
 
@@ -76,6 +76,7 @@ namespace UnityEngine
         internal bool Ready(Phase now)
         {
             if (done || now != phase) return false;
+            if (phase == Phase.Update && Time.frameCount <= yieldFrame) return false;
             switch (waiting)
             {
                 case null: return true;
@@ -105,6 +106,7 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 waiting = y;
+                yieldFrame = Time.frameCount;
                 phase = Phase.Update;
                 if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
                 else if (y is WaitForFixedUpdate) phase = Phase.Fixed;

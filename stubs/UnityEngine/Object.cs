@@ -46,7 +46,8 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroy = true;
+            if (go != null && go.transform.parent == null) go.dontDestroy = true;
+            else Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

@@ -67,7 +67,7 @@ namespace UnityEngine
             {
                 GameObject child = Child(dialog.gameObject, path);
                 UI.Button button = child.GetComponent<UI.Button>() ?? child.AddComponent<UI.Button>();
-                button.onClick.AddListener(() => Engine.Call(dialog, method, child));
+                button.onClick.AddListener(() => m.Invoke(dialog, new object[] { child }));
             }
         }
 

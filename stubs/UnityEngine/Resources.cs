@@ -32,7 +32,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
         static string root;
 
         // the Resources folder: the setting GAME_RESOURCES, else Resources/ beside Game.sln above the working or program folder

@@ -16,12 +16,10 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static Scene active;
-        static readonly List<(AsyncOperation op, string name, int frames)> pending = new List<(AsyncOperation, string, int)>();
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        internal static readonly List<(AsyncOperation op, string name, int frames)> pending = new List<(AsyncOperation, string, int)>();
 
         public static Scene GetActiveScene() { return active; }
         internal static void SetActive(string name) { active = new Scene { name = name }; }
-        internal static void RaiseLoaded(string name) { sceneLoaded?.Invoke(active, LoadSceneMode.Single); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { pending.Add((null, sceneName, 1)); }
@@ -33,7 +31,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        // called once a frame: a load takes a few frames, stops at 0.9 until allowSceneActivation, then runs
+        // called once a frame: a load takes a few frames, then runs
         internal static void Advance()
         {
             for (int i = 0; i < pending.Count; i++)
@@ -45,7 +43,6 @@ namespace UnityEngine.SceneManagement
                     if (p.op != null) p.op.progress = 0.9f * (1f - (p.frames - 1) / 5f);
                     continue;
                 }
-                if (p.op != null && !p.op.allowSceneActivation) { p.op.progress = 0.9f; continue; }
                 pending.RemoveAt(i);
                 Engine.LoadScene(p.name);
                 p.op?.Finish();
@@ -69,18 +66,13 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    // an instantiated copy gets an event of its own with the same listeners (Copier)
+    // an instantiated copy gets an event of its own, without the listeners added at run time (Copier)
     internal interface IEventCopy { object CopyEvent(); }
 
     public class UnityEvent : IEventCopy
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
-        object IEventCopy.CopyEvent()
-        {
-            var c = (UnityEvent)System.Activator.CreateInstance(GetType(), true);
-            c.listeners.AddRange(listeners);
-            return c;
-        }
+        object IEventCopy.CopyEvent() { return System.Activator.CreateInstance(GetType(), true); }
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
@@ -88,12 +80,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : IEventCopy
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        object IEventCopy.CopyEvent()
-        {
-            var c = (UnityEvent<T0>)System.Activator.CreateInstance(GetType(), true);
-            c.listeners.AddRange(listeners);
-            return c;
-        }
+        object IEventCopy.CopyEvent() { return System.Activator.CreateInstance(GetType(), true); }
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }

@@ -38,9 +38,8 @@ public abstract class EngineTest : IDisposable
 
     public void Dispose()
     {
-        Exception[] thrown = Engine.errors.ToArray();
         Engine.Reset();
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
-        Assert.Empty(thrown);
+        Assert.Empty(Engine.errors);
     }
 }

@@ -20,7 +20,7 @@ public class FrameworkTests : EngineTest
         Assert.False(Application.quitRequested);
 
         UIManager.Instance.ShowUI(UIType.Tip, UITip.QuitGame.ToString());
-        Commands.Click("UIManager/tipUIParent/QuitGame/YesBtn");
+        Assert.True(Commands.Click("UIManager/tipUIParent/QuitGame/YesBtn"));
         Assert.True(Application.quitRequested);
     }
 
@@ -47,11 +47,12 @@ public class FrameworkTests : EngineTest
         var tg = new GameObject("Tg");
         Toggle toggle = tg.AddComponent<Toggle>();
         GameObject on = new GameObject("On");
+        Engine.BeginLoad();
         ToggleEx toggleEx = tg.AddComponent<ToggleEx>();
         toggleEx.toggle = toggle;
         toggleEx.useStateObj = true;
         toggleEx.stateObjs[0].obj = on;
-        toggleEx.SendMessage("Awake");
+        Engine.EndLoad();
         toggle.isOn = true;
         toggle.isOn = false;
         Assert.False(on.activeSelf);
@@ -62,9 +63,10 @@ public class FrameworkTests : EngineTest
     [Fact]
     public void ProgressBarGrowsToItsValue()
     {
+        Engine.BeginLoad();
         UIProgressBar bar = Prefab.Create<UIProgressBar>("Bar");
         bar.imgFill.rectTransform.sizeDelta = new Vector2(200f, 20f);
-        bar.Awake();
+        Engine.EndLoad();
         bar.MaxValue = 100f;
         bar.Value = 25f;
         Engine.Run(1f);

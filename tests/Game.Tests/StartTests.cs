@@ -39,25 +39,38 @@ public class StartTests : EngineTest
         finally { System.Environment.SetEnvironmentVariable("GAME_CDN_URL", null); }
     }
 
+    class GuideListener : MsgMediator
+    {
+        public bool guideAsked;
+        public void handleMsg(MsgType msgId, object body, System.Action action1, System.Action action2) { guideAsked |= msgId == MsgType.ShowGuideScene; }
+    }
+
     [Fact]
     public void NewPlayerIsSentToTheTutorialRace()
     {
-        LoadFirstScene();
-        var title = UIManager.Instance.GetUI(UIScreen.MainMenu.ToString());
-        Assert.True(RunUntil(() => !title.isShow));
-        Assert.NotEqual(UIScreen.Garage.ToString(), UIManager.Instance.GetTopScreenName());
+        var listener = new GuideListener();
+        MsgFacade.registorMediator(listener);
+        try
+        {
+            LoadFirstScene();
+            var title = UIManager.Instance.GetUI(UIScreen.MainMenu.ToString());
+            Assert.True(RunUntil(() => !title.isShow));
+            Assert.True(listener.guideAsked);
+            Assert.NotEqual(UIScreen.Garage.ToString(), UIManager.Instance.GetTopScreenName());
+        }
+        finally { MsgFacade.removeMediator(listener); }
     }
 
     [Fact]
     public void TouristEntersTheGarageAndFacebookIsRefused()
     {
         UIMainMenu title = StartToTitle();
-        Commands.Click("UIManager/stateUIParent/MainMenu/facebookBtn");
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/facebookBtn"));
         Engine.Run(0.5f);
         Assert.True(title.isShow);
         Assert.Equal(UIScreen.MainMenu.ToString(), UIManager.Instance.GetTopUIName());
 
-        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
         Assert.Equal(UIScreen.Garage.ToString(), UIManager.Instance.GetTopUIName());
         Assert.False(title.gameObject.activeSelf);
     }
@@ -66,7 +79,7 @@ public class StartTests : EngineTest
     public void BackClosesAPopupThenAsksToQuit()
     {
         StartToTitle();
-        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
         UIManager.Instance.ShowUI(UIType.Popup, UIPopup.Shop.ToString());
         Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
 
@@ -85,16 +98,16 @@ public class StartTests : EngineTest
         LocalDB.updateDiamond(4 - LocalDB.diamond);
         int gold = LocalDB.gold;
         UIManager.Instance.ShowUI(UIType.Popup, UIPopup.Shop.ToString());
-        Commands.Click("UIManager/popupUIParent/Shop/Box 1");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 1"));
         Assert.Equal(gold, LocalDB.gold);
         Assert.Equal(4, LocalDB.diamond);
 
         LocalDB.updateDiamond(1);
-        Commands.Click("UIManager/popupUIParent/Shop/Box 1");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 1"));
         Assert.Equal(gold + 2500, LocalDB.gold);
         Assert.Equal(0, LocalDB.diamond);
 
-        Commands.Click("UIManager/popupUIParent/Shop/Box 2");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 2"));
         Engine.Run(0.1f);
         Assert.Equal(gold + 2500, LocalDB.gold);
         Assert.Equal(0, LocalDB.diamond);
@@ -104,7 +117,7 @@ public class StartTests : EngineTest
     public void MaintainDialogRepairsForGoldOrSendsToTheShop()
     {
         StartToTitle();
-        Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn");
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
         LocalDB.updateCarUnlocked(1, "Evo", true);
         LocalDB.updateCurCarIdx(1);
         LocalDB.updateCarReducedMaintainNum("Evo", 50f);
@@ -115,14 +128,14 @@ public class StartTests : EngineTest
         BaseUI maintain = UIManager.Instance.GetUI("Maintain");
         Assert.True(maintain.isShow);
         Assert.Equal(price.ToString(), maintain.transform.Find("goldNumTxt").GetComponent<UnityEngine.UI.Text>().text);
-        Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair"));
         Assert.Equal(price - 1, LocalDB.gold);
         Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
 
         MsgFacade.sendMsg(MsgType.OnBack);
         LocalDB.updateGold(1);
         MsgFacade.sendMsg(MsgType.ShowMaintainDlg);
-        Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair"));
         Assert.Equal(0, LocalDB.gold);
         Assert.False(maintain.isShow);
     }
