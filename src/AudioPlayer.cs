@@ -1,20 +1,23 @@
 // The game's audio player: music and sounds by name, played on AudioSources of its own object; a clip is loaded from Resources by its name.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class AudioPlayer : MonoBehaviour
 {
-    //已用过的音乐与音效名，下标即id
-    public static List<string> soundNames = new List<string>();
+    //音效与音乐名，下标即id
+    public static List<string> soundNames = new List<string>(Enum.GetNames(typeof(XGlobal.GameSound)).Concat(Enum.GetNames(typeof(XGlobal.GarageMusic))));
 
     private static AudioPlayer mInstance;
 
     private AudioSource musicSource;
     private Dictionary<string, AudioSource> soundSources = new Dictionary<string, AudioSource>();
     private int curMusicId = -1;
-    private bool musicOn = true;
-    private float musicVolume = 1f;
-    private float soundVolume = 1f;
+    //存档里的设置
+    private bool musicOn = LocalDB.musicOn;
+    private float musicVolume = LocalDB.musicVolume;
+    private float soundVolume = LocalDB.soundVolume;
 
     public static AudioPlayer Instance
     {

@@ -1,8 +1,4 @@
-// The game's base of popup dialogs: a BaseUI of the Popup type.
+// The game's base of popup dialogs.
 public class BasePopupUI : BaseUI
 {
-    public BasePopupUI()
-    {
-        uIType = UIType.Popup;
-    }
 }

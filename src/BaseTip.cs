@@ -1,8 +1,4 @@
-// The game's base of tips (small modal messages): a BaseUI of the Tip type.
+// The game's base of tips (small modal messages).
 public class BaseTip : BaseUI
 {
-    public BaseTip()
-    {
-        uIType = UIType.Tip;
-    }
 }

@@ -9,11 +9,7 @@ public class DelayInvoke : MonoBehaviour
 
     public static IEnumerator start(Action action, float sec)
     {
-        yield return new WaitForSeconds(sec);
-        if (action != null)
-        {
-            action();
-        }
+        return run(action, sec, false);
     }
 
     public static void delayDo(Action action, float sec, bool ignoreTimeScale = false)

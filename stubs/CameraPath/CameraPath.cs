@@ -1,6 +1,6 @@
 // Camera Path Animator stand-in: CameraPath holds the path's call events (a method sent to a target, or to the path's
 // own object, at a percentage of the path); CameraPathAnimator plays through its animationTime on the engine loop,
-// sends the events it passes and raises AnimationFinishedEvent at the end. Nothing is moved along the path.
+// sends the events it passes and stops at the end. Nothing is moved along the path.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,8 +19,6 @@ public class CameraPath : MonoBehaviour
 [RequireComponent(typeof(CameraPath))]
 public class CameraPathAnimator : MonoBehaviour
 {
-    public delegate void AnimationFinishedEventHandler();
-    public event AnimationFinishedEventHandler AnimationFinishedEvent;
 
     public float animationTime = 10f;
     float percentage;
@@ -41,6 +39,5 @@ public class CameraPathAnimator : MonoBehaviour
                     (e.target != null ? e.target : gameObject).SendMessage(e.methodName);
         if (percentage < 1f) return;
         playing = false;
-        if (AnimationFinishedEvent != null) AnimationFinishedEvent();
     }
 }

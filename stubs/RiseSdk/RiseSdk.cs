@@ -3,7 +3,7 @@
 // through RiseSdkListener as the real SDK's do. Analytics and toasts are logged. GetConfig(2), the game server's
 // base address, is the setting GAME_SERVER_URL (default http://127.0.0.1:5055); the network is online unless the
 // setting GAME_NETWORK is "none".
-// Test-only: rewardAdAvailable, paymentSucceeds and loginSucceeds change those answers. Only a test's own call
+// Test-only: rewardAdAvailable and loginSucceeds change those answers. Only a test's own call
 // sets them (and resets them); the game and the start never do.
 using System;
 using UnityEngine;
@@ -14,15 +14,12 @@ public sealed class RiseSdk
     public enum NetworkStatus { REACHABLE = 1 }
     public enum SnsEventType { LOGIN, LOGOUT }
 
-    public const int PAYMENT_RESULT_SUCCESS = 1;
-    public const int PAYMENT_RESULT_FAILS = 2;
 
     static RiseSdk instance;
     public static RiseSdk Instance { get { return instance ?? (instance = new RiseSdk()); } }
 
     // test-only switches, see the top of this file
     public bool rewardAdAvailable;
-    public bool paymentSucceeds;
     public bool loginSucceeds;
 
     bool loggedIn;
@@ -38,7 +35,7 @@ public sealed class RiseSdk
         }
     }
     public string GetExtraData() { return ""; }
-    public bool IsNetworkConnected() { return Environment.GetEnvironmentVariable("GAME_NETWORK") != "none"; }
+    public bool IsNetworkConnected() { return Application.internetReachability != NetworkReachability.NotReachable; }
 
     // ads
     public bool HasRewardAd() { return rewardAdAvailable; }
@@ -51,11 +48,7 @@ public sealed class RiseSdk
     public void CloseNativeAd(string tag) { }
 
     // billing
-    public void Pay(int billingId)
-    {
-        int result = paymentSucceeds ? PAYMENT_RESULT_SUCCESS : PAYMENT_RESULT_FAILS;
-        Later(() => RiseSdkListener.RaisePayment(result, billingId));
-    }
+    public void Pay(int billingId) { Debug.Log("RiseSdk Pay " + billingId + ": unpaid"); }
     public void RestorePayments() { }
 
     // Facebook sign-in
@@ -95,10 +88,8 @@ public static class RiseSdkListener
     public static event Action<RiseSdk.NetworkStatus> OnNetworkStatusChanged;
     public static event Action<RiseSdk.AdEventType, int, string, int> OnAdEvent;
     public static event Action<bool, int> OnRewardAdEvent;
-    public static event Action<int, int> OnPaymentEvent;
     public static event Action<RiseSdk.SnsEventType, bool> OnSNSEvent;
 
     internal static void RaiseRewardAd(bool success, int rewardId) { OnRewardAdEvent?.Invoke(success, rewardId); }
-    internal static void RaisePayment(int resultCode, int billingId) { OnPaymentEvent?.Invoke(resultCode, billingId); }
     internal static void RaiseSns(RiseSdk.SnsEventType type, bool success) { OnSNSEvent?.Invoke(type, success); }
 }

@@ -18,13 +18,14 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
+        static string createdPath;
         public static string persistentDataPath
         {
             get
             {
                 string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
                 if (string.IsNullOrEmpty(path)) path = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
-                Directory.CreateDirectory(path);
+                if (path != createdPath) Directory.CreateDirectory(createdPath = path);
                 return path;
             }
         }

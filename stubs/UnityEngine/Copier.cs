@@ -92,7 +92,8 @@ namespace UnityEngine
         internal static Object CopyAsset(Object original)
         {
             var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            foreach (FieldInfo f in Fields(original.GetType())) f.SetValue(copy, f.GetValue(original));
+            var map = new Dictionary<Object, Object>();
+            foreach (FieldInfo f in Fields(original.GetType())) f.SetValue(copy, Value(f.GetValue(original), map, 0));
             copy.name = original.name + "(Clone)";
             return copy;
         }

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        RectTransform m_Content;
+        [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
         [SerializeField] bool m_Inertia = true;
