@@ -1,4 +1,4 @@
-// The start's commands: wait S, click PATH, show Screen|Popup|Tip NAME, dump [PATH].
+// The start's commands: wait S, click PATH, show Screen|Popup|Tip NAME, load SCENE, dump [PATH].
 using System;
 using System.Globalization;
 using System.IO;
@@ -30,6 +30,10 @@ namespace Host
                     string[] parts = arg.Split(' ');
                     if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
                     return Show(parts[0], parts[1]) ? null : "no " + parts[0] + " named " + parts[1];
+                case "load":
+                    if (arg.Length == 0) return "load SCENE";
+                    UILoading.LoadGarageLevel(arg);
+                    return null;
                 case "dump":
                     return Dump(arg, output) ? null : "nothing active at " + arg;
                 default:
@@ -80,7 +84,7 @@ namespace Host
                 if (child.gameObject.activeSelf) Write(child, depth + 1, output);
         }
 
-        // what an object shows: its text, toggle, slider, input or sprite
+        // what an object shows: its text, toggle, slider, input, sprite or fill
         static string Shows(GameObject go)
         {
             string s = "";
@@ -94,6 +98,7 @@ namespace Host
             if (input != null) s += " {" + input.text + "}";
             Image image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null) s += " (" + image.sprite.name + ")";
+            if (image != null && image.enabled && image.fillAmount < 1f) s += " <" + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + ">";
             if (go.GetComponent<Button>() != null) s += " [button]";
             return s;
         }

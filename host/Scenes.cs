@@ -15,6 +15,7 @@ namespace Host
         public static void Register()
         {
             Engine.RegisterScene(First, BuildFirst);
+            Engine.RegisterScene("Garage", BuildUI);
         }
 
         // loads the first scene and runs its first frames
@@ -33,6 +34,23 @@ namespace Host
             Prefab.Add<XGamePrefabs>(global);
             Inspector(Prefab.Add<XGlobal>(global), "Config/XGlobalScene");
 
+            // the loading screen, hidden until a scene load shows it
+            var loadingInit = new GameObject("UILodingInit");
+            UILoading loading = Prefab.Create<UILoading>("UILoading", loadingInit.transform);
+            loading.tipsTxt.gameObject.AddComponent<I2.Loc.Localize>();
+            Prefab.Child(loading.gameObject, "Loading/Title");
+            Prefab.Child(loading.gameObject, "Loading/Player");
+            loading.gameObject.SetActive(false);
+            loadingInit.AddComponent<UILodingInit>();
+
+            BuildUI();
+            new GameObject("GameLoader").AddComponent<GameLoader>();
+        }
+
+        // the UI of the first scene and of the garage scene: the UI camera, the event system, UIManager with every
+        // screen, popup and tip
+        static void BuildUI()
+        {
             new GameObject("UICamera").AddComponent<Camera>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UIManager ui = Prefab.Create<UIManager>("UIManager");
@@ -69,8 +87,6 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
-
-            new GameObject("GameLoader").AddComponent<GameLoader>();
         }
 
         // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method

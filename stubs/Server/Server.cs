@@ -2,7 +2,14 @@
 // setting GAME_SERVER_PORT (default 5055; GAME_SERVER_URL and GAME_CDN_URL must then name the same port). The start,
 // the tests and CI call Server.Start(). GET /cdn/<path> serves the file Resources/AssetBundles/<path> (the asset
 // bundles, as the CDN's folder tree); POST /Cdn/getFileSize (field url = a /cdn/ address) answers that file's size
-// as {"status":1,"data":bytes}. More of the game server's endpoints go into the route table below.
+// as {"status":1,"data":bytes}. The event leaderboards: POST /Rank/submitScore (uid, rankTag, score) keeps the
+// player's last score; /Rank/getUserRank (uid, rankTag) answers the rank from 1 by score, high first (-1 when not
+// ranked); /Rank/getListAroundUser (uid, rankTag, up, down) answers [{"uid","score"}] around the player. The cloud
+// tables: POST /Table/saveJsonData (uid, tableTag, data = a JSON object) merges its fields into that uid's table and
+// answers the table; /Table/getAllJsonData (uid = uids with commas, tableTag) answers {uid: table} for those that
+// have one. Ghost tracks: POST /Track/upload (multipart: uid, rankTag, matchIdx, file) keeps the file and answers its
+// address, GET /Track/file/<name>. All of it in memory, for this process.
+// More of the game server's endpoints go into the route table below.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +26,7 @@ public static class Server
     {
         public string path;
         public Dictionary<string, string> fields = new Dictionary<string, string>();
+        public Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
     }
 
     public sealed class Answer
@@ -29,6 +37,7 @@ public static class Server
 
         public static Answer Json(string json) { return new Answer { body = Encoding.UTF8.GetBytes(json) }; }
         public static Answer File(string path) { return new Answer { contentType = "application/octet-stream", body = System.IO.File.ReadAllBytes(path) }; }
+        public static Answer Bytes(byte[] body) { return new Answer { contentType = "application/octet-stream", body = body }; }
         public static Answer NotFound() { return new Answer { status = 404, contentType = "text/plain", body = Encoding.UTF8.GetBytes("Not Found") }; }
     }
 
@@ -37,6 +46,13 @@ public static class Server
     {
         ("GET", "/cdn/", CdnFile),
         ("POST", "/Cdn/getFileSize", CdnFileSize),
+        ("POST", "/Rank/submitScore", RankSubmitScore),
+        ("POST", "/Rank/getUserRank", RankUserRank),
+        ("POST", "/Rank/getListAroundUser", RankListAroundUser),
+        ("POST", "/Table/saveJsonData", TableSave),
+        ("POST", "/Table/getAllJsonData", TableGetAll),
+        ("POST", "/Track/upload", TrackUpload),
+        ("GET", "/Track/file/", TrackFile),
     };
 
     static readonly object gate = new object();
@@ -113,7 +129,51 @@ public static class Server
                 request.fields[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
             }
         }
+        else if (req.HasEntityBody && (req.ContentType ?? "").StartsWith("multipart/form-data"))
+        {
+            var body = new MemoryStream();
+            req.InputStream.CopyTo(body);
+            ReadMultipart(request, body.ToArray(), req.ContentType.Split("boundary=", 2)[1].Trim('"'));
+        }
         return request;
+    }
+
+    // parts of a multipart body: a part with a filename goes to files, the others to fields
+    static void ReadMultipart(Request request, byte[] body, string boundary)
+    {
+        byte[] mark = Encoding.ASCII.GetBytes("--" + boundary);
+        int at = IndexOf(body, mark, 0);
+        while (at >= 0)
+        {
+            int start = at + mark.Length + 2;
+            int next = IndexOf(body, mark, start);
+            if (next < 0) break;
+            int headEnd = IndexOf(body, Encoding.ASCII.GetBytes("\r\n\r\n"), start);
+            if (headEnd < 0 || headEnd > next) break;
+            string head = Encoding.UTF8.GetString(body, start, headEnd - start);
+            int nameAt = head.IndexOf("name=\"", StringComparison.Ordinal) + 6;
+            string name = head.Substring(nameAt, head.IndexOf('"', nameAt) - nameAt);
+            byte[] value = body.Skip(headEnd + 4).Take(next - 2 - (headEnd + 4)).ToArray();
+            if (head.Contains("filename=")) request.files[name] = value;
+            else request.fields[name] = Encoding.UTF8.GetString(value);
+            at = next;
+        }
+    }
+
+    static int IndexOf(byte[] data, byte[] part, int from)
+    {
+        for (int i = from; i <= data.Length - part.Length; i++)
+        {
+            int j = 0;
+            while (j < part.Length && data[i + j] == part[j]) j++;
+            if (j == part.Length) return i;
+        }
+        return -1;
+    }
+
+    static string Field(Request request, string name)
+    {
+        return request.fields.TryGetValue(name, out string value) ? value : "";
     }
 
     // ---- the CDN: files under Resources/AssetBundles
@@ -136,5 +196,106 @@ public static class Server
         int at = url.IndexOf("/cdn/", StringComparison.Ordinal);
         string file = at < 0 ? null : CdnPath(url.Substring(at + 5));
         return Answer.Json(file == null ? "{\"status\":0,\"data\":0}" : "{\"status\":1,\"data\":" + new FileInfo(file).Length + "}");
+    }
+
+    // ---- the event leaderboards: rankTag -> uid -> last score, kept in the order the players first came
+    static readonly Dictionary<string, List<(string uid, long score)>> ranks = new Dictionary<string, List<(string, long)>>();
+
+    static Answer RankSubmitScore(Request request)
+    {
+        string uid = Field(request, "uid"), rankTag = Field(request, "rankTag");
+        if (uid == "" || rankTag == "" || !long.TryParse(Field(request, "score"), out long score)) return Answer.Json("{\"status\":0}");
+        lock (ranks)
+        {
+            if (!ranks.TryGetValue(rankTag, out var list)) ranks[rankTag] = list = new List<(string, long)>();
+            int at = list.FindIndex(e => e.uid == uid);
+            if (at < 0) list.Add((uid, score));
+            else list[at] = (uid, score);
+            return Answer.Json("{\"status\":1,\"data\":" + (RankOrder(rankTag).FindIndex(e => e.uid == uid) + 1) + "}");
+        }
+    }
+
+    // the board by score, high first; equal scores in the order the players first came
+    static List<(string uid, long score)> RankOrder(string rankTag)
+    {
+        return ranks.TryGetValue(rankTag, out var list) ? list.OrderByDescending(e => e.score).ToList() : new List<(string, long)>();
+    }
+
+    static Answer RankUserRank(Request request)
+    {
+        lock (ranks)
+        {
+            int at = RankOrder(Field(request, "rankTag")).FindIndex(e => e.uid == Field(request, "uid"));
+            return Answer.Json("{\"status\":1,\"data\":" + (at < 0 ? -1 : at + 1) + "}");
+        }
+    }
+
+    static Answer RankListAroundUser(Request request)
+    {
+        int.TryParse(Field(request, "up"), out int up);
+        int.TryParse(Field(request, "down"), out int down);
+        lock (ranks)
+        {
+            var order = RankOrder(Field(request, "rankTag"));
+            int at = order.FindIndex(e => e.uid == Field(request, "uid"));
+            if (at < 0) return Answer.Json("{\"status\":0,\"data\":[]}");
+            int from = Math.Max(0, at - up), to = Math.Min(order.Count - 1, at + down);
+            var data = new List<object>();
+            for (int i = from; i <= to; i++) data.Add(new Dictionary<string, object> { { "uid", order[i].uid }, { "score", order[i].score } });
+            return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", data } }));
+        }
+    }
+
+    // ---- the cloud tables: tableTag -> uid -> table (a JSON object)
+    static readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> tables = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
+
+    static Answer TableSave(Request request)
+    {
+        string uid = Field(request, "uid"), tableTag = Field(request, "tableTag");
+        var data = RiseJson.Deserialize(Field(request, "data")) as Dictionary<string, object>;
+        if (uid == "" || tableTag == "" || data == null) return Answer.Json("{\"status\":0}");
+        lock (tables)
+        {
+            if (!tables.TryGetValue(tableTag, out var byUid)) tables[tableTag] = byUid = new Dictionary<string, Dictionary<string, object>>();
+            if (!byUid.TryGetValue(uid, out var table)) byUid[uid] = table = new Dictionary<string, object>();
+            foreach (var field in data) table[field.Key] = field.Value;
+            return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", table } }));
+        }
+    }
+
+    static Answer TableGetAll(Request request)
+    {
+        var data = new Dictionary<string, object>();
+        lock (tables)
+        {
+            if (tables.TryGetValue(Field(request, "tableTag"), out var byUid))
+            {
+                foreach (string uid in Field(request, "uid").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (byUid.TryGetValue(uid, out var table)) data[uid] = table;
+                }
+            }
+            return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", data } }));
+        }
+    }
+
+    // ---- ghost tracks: file name -> bytes
+    static readonly Dictionary<string, byte[]> trackFiles = new Dictionary<string, byte[]>();
+
+    static Answer TrackUpload(Request request)
+    {
+        string uid = Field(request, "uid");
+        if (uid == "" || !request.files.TryGetValue("file", out byte[] file) || file.Length == 0) return Answer.Json("{\"status\":0}");
+        string name = Uri.EscapeDataString(Field(request, "rankTag") + "_" + Field(request, "matchIdx") + "_" + uid);
+        lock (trackFiles) trackFiles[name] = file;
+        return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", baseUrl + "Track/file/" + name } }));
+    }
+
+    static Answer TrackFile(Request request)
+    {
+        lock (trackFiles)
+        {
+            return trackFiles.TryGetValue(Uri.EscapeDataString(request.path), out byte[] file) ? Answer.Bytes(file) : Answer.NotFound();
+        }
     }
 }

@@ -139,4 +139,27 @@ public class StartTests : EngineTest
         Assert.Equal(0, LocalDB.gold);
         Assert.False(maintain.isShow);
     }
+
+    [Fact]
+    public void LoadingScreenShowsProgressWhileTheGarageSceneLoads()
+    {
+        StartToTitle();
+        UILoading loading = UILoading.GetInstance();
+        Assert.False(loading.gameObject.activeSelf);
+
+        bool loaded = false;
+        float progress = 0f;
+        UILoading.LoadGarageLevel("Garage", () => loaded = true);
+        Assert.True(loading.gameObject.activeSelf);
+        Assert.True(RunUntil(() =>
+        {
+            if (loading.progressBar.fillAmount < 1f) progress = Mathf.Max(progress, loading.progressBar.fillAmount);
+            return loaded;
+        }));
+        Assert.InRange(progress, 0.1f, 0.99f);
+        Assert.Equal("Garage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.NotNull(UIManager.Instance.GetUI(UIScreen.Garage.ToString()));
+        Assert.NotNull(XGameConfigs.instance);
+        Assert.True(RunUntil(() => !loading.gameObject.activeSelf, 1f));
+    }
 }

@@ -4,5 +4,6 @@ namespace UnityEngine
     public sealed class TextMesh : Component
     {
         public float characterSize { get; set; } = 1f;
+        public string text { get; set; }
     }
 }

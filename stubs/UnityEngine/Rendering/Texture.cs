@@ -1,4 +1,5 @@
 // Unity engine stand-in: Texture, Texture2D, RenderTexture, Cubemap and Sprite hold their sizes; no pixels are drawn.
+// Texture2D.LoadImage takes only the size from a PNG or JPEG header, and refuses other data.
 using System;
 
 namespace UnityEngine
@@ -13,6 +14,39 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null) return false;
+            // PNG: the IHDR chunk right after the 8-byte signature holds width and height, big-endian
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+            {
+                width = BigEndian(data, 16, 4);
+                height = BigEndian(data, 20, 4);
+                return true;
+            }
+            // JPEG: the first start-of-frame segment (FFC0..FFCF, not C4, C8, CC) holds height then width
+            if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8) return false;
+            for (int i = 2; i + 9 < data.Length && data[i] == 0xFF; i += 2 + BigEndian(data, i + 2, 2))
+            {
+                byte marker = data[i + 1];
+                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    height = BigEndian(data, i + 5, 2);
+                    width = BigEndian(data, i + 7, 2);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static int BigEndian(byte[] data, int at, int count)
+        {
+            int value = 0;
+            for (int i = 0; i < count; i++) value = (value << 8) | data[at + i];
+            return value;
+        }
     }
 
     public class RenderTexture : Texture

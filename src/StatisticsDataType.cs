@@ -1,0 +1,7 @@
+/// <summary>
+/// 统计的数据项
+/// </summary>
+public enum StatisticsDataType
+{
+    EventLevel
+}
