@@ -36,7 +36,7 @@ public class RaceScene : MonoBehaviour
             {
                 playerCarEngine = car;
             }
-            else if (ai != null && ai.obstacleAI)
+            else if (ai.obstacleAI)
             {
                 obstacleCars.Add(ai);
             }

@@ -20,23 +20,23 @@ public class Spline : MonoBehaviour
 
     public float Length
     {
-        get
+        get { return length(points()); }
+    }
+
+    static float length(Vector3[] ps)
+    {
+        float len = 0f;
+        for (int i = 1; i < ps.Length; i++)
         {
-            float len = 0f;
-            Vector3[] ps = points();
-            for (int i = 1; i < ps.Length; i++)
-            {
-                len += Vector3.Distance(ps[i - 1], ps[i]);
-            }
-            return len;
+            len += Vector3.Distance(ps[i - 1], ps[i]);
         }
+        return len;
     }
 
     // the segment that holds the parameter, and how far along it
-    int segment(float param, out float t)
+    static int segment(Vector3[] ps, float param, out float t)
     {
-        Vector3[] ps = points();
-        float dis = Mathf.Repeat(param, 1f) * Length;
+        float dis = Mathf.Repeat(param, 1f) * length(ps);
         t = 0f;
         for (int i = 1; i < ps.Length; i++)
         {
@@ -51,16 +51,20 @@ public class Spline : MonoBehaviour
         return ps.Length - 1;
     }
 
+    static Vector3 position(Vector3[] ps, float param)
+    {
+        float t;
+        int i = segment(ps, param, out t);
+        return Vector3.Lerp(ps[i - 1], ps[i], t);
+    }
+
     public Vector3 GetPositionOnSpline(float param)
     {
         if (transform.childCount == 0)
         {
             return transform.position;
         }
-        float t;
-        int i = segment(param, out t);
-        Vector3[] ps = points();
-        return Vector3.Lerp(ps[i - 1], ps[i], t);
+        return position(points(), param);
     }
 
     public Quaternion GetOrientationOnSpline(float param)
@@ -69,22 +73,27 @@ public class Spline : MonoBehaviour
         {
             return transform.rotation;
         }
-        float t;
-        int i = segment(param, out t);
         Vector3[] ps = points();
+        float t;
+        int i = segment(ps, param, out t);
         return Quaternion.LookRotation(ps[i] - ps[i - 1], Vector3.up);
     }
 
     // samples start..end every step, then narrows around the closest sample once per iteration
     public float GetClosestPointParam(Vector3 point, int iterations, float start = 0f, float end = 1f, float step = 0.01f)
     {
+        if (transform.childCount == 0)
+        {
+            return start;
+        }
+        Vector3[] ps = points();
         float best = start;
         float bestDis = float.MaxValue;
         for (int n = 0; n <= iterations; n++)
         {
             for (float p = start; p <= end; p += step)
             {
-                float dis = (GetPositionOnSpline(p) - point).sqrMagnitude;
+                float dis = (position(ps, p) - point).sqrMagnitude;
                 if (dis < bestDis)
                 {
                     bestDis = dis;
