@@ -54,6 +54,7 @@ namespace Host
             new GameObject("UICamera").AddComponent<Camera>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UIManager ui = Prefab.Create<UIManager>("UIManager");
+            ui.gameObject.AddComponent<GarageScene>();
             Transform screens = Parent(ui, "stateUIParent");
             Transform popups = Parent(ui, "popupUIParent");
             Transform tips = Parent(ui, "tipUIParent");
