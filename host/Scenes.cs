@@ -76,6 +76,16 @@ namespace Host
             Prefab.Child(shop.freeCoinBtn.gameObject, "TextFree");
             Prefab.Child(shop.freeCoinBtn.gameObject, "VideoMask");
             shop.freeCoinBtn.gameObject.AddComponent<Button>();
+            RankDlg rank = UI<RankDlg>(popups, "Rank", UIType.Popup, "commonClick", "Close", "Change");
+            foreach (string path in new[] { "BG/Player/RankNum", "BG/Player/Name", "BG/Player/Time" })
+                Prefab.Child(rank.gameObject, path).AddComponent<Text>();
+            Prefab.Child(rank.gameObject, "RankTab/Btn-Global").AddComponent<Toggle>();
+            Prefab.Child(rank.gameObject, "RankFailed");
+            rank.verticalScrollRect.prefabSource.prefabName = RankDlg.ITEM_OBJ_POOL;
+            GameObject rankItem = Resources.Load<GameObject>(RankDlg.ITEM_OBJ_POOL);
+            (rankItem.GetComponent<RankItemScrollCallBack>() ?? rankItem.AddComponent<RankItemScrollCallBack>()).rankDlg = rank;
+            Prefab.Add<RankItemScrollCallBack>(rankItem);
+            rankItem.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
             DownloadABDlg download = UI<DownloadABDlg>(tips, UITip.AssetBundleTip.ToString(), UIType.Tip, null);
             OnClick(download.transform.Find("downloadBtn"), download.onWantDownload);
             OnClick(download.transform.Find("closeBtn"), download.onCloseDlg);

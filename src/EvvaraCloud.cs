@@ -1,5 +1,5 @@
 // The game's own backend client: its requests go to the game server at RiseSdk.Instance.GetConfig(2) through
-// EvvaraHttpHelper. The size of a file on the CDN; the event leaderboards (submit a score, the player's rank, the
+// EvvaraHttpHelper. The server's time; the size of a file on the CDN; the event leaderboards (submit a score, the player's rank, the
 // list around the player); the cloud tables of the players (user table "U2689_", event tables "E2689_<tag>"),
 // saved and read by uid; the upload of a ghost-track file.
 using System;
@@ -12,6 +12,12 @@ public class EvvaraCloud
     string ServerUrl
     {
         get { return RiseSdk.Instance.GetConfig(2); }
+    }
+
+    //服务器时间 (秒), 返回纯数字文本; 失败时 null
+    public void RequestServerSecTime(Action<string> listener, int timeoutSecond)
+    {
+        EvvaraHttpHelper.Instance.MakeRequest(ServerUrl + "/index/gettime", listener, null, null, timeoutSecond);
     }
 
     //size of a CDN file, answered as {"status":1,"data":bytes}

@@ -31,9 +31,11 @@ public class GameLoader : MonoBehaviour
         LocalDB.extraDataGetted = true;
         MsgFacade.sendMsg(MsgType.GetExtraDataSuccess, extraData);
 
-        //没有游戏服务器的同步接口: 服务器时间沿用本地时钟
-        LocalDB.requestTimeServer();
-        LocalDB.eventSyncSuccess = true;
-        MsgFacade.sendMsg(MsgType.SyncServerSuccess);
+        //同步服务器时间, 拿到后才算同步成功
+        LocalDB.requestTimeServer(10, () =>
+        {
+            LocalDB.eventSyncSuccess = true;
+            MsgFacade.sendMsg(MsgType.SyncServerSuccess);
+        });
     }
 }

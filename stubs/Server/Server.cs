@@ -8,8 +8,18 @@
 // tables: POST /Table/saveJsonData (uid, tableTag, data = a JSON object) merges its fields into that uid's table and
 // answers the table; /Table/getAllJsonData (uid = uids with commas, tableTag) answers {uid: table} for those that
 // have one. Ghost tracks: POST /Track/upload (multipart: uid, rankTag, matchIdx, file) keeps the file and answers its
-// address, GET /Track/file/<name>. All of it in memory, for this process.
+// address, GET /Track/file/<name>. The older client's endpoints: GET /index/gettime answers the server's clock in
+// seconds; POST /index/commit_info (uid, info = a JSON object) merges the info into the player's, /index/getname
+// (uuid) answers that nick ("" when none); /index/mobile_sv (uid, tag, start, end) answers the board of rankTag tag
+// as [{"r":rank,"u":uid,"i":info text,"s":score}], the player's own row first when ranked, then ranks start..end-1,
+// where info holds the nick (from commit_info, else the name of the user table "U2689_"), "cid" (that table's
+// country) and "car" (the carName of the table named tag). Mail, notices and activities come from the folder of the
+// setting GAME_SERVER_DATA (none by default): mail.json, notice.json, activity.json, each a JSON array of items whose
+// fields are those of XGlobal's MailData, NoticeData, ActivityData; POST /Email/getEmailInfo (uid) answers the mail
+// less those that uid deleted through /Email/delEmailInfo (uid, id = mailId), /Notice/getNotInfo and
+// /Active/getActiveInfo the others. All of it in memory, for this process.
 // More of the game server's endpoints go into the route table below.
+// Test-only: clockOffset (seconds) sets the server's clock off this machine's; only a test's own call changes it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +63,17 @@ public static class Server
         ("POST", "/Table/getAllJsonData", TableGetAll),
         ("POST", "/Track/upload", TrackUpload),
         ("GET", "/Track/file/", TrackFile),
+        ("GET", "/index/gettime", ServerTime),
+        ("POST", "/index/commit_info", UserInfoSave),
+        ("POST", "/index/getname", UserName),
+        ("POST", "/index/mobile_sv", RankBoard),
+        ("POST", "/Email/getEmailInfo", Mail),
+        ("POST", "/Email/delEmailInfo", MailDelete),
+        ("POST", "/Notice/getNotInfo", r => Answer.Json(Given("notice.json", null))),
+        ("POST", "/Active/getActiveInfo", r => Answer.Json(Given("activity.json", null))),
     };
+
+    public static long clockOffset;
 
     static readonly object gate = new object();
     static HttpListener listener;
@@ -297,5 +317,102 @@ public static class Server
         {
             return trackFiles.TryGetValue(Uri.EscapeDataString(request.path), out byte[] file) ? Answer.Bytes(file) : Answer.NotFound();
         }
+    }
+
+    // ---- the server's clock
+    static Answer ServerTime(Request request)
+    {
+        return new Answer { contentType = "text/plain", body = Encoding.UTF8.GetBytes((DateTimeOffset.UtcNow.ToUnixTimeSeconds() + clockOffset).ToString()) };
+    }
+
+    // ---- the players' info (nick, ...): uid -> JSON object
+    static readonly Dictionary<string, Dictionary<string, object>> userInfos = new Dictionary<string, Dictionary<string, object>>();
+
+    static Answer UserInfoSave(Request request)
+    {
+        string uid = Field(request, "uid");
+        var info = RiseJson.Deserialize(Field(request, "info")) as Dictionary<string, object>;
+        if (uid == "" || info == null) return Answer.Json("{\"status\":0}");
+        lock (userInfos)
+        {
+            if (!userInfos.TryGetValue(uid, out var kept)) userInfos[uid] = kept = new Dictionary<string, object>();
+            foreach (var field in info) kept[field.Key] = field.Value;
+        }
+        return Answer.Json("{\"status\":1}");
+    }
+
+    static Answer UserName(Request request)
+    {
+        lock (userInfos)
+        {
+            string nick = userInfos.TryGetValue(Field(request, "uuid"), out var info) && info.TryGetValue("nick", out object n) ? n.ToString() : "";
+            return new Answer { contentType = "text/plain", body = Encoding.UTF8.GetBytes(nick) };
+        }
+    }
+
+    static Answer RankBoard(Request request)
+    {
+        int.TryParse(Field(request, "start"), out int start);
+        int.TryParse(Field(request, "end"), out int end);
+        string tag = Field(request, "tag"), uid = Field(request, "uid");
+        var rows = new List<object>();
+        lock (ranks) lock (userInfos) lock (tables)
+        {
+            var order = RankOrder(tag);
+            int own = order.FindIndex(e => e.uid == uid);
+            if (own >= 0) rows.Add(RankRow(tag, order, own));
+            for (int i = Math.Max(0, start); i < Math.Min(end, order.Count); i++) rows.Add(RankRow(tag, order, i));
+        }
+        return Answer.Json(RiseJson.Serialize(rows));
+    }
+
+    static Dictionary<string, object> RankRow(string tag, List<(string uid, long score)> order, int at)
+    {
+        string uid = order[at].uid;
+        var info = new Dictionary<string, object>();
+        if (TableField("U2689_", uid, "name") is object name) info["nick"] = name;
+        if (TableField("U2689_", uid, "country") is object country) info["cid"] = country;
+        if (TableField(tag, uid, "carName") is object car) info["car"] = car;
+        if (userInfos.TryGetValue(uid, out var kept)) foreach (var field in kept) info[field.Key] = field.Value;
+        return new Dictionary<string, object> { { "r", at + 1 }, { "u", uid }, { "i", RiseJson.Serialize(info) }, { "s", order[at].score } };
+    }
+
+    static object TableField(string tableTag, string uid, string field)
+    {
+        return tables.TryGetValue(tableTag, out var byUid) && byUid.TryGetValue(uid, out var table) && table.TryGetValue(field, out object value) && value.ToString() != "" ? value : null;
+    }
+
+    // ---- mail, notices and activities: the files of the folder GAME_SERVER_DATA; mail ids that each uid deleted
+    static readonly Dictionary<string, HashSet<string>> deletedMail = new Dictionary<string, HashSet<string>>();
+
+    // the JSON array of that file in the folder, less the items that leftOut picks
+    static string Given(string file, Func<Dictionary<string, object>, bool> leftOut)
+    {
+        string folder = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+        string path = string.IsNullOrEmpty(folder) ? null : Path.Combine(folder, file);
+        var items = path != null && System.IO.File.Exists(path) ? RiseJson.Deserialize(System.IO.File.ReadAllText(path)) as List<object> : null;
+        if (items == null) return "[]";
+        return RiseJson.Serialize(leftOut == null ? items : items.Where(i => !(i is Dictionary<string, object> d && leftOut(d))).ToList());
+    }
+
+    static Answer Mail(Request request)
+    {
+        lock (deletedMail)
+        {
+            deletedMail.TryGetValue(Field(request, "uid"), out var deleted);
+            return Answer.Json(Given("mail.json", m => deleted != null && m.TryGetValue("mailId", out object id) && deleted.Contains(id.ToString())));
+        }
+    }
+
+    static Answer MailDelete(Request request)
+    {
+        string uid = Field(request, "uid"), id = Field(request, "id");
+        if (uid == "" || id == "") return Answer.Json("{\"status\":0}");
+        lock (deletedMail)
+        {
+            if (!deletedMail.TryGetValue(uid, out var deleted)) deletedMail[uid] = deleted = new HashSet<string>();
+            deleted.Add(id);
+        }
+        return Answer.Json("{\"status\":1}");
     }
 }

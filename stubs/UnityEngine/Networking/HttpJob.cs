@@ -2,6 +2,7 @@
 // through HttpClient; the engine loop polls it once a frame and hands the answer to the game on a later frame.
 // Simulated time doesn't pass while the network works: a poll waits for the answer, up to 2 s of real time in all for
 // one request (an answer from this machine comes in milliseconds), and after that frames go on while it's pending.
+// With no network (Application.internetReachability, the setting GAME_NETWORK=none) a request can't connect.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -38,6 +39,7 @@ namespace UnityEngine.Networking
             if (timeoutSeconds > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
             try
             {
+                if (Application.internetReachability == NetworkReachability.NotReachable) throw new HttpRequestException("no network");
                 var message = new HttpRequestMessage(new HttpMethod(method), url);
                 if (content != null)
                 {
