@@ -1,7 +1,7 @@
 // The game's own backend client: its requests go to the game server at RiseSdk.Instance.GetConfig(2) through
-// EvvaraHttpHelper. The server's time; the size of a file on the CDN; the event leaderboards (submit a score, the player's rank, the
-// list around the player); the cloud tables of the players (user table "U2689_", event tables "E2689_<tag>"),
-// saved and read by uid; the upload of a ghost-track file.
+// EvvaraHttpHelper. The server's time; the size of a file on the CDN; the event leaderboards (submit a score, the
+// player's rank, the list around the player); the cloud tables of the players (user table "U2689_", event tables
+// "E2689_<tag>"), saved and read by uid; the upload of a ghost-track file.
 using System;
 using System.Collections.Generic;
 
