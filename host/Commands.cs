@@ -1,4 +1,5 @@
-// The start's commands: wait S, click PATH, show Screen|Popup|Tip NAME, load SCENE, dump [PATH].
+// The start's commands: wait S, click PATH, press PATH, release PATH, tilt X, show Screen|Popup|Tip NAME, load SCENE,
+// dump [PATH].
 using System;
 using System.Globalization;
 using System.IO;
@@ -26,6 +27,13 @@ namespace Host
                     return null;
                 case "click":
                     return Click(arg) ? null : "nothing active at " + arg + ", or input blocked (no active EventSystem)";
+                case "press":
+                case "release":
+                    return Press(arg, words[0] == "press") ? null : "nothing active at " + arg + ", or input blocked (no active EventSystem)";
+                case "tilt":
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float x)) return "tilt needs a value from -1 to 1";
+                    Input.acceleration = new Vector3(x, 0f, 0f);
+                    return null;
                 case "show":
                     string[] parts = arg.Split(' ');
                     if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
@@ -55,10 +63,22 @@ namespace Host
             return true;
         }
 
+        // a finger put down on (press) or lifted from (release) the object at that path, then a frame: a button held
+        public static bool Press(string path, bool down)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null || EventSystem.current == null) return false;
+            var data = new PointerEventData(EventSystem.current);
+            if (down) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            else ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            Engine.Step();
+            return true;
+        }
+
         // opens a UI whose opener is in code that doesn't exist, through UIManager
         public static bool Show(string type, string name)
         {
-            if (!System.Enum.TryParse(type, out UIType uiType) || UIManager.Instance.GetUI(name) == null) return false;
+            if (!System.Enum.TryParse(type, out UIType uiType) || UIManager.Instance == null || UIManager.Instance.GetUI(name) == null) return false;
             UIManager.Instance.ShowUI(uiType, name);
             Engine.Step();
             return true;

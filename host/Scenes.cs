@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string First = "Main";
 
@@ -16,6 +16,7 @@ namespace Host
         {
             Engine.RegisterScene(First, BuildFirst);
             Engine.RegisterScene("Garage", BuildUI);
+            foreach (string scene in RaceScenes) Engine.RegisterScene(scene, BuildRace);
         }
 
         // loads the first scene and runs its first frames
@@ -31,15 +32,31 @@ namespace Host
             var global = new GameObject("XGlobal");
             Inspector(Prefab.Add<XGameConfigs>(global), "Config/XGameConfigsScene");
             PrefabAssets(global.AddComponent<XGamePrefabs>());
-            Prefab.Add<XGamePrefabs>(global);
+            XGamePrefabs prefabs = Prefab.Add<XGamePrefabs>(global);
+            ((GameObject)prefabs.fxDriftSmoke).AddComponent<ParticleSystem>();
+            // the prefabs that lists copy: inactive under XGlobal, which stays across scene loads
+            GameObject templates = Prefab.Child(global, "Prefabs");
+            templates.SetActive(false);
+            UIMatchListItem matchItem = Prefab.Create<UIMatchListItem>("uiMatchListItem", templates.transform);
+            matchItem.stars = new[] { Prefab.Child(matchItem.gameObject, "Star1"), Prefab.Child(matchItem.gameObject, "Star2"), Prefab.Child(matchItem.gameObject, "Star3") };
+            Prefab.Child(matchItem.lockImage.gameObject, "Text").AddComponent<Text>();
+            prefabs.uiMatchListItem = matchItem.gameObject;
             Inspector(Prefab.Add<XGlobal>(global), "Config/XGlobalScene");
 
             // the loading screen, hidden until a scene load shows it
             var loadingInit = new GameObject("UILodingInit");
             UILoading loading = Prefab.Create<UILoading>("UILoading", loadingInit.transform);
-            loading.tipsTxt.gameObject.AddComponent<I2.Loc.Localize>();
+            foreach (Text text in new[] { loading.tipsTxt, loading.levelTxt, loading.sceneTxt }) text.gameObject.AddComponent<I2.Loc.Localize>();
             Prefab.Child(loading.gameObject, "Loading/Title");
             Prefab.Child(loading.gameObject, "Loading/Player");
+            loading.playerList = new Transform[6];
+            for (int i = 0; i < loading.playerList.Length; i++)
+            {
+                GameObject row = Prefab.Child(loading.gameObject, "Loading/Player/" + i);
+                Prefab.Child(row, "CarBg/Car").AddComponent<Text>();
+                Prefab.Child(row, "NameBg/Name").AddComponent<Text>();
+                loading.playerList[i] = row.transform;
+            }
             loading.gameObject.SetActive(false);
             loadingInit.AddComponent<UILodingInit>();
 
@@ -66,6 +83,7 @@ namespace Host
             OnClick(mainMenu.transform.Find("facebookBtn"), mainMenu.onFBLogin);
             // the garage screen's own script is not in src: a plain BaseUI stands for it
             UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null);
+            UI<UISelectMatchDlg>(screens, UIScreen.SelectMatch.ToString(), UIType.Screen, null);
 
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",

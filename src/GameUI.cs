@@ -1,10 +1,11 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 比赛界面
+/// 比赛界面: HUD, 比赛结束后的结算界面
 /// </summary>
-public class GameUI : MonoBehaviour
+public class GameUI : MonoBehaviour, MsgMediator
 {
     public static GameUI instance;
 
@@ -51,8 +52,19 @@ public class GameUI : MonoBehaviour
     public Camera uiCamera;
 
     public InnerGameGuideManager innerGuideManager;
+    public RaceOverDlg raceOverDlg;
     public RatingDlg ratingDlg;
     public EventRatingDlg eventRatingDlg;
+    public SpinLotteryDlg spinLotteryDlg;
+
+    /// <summary>
+    /// 本局刷新了最好成绩
+    /// </summary>
+    public bool newRecording;
+    /// <summary>
+    /// 本局名次 (计时赛按时间星级), RaceOverDlg算出, 结算奖励用
+    /// </summary>
+    public int raceRank;
 
     //本局统计, 结算时使用
     public int barrelRollCount;
@@ -73,6 +85,45 @@ public class GameUI : MonoBehaviour
         gamePaused = false;
         isReady = false;
         levelComplete = false;
+        MsgFacade.registorMediator(this);
+    }
+
+    void Start()
+    {
+        updateLap(0);
+    }
+
+    void OnDestroy()
+    {
+        MsgFacade.removeMediator(this);
+    }
+
+    public void handleMsg(MsgType msgId, object body, Action action1, Action action2)
+    {
+        switch (msgId)
+        {
+            case MsgType.ShowRatingDlg:
+                ratingDlg.show(null, null);
+                break;
+            case MsgType.ShowSpinLotteryDlg:
+                spinLotteryDlg.goSpinLotteryPanel();
+                break;
+            case MsgType.BackToGarage:
+                UILoading.LoadGarageLevel("Garage");
+                break;
+            case MsgType.RestartGame:
+                UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
+                break;
+            case MsgType.ShowGuidePost:
+                innerGuideManager.showGuidePost((GuidePostType)body, true);
+                break;
+            case MsgType.HideGuidePost:
+                innerGuideManager.showGuidePost((GuidePostType)body, false);
+                break;
+            case MsgType.UpdateCarMaintainNum:
+                LocalDB.updateCarReducedMaintainNum(RaceScene.instance.playerCarEngine.carName, (float)body);
+                break;
+        }
     }
 
     public void resetTip(TipType type, bool show)
@@ -170,9 +221,18 @@ public class GameUI : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 引导步骤完成, 引导结束后不再强制引导
+    /// </summary>
     public void hideGuide()
     {
         guideTxt.gameObject.SetActive(false);
+        if (GuideItem.curGuideType != GuideItem.GuideType.None)
+        {
+            GuideItem.lastGuideType = GuideItem.curGuideType;
+            GuideItem.curGuideType = GuideItem.GuideType.None;
+            GuideItem.forceGuiding = GuideItem.lastGuideType != GuideItem.GuideType.GuideEnd;
+        }
     }
 
     public void showCompleteFx(Transform[] fxs)
@@ -184,7 +244,7 @@ public class GameUI : MonoBehaviour
     }
 
     /// <summary>
-    /// 比赛结束: 停车声, 结束特效
+    /// 比赛结束: 停车声, 结束特效, 然后结算 (赛事比赛由EventRatingDlg结算)
     /// </summary>
     public void gameOver()
     {
@@ -193,6 +253,17 @@ public class GameUI : MonoBehaviour
         levelComplete = true;
         RaceScene.instance.playerCarEngine.gameOver();
         XCarCamera.instance.showCompleteFx();
+        StartCoroutine(DelayInvoke.start(() =>
+        {
+            if (XGlobal.eventRacing)
+            {
+                eventRatingDlg.show(null, null);
+            }
+            else
+            {
+                raceOverDlg.show(null, null);
+            }
+        }, 2f));
     }
 
     /// <summary>

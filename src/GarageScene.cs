@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 车库场景: 接收开赛等消息
+/// 车库场景: 打开车库界面, 接收开赛等消息
 /// </summary>
 public class GarageScene : MonoBehaviour, MsgMediator
 {
@@ -16,6 +16,15 @@ public class GarageScene : MonoBehaviour, MsgMediator
         MsgFacade.registorMediator(this);
     }
 
+    void Start()
+    {
+        //从比赛回到车库 (首个场景由标题界面打开车库)
+        if (Application.loadedLevelName == "Garage")
+        {
+            UIManager.Instance.ShowUI(UIType.Screen, UIScreen.Garage.ToString());
+        }
+    }
+
     void OnDestroy()
     {
         MsgFacade.removeMediator(this);
@@ -25,6 +34,27 @@ public class GarageScene : MonoBehaviour, MsgMediator
     {
         switch (msgId)
         {
+            case MsgType.ShowGuideScene:
+                //新手引导比赛: 第一关的配置, 引导场景
+                XGlobal.eventRacing = false;
+                XGlobal.gameType = XGlobal.GameType.Normal;
+                XGlobal.curBigLv = 0;
+                XGlobal.curSubLv = 0;
+                XGlobal.instance.curCfgMatch = XGameConfigs.instance.matchLevels[0].matches[0];
+                UILoading.LoadGameLevel(XGlobal.XReadOnly.GUIDE_SCENE);
+                break;
+            case MsgType.RaceNow:
+                //赛事比赛的配置由赛事界面设置
+                if (XGlobal.gameType == XGlobal.GameType.Activity)
+                {
+                    XGlobal.instance.curCfgMatch = XGlobal.instance.activityMatchData.GetCurMatch();
+                }
+                else if (!XGlobal.eventRacing)
+                {
+                    XGlobal.instance.curCfgMatch = XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[XGlobal.curSubLv];
+                }
+                UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
+                break;
             default:
                 break;
         }

@@ -3,4 +3,6 @@
 /// </summary>
 public enum GuidePostType
 {
+    Drift,
+    Nitro
 }

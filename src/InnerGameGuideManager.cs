@@ -21,6 +21,26 @@ public class InnerGameGuideManager : MonoBehaviour
     public bool crashingAIOvertaked;
 
     /// <summary>
+    /// 新手引导比赛中强制引导 (GuideItem在Awake里清除)
+    /// </summary>
+    void Start()
+    {
+        GuideItem.forceGuiding = LocalDB.hasInnerGameForceGuide;
+    }
+
+    /// <summary>
+    /// 路边引导牌: 显示名为该类型的子物体
+    /// </summary>
+    public void showGuidePost(GuidePostType type, bool show)
+    {
+        Transform post = transform.Find(type.ToString());
+        if (post != null)
+        {
+            post.gameObject.SetActive(show);
+        }
+    }
+
+    /// <summary>
     /// 引导步骤完成时的语音
     /// </summary>
     public void playHideGuideSound(GuideItem.GuideType type)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 比赛场景: 玩家车, AI车, 障碍车, 实时排名与开赛
+/// 比赛场景: 玩家车, AI车, 障碍车, 操控方式, 实时排名, 开赛与淘汰赛
 /// </summary>
 public class RaceScene : MonoBehaviour
 {
@@ -14,6 +14,7 @@ public class RaceScene : MonoBehaviour
     [System.Serializable]
     public class CameraPath
     {
+        public CameraPathEventCallBack callBack;
     }
 
     public XCarController playerCarEngine;
@@ -23,8 +24,17 @@ public class RaceScene : MonoBehaviour
     public bool isNight;
     public Camera mapCamera;
 
+    //界面上的操控: 方向键, 漂移(刹车)键, 氮气键, 自动驾驶时的漂移键, 重力感应
+    public XCarInput steerLeftInput;
+    public XCarInput steerRightInput;
+    public XCarInput driftInput;
+    public XCarInput nitroInput;
+    public XCarInput autoDriveDriftInput;
+    public XCarTiltInput tiltInput;
+
     private List<XCarController> aiCars = new List<XCarController>();
     private List<XAICar> obstacleCars = new List<XAICar>();
+    private float eliminationTimer;
 
     void Awake()
     {
@@ -45,6 +55,56 @@ public class RaceScene : MonoBehaviour
                 aiCars.Add(car);
             }
         }
+
+        //玩家车: 存档里的车和等级
+        playerCarEngine.carName = XGlobal.instance.getCarNameByIdx(LocalDB.curCarIdx);
+        playerCarEngine.playerName = XGlobal.getPlayerName();
+        setCarData(playerCarEngine, XUser.instance.GetCarData(LocalDB.curCarIdx));
+        //AI车: 按比赛配置的顺序
+        XGameConfigs.Racer[] racers = XGlobal.instance.curCfgMatch.racers;
+        for (int i = 0; i < aiCars.Count && i < racers.Length; i++)
+        {
+            XUser.CarData data = new XUser.CarData(racers[i]);
+            aiCars[i].carName = data.carName;
+            aiCars[i].playerName = racers[i].name;
+            setCarData(aiCars[i], data);
+        }
+    }
+
+    void Start()
+    {
+        initControl();
+    }
+
+    //引擎使用的属性: 最大速度, 0-100km/h加速时间换算的加速度, 氮气额外速度, 转向角
+    void setCarData(XCarController car, XUser.CarData data)
+    {
+        car.topSpeedKPH = data.RealTopSpeed;
+        car.maxAcceleration = 100f / 3.6f / data.RealAcc;
+        car.nitroAddMaxSpeed = data.RealNosSpeed;
+        car.maxSteerAngle = data.RealHandle;
+    }
+
+    /// <summary>
+    /// 按设置的操控方式接上玩家车的输入
+    /// </summary>
+    void initControl()
+    {
+        LocalDB.ControlMode mode = LocalDB.controlMode;
+        bool tilt = mode == LocalDB.ControlMode.Tilt;
+        bool autoDrive = mode == LocalDB.ControlMode.AutoDrive;
+        steerLeftInput.gameObject.SetActive(!tilt);
+        steerRightInput.gameObject.SetActive(!tilt);
+        tiltInput.gameObject.SetActive(tilt);
+        driftInput.gameObject.SetActive(!autoDrive);
+        autoDriveDriftInput.gameObject.SetActive(autoDrive);
+
+        playerCarEngine.inputSteerL = tilt ? tiltInput.leftInput : steerLeftInput;
+        playerCarEngine.inputSteerR = tilt ? tiltInput.rightInput : steerRightInput;
+        playerCarEngine.inputBrake = driftInput;
+        playerCarEngine.inputNitro = nitroInput;
+        playerCarEngine.inputAutoDriveDrift = autoDriveDriftInput;
+        playerCarEngine.GetComponent<XCar>().updateAutoDriveState(autoDrive);
     }
 
     void Update()
@@ -56,20 +116,80 @@ public class RaceScene : MonoBehaviour
         {
             racers[i].updateRankIdx(i + 1);
         }
+        if (XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.Elimination && playerCarEngine.car.enabled)
+        {
+            eliminationTimer += Time.deltaTime;
+            if (eliminationTimer >= XGlobal.XReadOnly.ELIMINATION_TIME)
+            {
+                eliminationTimer = 0f;
+                eliminateLast(racers);
+            }
+        }
+    }
+
+    void FixedUpdate()
+    {
+        //手动驾驶时记录玩家经过的路点 (自动驾驶时XPlayerCar自己记录)
+        XCar car = playerCarEngine.car;
+        if (!GameUI.isReady || GameUI.gamePaused || !car.enabled || car.autoDrive)
+            return;
+        Transform node = XRoadSystem.instance.pathNodes[playerCarEngine.curTargetIdx];
+        if ((node.position - playerCarEngine.trans.position).sqrMagnitude < car.pathNodeDetectDistance * car.pathNodeDetectDistance)
+        {
+            playerCarEngine.addDetectedPoint(playerCarEngine.curTargetIdx);
+            playerCarEngine.curTargetIdx = XRoadSystem.instance.GetNextIndex(playerCarEngine.curTargetIdx);
+        }
     }
 
     /// <summary>
-    /// 点击加载画面后开赛
+    /// 淘汰赛: 每隔一段时间淘汰最后一名, 玩家被淘汰或只剩玩家时比赛结束
+    /// </summary>
+    void eliminateLast(XCarController[] racers)
+    {
+        for (int i = racers.Length - 1; i >= 0; i--)
+        {
+            if (!racers[i].eliminated)
+            {
+                racers[i].elimination();
+                break;
+            }
+        }
+        if (!playerCarEngine.eliminated && aiCars.TrueForAll(car => car.eliminated))
+        {
+            playerCarEngine.elimination();
+        }
+    }
+
+    /// <summary>
+    /// 点击加载画面后开赛: 开场镜头, 倒计时, 出发
     /// </summary>
     public void StartRacing()
     {
-        GameUI.isReady = true;
-        playerCarEngine.resetInputNitro();
-        playerCarEngine.readyGo();
-        foreach (XCarController car in aiCars)
+        CameraPath path = XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.OneVsOne
+            ? XRoadSystem.instance.startCamPath_OneVsOne : XRoadSystem.instance.startCamPath;
+        if (path != null && path.callBack != null)
         {
-            car.readyGo();
+            path.callBack.startShowCameraPath(XCarCamera.instance.trans, countDown);
         }
+        else
+        {
+            countDown();
+        }
+    }
+
+    void countDown()
+    {
+        AudioPlayer.Instance.playSound(XGlobal.GameSound.RaceStart.ToString());
+        StartCoroutine(DelayInvoke.start(() =>
+        {
+            GameUI.isReady = true;
+            playerCarEngine.resetInputNitro();
+            playerCarEngine.readyGo();
+            foreach (XCarController car in aiCars)
+            {
+                car.readyGo();
+            }
+        }, 3f));
     }
 
     public XCarController getAICarControl(int idx)
@@ -83,7 +203,7 @@ public class RaceScene : MonoBehaviour
     }
 
     /// <summary>
-    /// 按圈数, 本圈经过的节点数, 离下一节点的距离排名, [0]为第一名
+    /// 按圈数, 本圈经过的节点数, 离目标节点的距离排名, [0]为第一名
     /// </summary>
     public XCarController[] getAllRankedRacers()
     {
@@ -102,8 +222,7 @@ public class RaceScene : MonoBehaviour
 
     float targetNodeDis(XCarController car)
     {
-        Transform[] nodes = XRoadSystem.instance.pathNodes;
-        return Vector3.Distance(car.trans.position, nodes[(car.curTargetIdx + 1) % nodes.Length].position);
+        return Vector3.Distance(car.trans.position, XRoadSystem.instance.pathNodes[car.curTargetIdx].position);
     }
 
     public int getPlayerCarNodeCount()

@@ -1,5 +1,5 @@
 // Publisher SDK stand-in (Ivy "RiseSdk": ads, billing, Facebook sign-in, remote config, analytics), not rebuilt.
-// No reward video is available, billing answers unpaid, sign-in refuses; results come back on the next frame
+// No reward video or interstitial is available, billing answers unpaid, sign-in refuses; results come back on the next frame
 // through RiseSdkListener as the real SDK's do. Analytics and toasts are logged. GetConfig(2), the game server's
 // base address, is the setting GAME_SERVER_URL (default http://127.0.0.1:5055); the network is online unless the
 // setting GAME_NETWORK is "none".
@@ -44,6 +44,8 @@ public sealed class RiseSdk
         bool shown = rewardAdAvailable;
         Later(() => RiseSdkListener.RaiseRewardAd(shown, rewardId));
     }
+    public bool HasInterstitial(string placement) { return false; }
+    public void ShowInterstitial(string placement) { Debug.Log("RiseSdk ShowInterstitial " + placement); }
     public void CloseBanner() { }
     public void CloseNativeAd(string tag) { }
 

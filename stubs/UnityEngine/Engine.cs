@@ -232,6 +232,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.pending.Clear();
             Resources.cache.Clear();
             Application.quitRequested = false;
+            Input.acceleration = Vector3.zero;
             Time.ResetClock();
         }
     }

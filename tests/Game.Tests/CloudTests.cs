@@ -17,7 +17,7 @@ public class CloudTests : EngineTest
     {
         var form = new Dictionary<string, string>();
         for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-        http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + path, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
+        http.PostAsync(RiseSdk.Instance.GetConfig(2) + path, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
     }
 
     [Fact]
@@ -123,6 +123,7 @@ public class CloudTests : EngineTest
     [Fact]
     public void LeaderboardListsTheEventsScoresWithThePlayersRowFirst()
     {
+        LocalDB.updateInnerGameForceGuide(false);
         LoadFirstScene();
         Engine.Run(1f);
         string tag = "T" + Guid.NewGuid().ToString("N");

@@ -1,5 +1,5 @@
-// Unity engine stand-in: Input is inert. No touches, keys, mouse buttons or tilt: the game is driven by the start's
-// commands and its own buttons.
+// Unity engine stand-in: Input is inert. No touches, keys or mouse buttons: the game is driven by the start's
+// commands and its own buttons. The tilt (acceleration) is what the start's tilt command set, a stand-in addition.
 using System;
 
 namespace UnityEngine
@@ -18,7 +18,7 @@ namespace UnityEngine
     {
         public static int touchCount { get { return 0; } }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
+        public static Vector3 acceleration { get; set; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
     }
