@@ -1,4 +1,4 @@
-// The start's commands: wait S, click PATH, show Screen|Popup|Tip NAME, load SCENE, dump [PATH].
+// The start's commands: wait S, click PATH, set PATH VALUE, show Screen|Popup|Tip NAME, load SCENE, dump [PATH].
 using System;
 using System.Globalization;
 using System.IO;
@@ -26,6 +26,10 @@ namespace Host
                     return null;
                 case "click":
                     return Click(arg) ? null : "nothing active at " + arg + ", or input blocked (no active EventSystem)";
+                case "set":
+                    string[] pathValue = arg.Split(new[] { ' ' }, 2);
+                    if (pathValue.Length != 2) return "set PATH VALUE";
+                    return Set(pathValue[0], pathValue[1]) ? null : "no active slider or input field at " + pathValue[0];
                 case "show":
                     string[] parts = arg.Split(' ');
                     if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
@@ -51,6 +55,24 @@ namespace Host
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            Engine.Step();
+            return true;
+        }
+
+        // a drag of a slider to the value, or an edit of an input field ending with the text, then a frame
+        public static bool Set(string path, string value)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null || EventSystem.current == null) return false;
+            Slider slider = go.GetComponent<Slider>();
+            InputField input = go.GetComponent<InputField>();
+            if (slider != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float v)) slider.value = v;
+            else if (input != null)
+            {
+                input.text = value;
+                input.onEndEdit.Invoke(value);
+            }
+            else return false;
             Engine.Step();
             return true;
         }

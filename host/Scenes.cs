@@ -1,5 +1,6 @@
 // The scene builders: the stand-in for the game's scene files. Each builds the objects of one scene as Unity
 // would load them, with the prefab builder filling their serialized fields and Resources/ their inspector data.
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -32,7 +33,11 @@ namespace Host
             Inspector(Prefab.Add<XGameConfigs>(global), "Config/XGameConfigsScene");
             PrefabAssets(global.AddComponent<XGamePrefabs>());
             Prefab.Add<XGamePrefabs>(global);
-            Inspector(Prefab.Add<XGlobal>(global), "Config/XGlobalScene");
+            XGlobal xglobal = Prefab.Add<XGlobal>(global);
+            Inspector(xglobal, "Config/XGlobalScene");
+            foreach (XGlobal.AvatarInfo avatar in xglobal.defAvatarSpriteList.Concat(xglobal.brandList))
+                avatar.sprite = Resources.Load<Sprite>("Avatar/" + avatar.name);
+            GarageTemplates(global);
 
             // the loading screen, hidden until a scene load shows it
             var loadingInit = new GameObject("UILodingInit");
@@ -70,12 +75,8 @@ namespace Host
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",
                 "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "VipBuy", "Box Free 1", "Box Free 2");
-            foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
-                Prefab.Child(shop.freeCoinBtn.gameObject, path).AddComponent<Text>();
-            Prefab.Child(shop.freeCoinBtn.gameObject, "FreeDiamond").AddComponent<Image>();
-            Prefab.Child(shop.freeCoinBtn.gameObject, "TextFree");
-            Prefab.Child(shop.freeCoinBtn.gameObject, "VideoMask");
-            shop.freeCoinBtn.gameObject.AddComponent<Button>();
+            FreeCoinBtn(shop.freeCoinBtn);
+            Garage(ui, popups);
             DownloadABDlg download = UI<DownloadABDlg>(tips, UITip.AssetBundleTip.ToString(), UIType.Tip, null);
             OnClick(download.transform.Find("downloadBtn"), download.onWantDownload);
             OnClick(download.transform.Find("closeBtn"), download.onCloseDlg);
@@ -88,6 +89,151 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
+        }
+
+        // the prefabs that the garage's lists copy: inactive under XGlobal, which stays across scene loads
+        static void GarageTemplates(GameObject global)
+        {
+            XGamePrefabs prefabs = global.GetComponent<XGamePrefabs>();
+            GameObject templates = Prefab.Child(global, "Prefabs");
+            templates.SetActive(false);
+            foreach (string name in new[] { "InventoryItem", "InventoryModItem_Grid" })
+            {
+                UIInventoryItem item = Prefab.Create<UIInventoryItem>(name, templates.transform);
+                Object.DestroyImmediate(item.inventoryDlg.gameObject);
+                item.inventoryDlg = null;
+                typeof(XGamePrefabs).GetField(name).SetValue(prefabs, item.gameObject);
+            }
+            prefabs.avatarItem = ListItem(templates, "avatarItem", "Select", "Mask", "Avatar");
+            prefabs.brandItem = ListItem(templates, "brandItem", "Select");
+
+            // the mod tab's car rows, from the loop list's pool
+            GameObject carRow = Resources.Load<GameObject>("InventoryCarItem");
+            if (carRow.GetComponent<UIInventoryItem_Loop>() != null) return;
+            carRow.AddComponent<LayoutElement>();
+            Prefab.Add<UIInventoryItem_Loop>(carRow).itemContent.gameObject.AddComponent<GridLayoutGroup>();
+        }
+
+        // an avatar or brand: a button with its image, its lock showing the licence it needs, and these children
+        static GameObject ListItem(GameObject parent, string name, params string[] children)
+        {
+            GameObject item = Prefab.Child(parent, name);
+            item.AddComponent<Image>();
+            item.AddComponent<Button>();
+            foreach (string child in children) Prefab.Child(item, child).AddComponent<Image>();
+            Prefab.Child(item, "DriverLevelLock/Image/Text").AddComponent<I2.Loc.LocalizationParamsManager>();
+            return item;
+        }
+
+        // the garage's own pieces in the UI: the car on show, the top bar, the inventory, the driver profile with the
+        // missions, the settings, the inner shop and the mod shop (its script is not in src: a plain popup)
+        static void Garage(UIManager ui, Transform popups)
+        {
+            new GameObject("CarView").AddComponent<CarView>();
+            TopBar topBar = Prefab.Create<TopBar>("TopBar", ui.transform);
+            OnClick(topBar.backBtn.transform, () => UIManager.Instance.OnBack());
+            UI<BasePopupUI>(popups, UIPopup.ModShop.ToString(), UIType.Popup, null);
+
+            InventoryDlg inventory = UI<InventoryDlg>(popups, "Inventory", UIType.Popup, null);
+            inventory.previewBtn.name = "PreviewBtn";
+            inventory.unLockCarBtn.name = "UnlockCarBtn";
+            Prefab.Wire(inventory, "onClick", "EquipBtn", "PreviewBtn", "UnlockCarBtn");
+            inventory.modToggle.name = "Mod";
+            inventory.modToggle.transform.SetParent(Prefab.Child(inventory.gameObject, "Tabs").transform, false);
+            Tabs(inventory.onToggleClick, new[] { inventory.modToggle }.Concat(new[] { "Wheel", "Decal", "Nitro", "License" }
+                .Select(tab => Prefab.Child(inventory.gameObject, "Tabs/" + tab).AddComponent<Toggle>())).ToArray());
+            string[] levels = new[] { "D", "C", "B", "A", "S" }.Select(l => "carLevelSelect/Levels/" + l + "_level").ToArray();
+            foreach (string level in levels) Prefab.Child(inventory.gameObject, level + "/Select");
+            Prefab.Wire(inventory, "onCarLevelBtnClick", levels);
+            inventory.extraModPanel.AddComponent<ScrollRect>();
+            inventory.loopVerticalScroll.transform.SetParent(inventory.modPanel.transform, false);
+            inventory.inventoryItemParent.SetParent(inventory.extraModPanel.transform, false);
+            inventory.modPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 600f);
+            inventory.loopVerticalScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 600f);
+            inventory.loopVerticalScroll.prefabSource.prefabName = "InventoryCarItem";
+
+            DriverInfo driver = UI<DriverInfo>(popups, "DriverInfo", UIType.Popup, null);
+            Inspector(driver, "Config/DriverInfoScene");
+            driver.avatarImg.name = "AvatarImg";
+            Prefab.Wire(driver, "commonClick", "AvatarImg", "BackBtn", "AvatarSelectBackBtn", "Btn-ChangeName");
+            driver.avatarToggle.name = "Avatar";
+            Tabs(driver.onAvatarToggleClick, driver.avatarToggle, Prefab.Child(driver.gameObject, "Brand").AddComponent<Toggle>());
+            driver.inputTxt.onEndEdit.AddListener(text => driver.onEndEdit(driver.inputTxt));
+            driver.bg.AddComponent<Image>();
+            Prefab.Child(driver.bg, "XPBar/FG").AddComponent<Image>();
+            foreach (string l in new[] { "D", "C", "B", "A", "S" }) Prefab.Child(driver.bg, "DriverIcon/" + l + "level");
+            Prefab.Child(driver.loginFBBtn.gameObject, "Text").AddComponent<Text>();
+            foreach (string child in new[] { "Select", "Mask", "Avatar" }) Prefab.Child(driver.fbAvatarItem.gameObject, child).AddComponent<Image>();
+            // the licence upgrade: its reward, its bar and icons
+            GameObject upgrade = driver.DrivingLicenseUpgradePanel.gameObject;
+            driver.rewardGroup.name = "UpgradeReward";
+            driver.rewardGroup.SetParent(upgrade.transform, false);
+            foreach (string text in new[] { "UpgradeReward/IconDiamond/Text", "UpgradeReward/IconCoin/Text", "UpgradeReward/UnlockText/CanUnlockCar" })
+                Prefab.Child(upgrade, text).AddComponent<Text>();
+            foreach (string l in new[] { "C", "B", "A", "S" }) Prefab.Child(upgrade, "UpgradeReward/UnlockText/CarClass/" + l);
+            foreach (string image in new[] { "UpgradeBar/FG", "LevelIcon/level_icon", "LevelIcon_upgrade/level_Icon" })
+                Prefab.Child(upgrade, image).AddComponent<Image>();
+            foreach (string glow in new[] { "glow", "glow02" }) Prefab.Child(upgrade, "UpgradeBar/FG/ui_shengji/" + glow).AddComponent<ParticleSystem>();
+            OnClick(Prefab.Child(upgrade, "ClaimBtn").transform, driver.onClaimBtnClick);
+            OnClick(Prefab.Child(upgrade, "DoubleBtn").transform, driver.onDoubleRewradClick);
+            upgrade.SetActive(false);
+
+            MissionDlg missions = UI<MissionDlg>(popups, "Mission", UIType.Popup, null);
+            TaskAndAchievementConfig tasks = TaskAndAchievementConfig.GetData();
+            MissionRows(missions, "DailyTasks", tasks.dailyTasks.Length, missions.dailyTaskItems);
+            MissionRows(missions, "Achievements", tasks.achievements.Length, missions.achieveItems);
+
+            SettingDlg setting = UI<SettingDlg>(popups, "Setting", UIType.Popup, "onClick", "Btn-Close", "Btn_Video_Gold", "Btn_Video_Diamond", "Redeem_Btn");
+            setting.musicSlider.onValueChanged.AddListener(setting.musicValueChange);
+            setting.soundSlider.onValueChanged.AddListener(setting.soundValueChange);
+            Tabs(setting.blurValueChange, setting.blurOffToggle, setting.blurOnToggle);
+            Tabs(setting.qualityValueChange, setting.qualityMediumToggle, setting.qualityHighToggle);
+            Tabs(setting.cameraModeValueChange, setting.camera1Toggle, setting.camera2Toggle);
+            Tabs(setting.handleValueChange, setting.handleButtonToggle, setting.autoDriveToggle, setting.handleGravityToggle);
+            Tabs(setting.onLanguageValueChange, System.Enum.GetNames(typeof(LanguageId))
+                .Select(id => Prefab.Child(setting.languageTrans.gameObject, id).AddComponent<Toggle>()).ToArray());
+
+            InnerShop innerShop = UI<InnerShop>(popups, "InnerShop", UIType.Popup, "commonClick",
+                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "BtnClose");
+            innerShop.freeCoinBtn.name = "FreeCoinBtn";
+            FreeCoinBtn(innerShop.freeCoinBtn);
+            Prefab.Wire(innerShop, "commonClick", "FreeCoinBtn");
+        }
+
+        // toggles of one group, each telling the dialog's handler when it changes
+        static void Tabs(System.Action<Toggle> handler, params Toggle[] toggles)
+        {
+            ToggleGroup group = toggles[0].gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle toggle in toggles)
+            {
+                toggle.group = group;
+                toggle.onValueChanged.AddListener(on => handler(toggle));
+            }
+        }
+
+        static void MissionRows(MissionDlg missions, string list, int count, System.Collections.Generic.List<MissionItem> items)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                MissionItem item = Prefab.Create<MissionItem>("Item" + i, Prefab.Child(missions.gameObject, list).transform);
+                item.nameTxt.gameObject.AddComponent<I2.Loc.Localize>();
+                item.describTxt.gameObject.AddComponent<I2.Loc.Localize>();
+                item.describTxt.gameObject.AddComponent<I2.Loc.LocalizationParamsManager>();
+                foreach (XGlobal.GoodType type in new[] { XGlobal.GoodType.Gold, XGlobal.GoodType.Diamond }) Prefab.Child(item.iconContent.gameObject, type.ToString());
+                OnClick(item.getRewardBtn.transform, item.onGetReward);
+                items.Add(item);
+            }
+        }
+
+        // the free video button of a shop, with its time, count and marks
+        static void FreeCoinBtn(Transform button)
+        {
+            foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
+                Prefab.Child(button.gameObject, path).AddComponent<Text>();
+            Prefab.Child(button.gameObject, "FreeDiamond").AddComponent<Image>();
+            Prefab.Child(button.gameObject, "TextFree");
+            Prefab.Child(button.gameObject, "VideoMask");
+            if (button.GetComponent<Button>() == null) button.gameObject.AddComponent<Button>();
         }
 
         // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method

@@ -1,9 +1,9 @@
 public enum DrivingLicense
 {
-    None,
     D,
     C,
     B,
     A,
-    S
+    S,
+    None
 }

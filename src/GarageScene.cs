@@ -25,6 +25,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
     {
         switch (msgId)
         {
+            case MsgType.ShowDriverInfoDlg:
+                UIManager.Instance.ShowUI(UIType.Popup, "DriverInfo");
+                break;
             default:
                 break;
         }

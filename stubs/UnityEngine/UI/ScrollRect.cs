@@ -1,5 +1,6 @@
 // Unity UI stand-in: ScrollRect holds its content and velocity; inertia moves the content and slows the velocity to
-// rest each frame as Unity's does (nothing is clamped: nothing is laid out). InputField holds its text.
+// rest each frame as Unity's does (nothing is clamped: nothing is laid out). InputField holds its text and raises
+// onEndEdit when an edit ends.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -37,6 +38,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [SerializeField] protected string m_Text = "";
+
+        public class SubmitEvent : Events.UnityEvent<string> { }
+        SubmitEvent m_OnEndEdit = new SubmitEvent();
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }

@@ -1,5 +1,6 @@
-// Unity UI stand-in: Selectable, Button, Toggle and Slider hold their state and raise their events as Unity's do
-// (a click invokes Button.onClick, toggles a Toggle); nothing is drawn.
+// Unity UI stand-in: Selectable, Button, Toggle (with its ToggleGroup) and Slider hold their state and raise their
+// events as Unity's do (a click invokes Button.onClick, toggles a Toggle; a toggle turned on turns the others of its
+// group off, and one of a group that allows no switch-off stays on when tapped); nothing is drawn.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -71,6 +72,17 @@ namespace UnityEngine.UI
         [SerializeField] bool m_IsOn;
         ToggleEvent m_OnValueChanged = new ToggleEvent();
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        ToggleGroup m_Group;
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null) m_Group.toggles.Remove(this);
+                m_Group = value;
+                if (value != null) value.toggles.Add(this);
+            }
+        }
 
         public bool isOn { get { return m_IsOn; } set { Set(value); } }
 
@@ -78,6 +90,7 @@ namespace UnityEngine.UI
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
+            if (value && group != null) group.NotifyToggleOn(this);
             m_OnValueChanged.Invoke(m_IsOn);
         }
 
@@ -85,7 +98,20 @@ namespace UnityEngine.UI
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
             if (!IsActive() || !IsInteractable()) return;
+            if (isOn && group != null && !group.allowSwitchOff) return;
             isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
+
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in toggles.ToArray())
+                if (other != toggle) other.isOn = false;
         }
     }
 
@@ -95,6 +121,20 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
+        public class SliderEvent : UnityEvent<float> { }
+        SliderEvent m_OnValueChanged = new SliderEvent();
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public virtual float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (v == m_Value) return;
+                m_Value = v;
+                m_OnValueChanged.Invoke(v);
+            }
+        }
     }
 }
