@@ -77,6 +77,7 @@ namespace Host
                 "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "VipBuy", "Box Free 1", "Box Free 2");
             FreeCoinBtn(shop.freeCoinBtn);
             Garage(ui, popups);
+            Rewards(popups, tips);
             DownloadABDlg download = UI<DownloadABDlg>(tips, UITip.AssetBundleTip.ToString(), UIType.Tip, null);
             OnClick(download.transform.Find("downloadBtn"), download.onWantDownload);
             OnClick(download.transform.Find("closeBtn"), download.onCloseDlg);
@@ -198,6 +199,83 @@ namespace Host
             innerShop.freeCoinBtn.name = "FreeCoinBtn";
             FreeCoinBtn(innerShop.freeCoinBtn);
             Prefab.Wire(innerShop, "commonClick", "FreeCoinBtn");
+        }
+
+        // the garage's rewards, offers and tips; the upgrade popup's script is not in src: a plain popup
+        static void Rewards(Transform popups, Transform tips)
+        {
+            UI<BasePopupUI>(popups, UIPopup.Upgrade.ToString(), UIType.Popup, null);
+
+            LoginRewardDlg login = UI<LoginRewardDlg>(popups, UIPopup.LoginReward.ToString(), UIType.Popup, "commonClick",
+                "Btn-Close", "CloseBtn", "Bg/VIPReward/VipClaimBtn");
+            Inspector(login, "Config/LoginRewardScene");
+            Prefab.Child(login.gameObject, "Bg/ClaimBtnGroup/Btn-Reward");
+            foreach (string path in new[] { "Bg/VIPReward/Gold", "Bg/VIPReward/Diamond" }) Prefab.Child(login.gameObject, path);
+            Prefab.Child(login.gameObject, "Bg/VIPReward/Rewards/Get").AddComponent<Animator>();
+            for (int i = 1; i <= 7; i++)
+            {
+                GameObject day = Prefab.Child(login.gameObject, "Bg/DailyReward/Day" + i);
+                OnClick(day.transform, login.getNormalReward);
+                Prefab.Child(day, "Get").AddComponent<Animator>();
+                foreach (string path in new[] { "Received", "Reward1", "Reward2", "Select" }) Prefab.Child(day, path);
+                foreach (string path in new[] { "Head/Day/day", "Received/Head/Day/day", "Select/Head/Day/day" }) Prefab.Child(day, path).AddComponent<Text>();
+            }
+
+            GetGoodTip getGood = UI<GetGoodTip>(tips, UITip.GetGood.ToString(), UIType.Tip, null);
+            string[][] buttons =
+            {
+                new[] { "nextBtn_nor", "NextNor" }, new[] { "okBtn_nor", "OkNor" }, new[] { "previewBtn_nor", "PreviewNor" },
+                new[] { "okBtn_chest", "OkChest" }, new[] { "previewBtn_chest", "PreviewChest" }, new[] { "nextBtn_chest", "NextChest" }, new[] { "accPanel", "Acc" }
+            };
+            foreach (string[] button in buttons) getGood.transform.Find(button[0]).name = button[1];
+            Prefab.Wire(getGood, "OnClick", buttons.Select(b => b[1]).ToArray());
+            Transform boxes = getGood.transform.Find("boxAnimaContent");
+            foreach (XGameConfigs.ChestType chest in System.Enum.GetValues(typeof(XGameConfigs.ChestType)))
+            {
+                GameObject box = Prefab.Child(boxes.gameObject, chest.ToString());
+                box.AddComponent<Animator>();
+                Prefab.Child(box, "RewardIcon/Mask/IconImage").AddComponent<Image>();
+                Prefab.Child(box, "RewardName").AddComponent<Text>();
+                Prefab.Child(box, "RewardName/Num").AddComponent<Text>();
+                box.SetActive(false);
+            }
+
+            LockedCarTipDlg locked = UI<LockedCarTipDlg>(popups, "LockedCarTip", UIType.Popup, null);
+            Prefab.Add<CarRenderHelper>(locked.gameObject);
+            locked.videoBtn.gameObject.AddComponent<ButtonEx>();
+            locked.priceTxt.transform.SetParent(Prefab.Child(locked.gameObject, "Price").transform, false);
+            locked.buyCarBtn.onClick.AddListener(locked.onBuyCar);
+            locked.dailyCarBtn.onClick.AddListener(locked.onBuyCar);
+            locked.videoBtn.onClick.AddListener(locked.watchVideoTestDrive);
+            locked.maintainBtn.onClick.AddListener(locked.goMaintain);
+            LockedCarTipBuyDlg lockedBuy = UI<LockedCarTipBuyDlg>(popups, "LockedCarTipBuy", UIType.Popup, null);
+            OnClick(Prefab.Child(lockedBuy.gameObject, "BuyBtn").transform, lockedBuy.onBuyCar);
+            OnClick(Prefab.Child(lockedBuy.gameObject, "CloseBtn").transform, lockedBuy.onClose);
+            LimitFreeCarDlg limitFree = UI<LimitFreeCarDlg>(popups, "LimitFreeCar", UIType.Popup, null);
+            foreach (Transform panel in new[] { limitFree.limitCarNamePanel, limitFree.limitCarPicPanel })
+                for (int i = 1; i <= 2; i++) Prefab.Child(panel.gameObject, "Group" + i);
+            OnClick(Prefab.Child(limitFree.gameObject, "CloseBtn").transform, limitFree.onClose);
+
+            RecommendCarTip recommend = UI<RecommendCarTip>(tips, "RecommendCar", UIType.Tip, null);
+            recommend.transform.Find("goBuyBtn").name = "BtnGoto";
+            recommend.transform.Find("upgradeBtn").name = "BtnUpgrade";
+            recommend.transform.Find("continueBtn").name = "BtnContinue";
+            recommend.transform.Find("carLimitContent").gameObject.AddComponent<Text>();
+            Prefab.Wire(recommend, "OnClick", "BtnGoto", "BtnUpgrade", "BtnContinue", "CloseBtn");
+            UI<NoMoneyTip>(tips, "NoMoney", UIType.Tip, "OnClick", "VideoBtn", "BtnClose");
+            UI<RateTip>(tips, "Rate", UIType.Tip, "OnClick", "SubmitBtn", "LatterBtn");
+            WeekendGiftTip weekend = UI<WeekendGiftTip>(tips, "WeekendGift", UIType.Tip, "OnClick", "SaleContent", "CloseBtn");
+
+            RemoveAdsDlg removeAds = UI<RemoveAdsDlg>(popups, "RemoveAds", UIType.Popup, null);
+            OnClick(Prefab.Child(removeAds.gameObject, "BuyBtn").transform, removeAds.onBuyRemoveAds);
+            OnClick(Prefab.Child(removeAds.gameObject, "CloseBtn").transform, removeAds.onClose);
+            UI<RemoveAds2019Dlg>(popups, "RemoveAds2019", UIType.Popup, "onClick", "CloseBtn", "Pack1", "Pack2", "Pack3");
+            ReturnGiftDlg returnGift = UI<ReturnGiftDlg>(popups, "ReturnGift", UIType.Popup, "onClick", "ClaimBtn");
+            foreach (string child in new[] { "Coins", "Diamonds" }) Prefab.Child(returnGift.rewardPrefab, child);
+            Prefab.Child(returnGift.rewardPrefab, "Text").AddComponent<Text>();
+            returnGift.rewardPrefab.SetActive(false);
+            EasterPackDlg easter = UI<EasterPackDlg>(popups, "EasterPack", UIType.Popup, "onClick", "CloseBtn", "BuyBtn");
+            Inspector(easter, "Config/EasterPackScene");
         }
 
         // toggles of one group, each telling the dialog's handler when it changes

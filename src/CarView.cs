@@ -1,9 +1,10 @@
+using System;
 using UnityEngine;
 
 /// <summary>
 /// 车库里展示的车: 车的展示模型(standard)带 CarInGarage, 按存档的改装(ModParameter)装好
 /// </summary>
-public class CarView : MonoBehaviour
+public class CarView : MonoBehaviour, MsgMediator
 {
     public static CarView Instance;
 
@@ -21,6 +22,7 @@ public class CarView : MonoBehaviour
     {
         Instance = this;
         CurCarIdx = -1;
+        MsgFacade.registorMediator(this);
     }
 
     void Start()
@@ -42,6 +44,28 @@ public class CarView : MonoBehaviour
         if (Instance == this)
         {
             Instance = null;
+        }
+        MsgFacade.removeMediator(this);
+    }
+
+    /// <summary>
+    /// 预览得到的改装件: 装到它的车上展示 (不存档)
+    /// </summary>
+    public void handleMsg(MsgType msgId, object body, Action action1, Action action2)
+    {
+        XGlobal.GoodData good = body as XGlobal.GoodData;
+        LocalDB.UpStateCar? type = good == null ? null : XGlobal.getGoodModType(good.goodType);
+        if (msgId != MsgType.ApplyGood || type == null)
+        {
+            return;
+        }
+        string modCar = string.IsNullOrEmpty(good.good_Value_Str) ? null : good.good_Value_Str;
+        string carName = modCar ?? XGlobal.instance.getCarNameByIdx(CurCarIdx);
+        updateCurCar(XGlobal.instance.getCarIdxByName(carName, CurCarIdx), false, true, false);
+        SingleModData mod = XGlobal.instance.getSingleModDatas(type.Value, modCar, true).Find(m => m.saveKey == good.good_Value_Int);
+        if (CurCarTrans != null && mod != null)
+        {
+            XGlobal.setCarMod(type.Value, mod.modIdx, CurCarTrans, true, carName);
         }
     }
 
@@ -67,7 +91,7 @@ public class CarView : MonoBehaviour
             CurCarTrans = null;
         }
         CurCarIdx = carIdx;
-        Object standard = XGameConfigs.instance.cars[carIdx].standard;
+        UnityEngine.Object standard = XGameConfigs.instance.cars[carIdx].standard;
         if (standard == null)
         {
             return;
