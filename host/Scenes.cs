@@ -230,6 +230,10 @@ namespace Host
             foreach (string[] button in buttons) getGood.transform.Find(button[0]).name = button[1];
             Prefab.Wire(getGood, "OnClick", buttons.Select(b => b[1]).ToArray());
             Transform boxes = getGood.transform.Find("boxAnimaContent");
+            foreach (string child in new[] { "goodIcon", "goodName", "goodNum", "NextNor", "OkNor", "PreviewNor" })
+                getGood.transform.Find(child).SetParent(getGood.transform.Find("normalPanel"), false);
+            foreach (string child in new[] { "OkChest", "PreviewChest", "NextChest", "Acc", "boxAnimaContent" })
+                getGood.transform.Find(child).SetParent(getGood.transform.Find("chestPanel"), false);
             foreach (XGameConfigs.ChestType chest in System.Enum.GetValues(typeof(XGameConfigs.ChestType)))
             {
                 GameObject box = Prefab.Child(boxes.gameObject, chest.ToString());

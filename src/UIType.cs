@@ -4,6 +4,5 @@ public enum UIType
     None,
     Screen,
     Popup,
-    Tip,
-    Campaign
+    Tip
 }

@@ -8,7 +8,7 @@ using Xunit;
 public class GarageTests : EngineTest
 {
     // a returning player logged in as tourist: the garage screen is up, the car bundles loaded
-    static void ToGarage()
+    internal static void ToGarage()
     {
         LocalDB.updateInnerGameForceGuide(false);
         LoadFirstScene();
@@ -17,13 +17,13 @@ public class GarageTests : EngineTest
         Assert.True(RunUntil(() => CarView.Instance.CurCarTrans != null));
     }
 
-    static T Popup<T>(string name) where T : BaseUI
+    internal static T Popup<T>(string name) where T : BaseUI
     {
         Assert.True(Commands.Show("Popup", name));
         return (T)UIManager.Instance.GetUI(name);
     }
 
-    static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+    internal static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
     [Fact]
     public void GarageShowsTheCurrentCarAndAnOwnedCarPreviewedBecomesCurrent()

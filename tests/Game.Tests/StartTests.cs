@@ -29,6 +29,7 @@ public class StartTests : EngineTest
     [Fact]
     public void TitleStillOffersLoginWhenTheCdnIsDown()
     {
+        string cdn = System.Environment.GetEnvironmentVariable("GAME_CDN_URL");
         System.Environment.SetEnvironmentVariable("GAME_CDN_URL", "http://127.0.0.1:9/cdn/");
         try
         {
@@ -36,7 +37,7 @@ public class StartTests : EngineTest
             Assert.NotNull(XGameConfigs.instance.cars[0].standard);
             Assert.Null(XGameConfigs.instance.cars[2].standard);
         }
-        finally { System.Environment.SetEnvironmentVariable("GAME_CDN_URL", null); }
+        finally { System.Environment.SetEnvironmentVariable("GAME_CDN_URL", cdn); }
     }
 
     class GuideListener : MsgMediator
