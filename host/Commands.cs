@@ -1,5 +1,5 @@
-// The start's commands: wait S, click PATH, press PATH, release PATH, tilt X, show Screen|Popup|Tip NAME, load SCENE,
-// dump [PATH].
+// The start's commands: wait S, click PATH, press PATH, release PATH, tilt X, set PATH VALUE, show Screen|Popup|Tip
+// NAME, load SCENE, dump [PATH].
 using System;
 using System.Globalization;
 using System.IO;
@@ -34,6 +34,10 @@ namespace Host
                     if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float x)) return "tilt needs a value from -1 to 1";
                     Input.acceleration = new Vector3(x, 0f, 0f);
                     return null;
+                case "set":
+                    string[] pathValue = arg.Split(new[] { ' ' }, 2);
+                    if (pathValue.Length != 2) return "set PATH VALUE";
+                    return Set(pathValue[0], pathValue[1]) ? null : "no active slider or input field at " + pathValue[0];
                 case "show":
                     string[] parts = arg.Split(' ');
                     if (parts.Length != 2) return "show Screen|Popup|Tip NAME";
@@ -71,6 +75,24 @@ namespace Host
             var data = new PointerEventData(EventSystem.current);
             if (down) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             else ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            Engine.Step();
+            return true;
+        }
+
+        // a drag of a slider to the value, or an edit of an input field ending with the text, then a frame
+        public static bool Set(string path, string value)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null || EventSystem.current == null) return false;
+            Slider slider = go.GetComponent<Slider>();
+            InputField input = go.GetComponent<InputField>();
+            if (slider != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float v)) slider.value = v;
+            else if (input != null)
+            {
+                input.text = value;
+                input.onEndEdit.Invoke(value);
+            }
+            else return false;
             Engine.Step();
             return true;
         }

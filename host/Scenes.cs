@@ -1,5 +1,6 @@
 // The scene builders: the stand-in for the game's scene files. Each builds the objects of one scene as Unity
 // would load them, with the prefab builder filling their serialized fields and Resources/ their inspector data.
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -34,14 +35,11 @@ namespace Host
             PrefabAssets(global.AddComponent<XGamePrefabs>());
             XGamePrefabs prefabs = Prefab.Add<XGamePrefabs>(global);
             ((GameObject)prefabs.fxDriftSmoke).AddComponent<ParticleSystem>();
-            // the prefabs that lists copy: inactive under XGlobal, which stays across scene loads
-            GameObject templates = Prefab.Child(global, "Prefabs");
-            templates.SetActive(false);
-            UIMatchListItem matchItem = Prefab.Create<UIMatchListItem>("uiMatchListItem", templates.transform);
-            matchItem.stars = new[] { Prefab.Child(matchItem.gameObject, "Star1"), Prefab.Child(matchItem.gameObject, "Star2"), Prefab.Child(matchItem.gameObject, "Star3") };
-            Prefab.Child(matchItem.lockImage.gameObject, "Text").AddComponent<Text>();
-            prefabs.uiMatchListItem = matchItem.gameObject;
-            Inspector(Prefab.Add<XGlobal>(global), "Config/XGlobalScene");
+            XGlobal xglobal = Prefab.Add<XGlobal>(global);
+            Inspector(xglobal, "Config/XGlobalScene");
+            foreach (XGlobal.AvatarInfo avatar in xglobal.defAvatarSpriteList.Concat(xglobal.brandList))
+                avatar.sprite = Resources.Load<Sprite>("Avatar/" + avatar.name);
+            GarageTemplates(global);
 
             // the loading screen, hidden until a scene load shows it
             var loadingInit = new GameObject("UILodingInit");
@@ -88,12 +86,7 @@ namespace Host
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",
                 "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "VipBuy", "Box Free 1", "Box Free 2");
-            foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
-                Prefab.Child(shop.freeCoinBtn.gameObject, path).AddComponent<Text>();
-            Prefab.Child(shop.freeCoinBtn.gameObject, "FreeDiamond").AddComponent<Image>();
-            Prefab.Child(shop.freeCoinBtn.gameObject, "TextFree");
-            Prefab.Child(shop.freeCoinBtn.gameObject, "VideoMask");
-            shop.freeCoinBtn.gameObject.AddComponent<Button>();
+            FreeCoinBtn(shop.freeCoinBtn);
             RankDlg rank = UI<RankDlg>(popups, "Rank", UIType.Popup, "commonClick", "Close", "Change");
             foreach (string path in new[] { "BG/Player/RankNum", "BG/Player/Name", "BG/Player/Time" })
                 Prefab.Child(rank.gameObject, path).AddComponent<Text>();
@@ -104,6 +97,8 @@ namespace Host
             (rankItem.GetComponent<RankItemScrollCallBack>() ?? rankItem.AddComponent<RankItemScrollCallBack>()).rankDlg = rank;
             Prefab.Add<RankItemScrollCallBack>(rankItem);
             rankItem.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
+            Garage(ui, popups);
+            Rewards(popups, tips);
             DownloadABDlg download = UI<DownloadABDlg>(tips, UITip.AssetBundleTip.ToString(), UIType.Tip, null);
             OnClick(download.transform.Find("downloadBtn"), download.onWantDownload);
             OnClick(download.transform.Find("closeBtn"), download.onCloseDlg);
@@ -116,6 +111,236 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
+        }
+
+        // the prefabs that the lists copy: inactive under XGlobal, which stays across scene loads
+        static void GarageTemplates(GameObject global)
+        {
+            XGamePrefabs prefabs = global.GetComponent<XGamePrefabs>();
+            GameObject templates = Prefab.Child(global, "Prefabs");
+            templates.SetActive(false);
+            foreach (string name in new[] { "InventoryItem", "InventoryModItem_Grid" })
+            {
+                UIInventoryItem item = Prefab.Create<UIInventoryItem>(name, templates.transform);
+                Object.DestroyImmediate(item.inventoryDlg.gameObject);
+                item.inventoryDlg = null;
+                typeof(XGamePrefabs).GetField(name).SetValue(prefabs, item.gameObject);
+            }
+            prefabs.avatarItem = ListItem(templates, "avatarItem", "Select", "Mask", "Avatar");
+            prefabs.brandItem = ListItem(templates, "brandItem", "Select");
+            UIMatchListItem matchItem = Prefab.Create<UIMatchListItem>("uiMatchListItem", templates.transform);
+            matchItem.stars = new[] { Prefab.Child(matchItem.gameObject, "Star1"), Prefab.Child(matchItem.gameObject, "Star2"), Prefab.Child(matchItem.gameObject, "Star3") };
+            Prefab.Child(matchItem.lockImage.gameObject, "Text").AddComponent<Text>();
+            prefabs.uiMatchListItem = matchItem.gameObject;
+
+            // the mod tab's car rows, from the loop list's pool
+            GameObject carRow = Resources.Load<GameObject>("InventoryCarItem");
+            if (carRow.GetComponent<UIInventoryItem_Loop>() != null) return;
+            carRow.AddComponent<LayoutElement>();
+            Prefab.Add<UIInventoryItem_Loop>(carRow).itemContent.gameObject.AddComponent<GridLayoutGroup>();
+        }
+
+        // an avatar or brand: a button with its image, its lock showing the licence it needs, and these children
+        static GameObject ListItem(GameObject parent, string name, params string[] children)
+        {
+            GameObject item = Prefab.Child(parent, name);
+            item.AddComponent<Image>();
+            item.AddComponent<Button>();
+            foreach (string child in children) Prefab.Child(item, child).AddComponent<Image>();
+            Prefab.Child(item, "DriverLevelLock/Image/Text").AddComponent<I2.Loc.LocalizationParamsManager>();
+            return item;
+        }
+
+        // the garage's own pieces in the UI: the car on show, the top bar, the inventory, the driver profile with the
+        // missions, the settings, the inner shop and the mod shop (its script is not in src: a plain popup)
+        static void Garage(UIManager ui, Transform popups)
+        {
+            new GameObject("CarView").AddComponent<CarView>();
+            TopBar topBar = Prefab.Create<TopBar>("TopBar", ui.transform);
+            OnClick(topBar.backBtn.transform, () => UIManager.Instance.OnBack());
+            UI<BasePopupUI>(popups, UIPopup.ModShop.ToString(), UIType.Popup, null);
+
+            InventoryDlg inventory = UI<InventoryDlg>(popups, "Inventory", UIType.Popup, null);
+            inventory.previewBtn.name = "PreviewBtn";
+            inventory.unLockCarBtn.name = "UnlockCarBtn";
+            Prefab.Wire(inventory, "onClick", "EquipBtn", "PreviewBtn", "UnlockCarBtn");
+            inventory.modToggle.name = "Mod";
+            inventory.modToggle.transform.SetParent(Prefab.Child(inventory.gameObject, "Tabs").transform, false);
+            Tabs(inventory.onToggleClick, new[] { inventory.modToggle }.Concat(new[] { "Wheel", "Decal", "Nitro", "License" }
+                .Select(tab => Prefab.Child(inventory.gameObject, "Tabs/" + tab).AddComponent<Toggle>())).ToArray());
+            string[] levels = new[] { "D", "C", "B", "A", "S" }.Select(l => "carLevelSelect/Levels/" + l + "_level").ToArray();
+            foreach (string level in levels) Prefab.Child(inventory.gameObject, level + "/Select");
+            Prefab.Wire(inventory, "onCarLevelBtnClick", levels);
+            inventory.extraModPanel.AddComponent<ScrollRect>();
+            inventory.loopVerticalScroll.transform.SetParent(inventory.modPanel.transform, false);
+            inventory.inventoryItemParent.SetParent(inventory.extraModPanel.transform, false);
+            inventory.modPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 600f);
+            inventory.loopVerticalScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 600f);
+            inventory.loopVerticalScroll.prefabSource.prefabName = "InventoryCarItem";
+
+            DriverInfo driver = UI<DriverInfo>(popups, "DriverInfo", UIType.Popup, null);
+            Inspector(driver, "Config/DriverInfoScene");
+            driver.avatarImg.name = "AvatarImg";
+            Prefab.Wire(driver, "commonClick", "AvatarImg", "BackBtn", "AvatarSelectBackBtn", "Btn-ChangeName");
+            driver.avatarToggle.name = "Avatar";
+            Tabs(driver.onAvatarToggleClick, driver.avatarToggle, Prefab.Child(driver.gameObject, "Brand").AddComponent<Toggle>());
+            driver.inputTxt.onEndEdit.AddListener(text => driver.onEndEdit(driver.inputTxt));
+            driver.bg.AddComponent<Image>();
+            Prefab.Child(driver.bg, "XPBar/FG").AddComponent<Image>();
+            foreach (string l in new[] { "D", "C", "B", "A", "S" }) Prefab.Child(driver.bg, "DriverIcon/" + l + "level");
+            Prefab.Child(driver.loginFBBtn.gameObject, "Text").AddComponent<Text>();
+            foreach (string child in new[] { "Select", "Mask", "Avatar" }) Prefab.Child(driver.fbAvatarItem.gameObject, child).AddComponent<Image>();
+            // the licence upgrade: its reward, its bar and icons
+            GameObject upgrade = driver.DrivingLicenseUpgradePanel.gameObject;
+            driver.rewardGroup.name = "UpgradeReward";
+            driver.rewardGroup.SetParent(upgrade.transform, false);
+            foreach (string text in new[] { "UpgradeReward/IconDiamond/Text", "UpgradeReward/IconCoin/Text", "UpgradeReward/UnlockText/CanUnlockCar" })
+                Prefab.Child(upgrade, text).AddComponent<Text>();
+            foreach (string l in new[] { "C", "B", "A", "S" }) Prefab.Child(upgrade, "UpgradeReward/UnlockText/CarClass/" + l);
+            foreach (string image in new[] { "UpgradeBar/FG", "LevelIcon/level_icon", "LevelIcon_upgrade/level_Icon" })
+                Prefab.Child(upgrade, image).AddComponent<Image>();
+            foreach (string glow in new[] { "glow", "glow02" }) Prefab.Child(upgrade, "UpgradeBar/FG/ui_shengji/" + glow).AddComponent<ParticleSystem>();
+            OnClick(Prefab.Child(upgrade, "ClaimBtn").transform, driver.onClaimBtnClick);
+            OnClick(Prefab.Child(upgrade, "DoubleBtn").transform, driver.onDoubleRewradClick);
+            upgrade.SetActive(false);
+
+            MissionDlg missions = UI<MissionDlg>(popups, "Mission", UIType.Popup, null);
+            TaskAndAchievementConfig tasks = TaskAndAchievementConfig.GetData();
+            MissionRows(missions, "DailyTasks", tasks.dailyTasks.Length, missions.dailyTaskItems);
+            MissionRows(missions, "Achievements", tasks.achievements.Length, missions.achieveItems);
+
+            SettingDlg setting = UI<SettingDlg>(popups, "Setting", UIType.Popup, "onClick", "Btn-Close", "Btn_Video_Gold", "Btn_Video_Diamond", "Redeem_Btn");
+            setting.musicSlider.onValueChanged.AddListener(setting.musicValueChange);
+            setting.soundSlider.onValueChanged.AddListener(setting.soundValueChange);
+            Tabs(setting.blurValueChange, setting.blurOffToggle, setting.blurOnToggle);
+            Tabs(setting.qualityValueChange, setting.qualityMediumToggle, setting.qualityHighToggle);
+            Tabs(setting.cameraModeValueChange, setting.camera1Toggle, setting.camera2Toggle);
+            Tabs(setting.handleValueChange, setting.handleButtonToggle, setting.autoDriveToggle, setting.handleGravityToggle);
+            Tabs(setting.onLanguageValueChange, System.Enum.GetNames(typeof(LanguageId))
+                .Select(id => Prefab.Child(setting.languageTrans.gameObject, id).AddComponent<Toggle>()).ToArray());
+
+            InnerShop innerShop = UI<InnerShop>(popups, "InnerShop", UIType.Popup, "commonClick",
+                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "BtnClose");
+            innerShop.freeCoinBtn.name = "FreeCoinBtn";
+            FreeCoinBtn(innerShop.freeCoinBtn);
+            Prefab.Wire(innerShop, "commonClick", "FreeCoinBtn");
+        }
+
+        // the garage's rewards, offers and tips; the upgrade popup's script is not in src: a plain popup
+        static void Rewards(Transform popups, Transform tips)
+        {
+            UI<BasePopupUI>(popups, UIPopup.Upgrade.ToString(), UIType.Popup, null);
+
+            LoginRewardDlg login = UI<LoginRewardDlg>(popups, UIPopup.LoginReward.ToString(), UIType.Popup, "commonClick",
+                "Btn-Close", "CloseBtn", "Bg/VIPReward/VipClaimBtn");
+            Inspector(login, "Config/LoginRewardScene");
+            Prefab.Child(login.gameObject, "Bg/ClaimBtnGroup/Btn-Reward");
+            foreach (string path in new[] { "Bg/VIPReward/Gold", "Bg/VIPReward/Diamond" }) Prefab.Child(login.gameObject, path);
+            Prefab.Child(login.gameObject, "Bg/VIPReward/Rewards/Get").AddComponent<Animator>();
+            for (int i = 1; i <= 7; i++)
+            {
+                GameObject day = Prefab.Child(login.gameObject, "Bg/DailyReward/Day" + i);
+                OnClick(day.transform, login.getNormalReward);
+                Prefab.Child(day, "Get").AddComponent<Animator>();
+                foreach (string path in new[] { "Received", "Reward1", "Reward2", "Select" }) Prefab.Child(day, path);
+                foreach (string path in new[] { "Head/Day/day", "Received/Head/Day/day", "Select/Head/Day/day" }) Prefab.Child(day, path).AddComponent<Text>();
+            }
+
+            GetGoodTip getGood = UI<GetGoodTip>(tips, UITip.GetGood.ToString(), UIType.Tip, null);
+            string[][] buttons =
+            {
+                new[] { "nextBtn_nor", "NextNor" }, new[] { "okBtn_nor", "OkNor" }, new[] { "previewBtn_nor", "PreviewNor" },
+                new[] { "okBtn_chest", "OkChest" }, new[] { "previewBtn_chest", "PreviewChest" }, new[] { "nextBtn_chest", "NextChest" }, new[] { "accPanel", "Acc" }
+            };
+            foreach (string[] button in buttons) getGood.transform.Find(button[0]).name = button[1];
+            Prefab.Wire(getGood, "OnClick", buttons.Select(b => b[1]).ToArray());
+            Transform boxes = getGood.transform.Find("boxAnimaContent");
+            foreach (string child in new[] { "goodIcon", "goodName", "goodNum", "NextNor", "OkNor", "PreviewNor" })
+                getGood.transform.Find(child).SetParent(getGood.transform.Find("normalPanel"), false);
+            foreach (string child in new[] { "OkChest", "PreviewChest", "NextChest", "Acc", "boxAnimaContent" })
+                getGood.transform.Find(child).SetParent(getGood.transform.Find("chestPanel"), false);
+            foreach (XGameConfigs.ChestType chest in System.Enum.GetValues(typeof(XGameConfigs.ChestType)))
+            {
+                GameObject box = Prefab.Child(boxes.gameObject, chest.ToString());
+                box.AddComponent<Animator>();
+                Prefab.Child(box, "RewardIcon/Mask/IconImage").AddComponent<Image>();
+                Prefab.Child(box, "RewardName").AddComponent<Text>();
+                Prefab.Child(box, "RewardName/Num").AddComponent<Text>();
+                box.SetActive(false);
+            }
+
+            LockedCarTipDlg locked = UI<LockedCarTipDlg>(popups, "LockedCarTip", UIType.Popup, null);
+            Prefab.Add<CarRenderHelper>(locked.gameObject);
+            locked.videoBtn.gameObject.AddComponent<ButtonEx>();
+            locked.priceTxt.transform.SetParent(Prefab.Child(locked.gameObject, "Price").transform, false);
+            locked.buyCarBtn.onClick.AddListener(locked.onBuyCar);
+            locked.dailyCarBtn.onClick.AddListener(locked.onBuyCar);
+            locked.videoBtn.onClick.AddListener(locked.watchVideoTestDrive);
+            locked.maintainBtn.onClick.AddListener(locked.goMaintain);
+            LockedCarTipBuyDlg lockedBuy = UI<LockedCarTipBuyDlg>(popups, "LockedCarTipBuy", UIType.Popup, null);
+            OnClick(Prefab.Child(lockedBuy.gameObject, "BuyBtn").transform, lockedBuy.onBuyCar);
+            OnClick(Prefab.Child(lockedBuy.gameObject, "CloseBtn").transform, lockedBuy.onClose);
+            LimitFreeCarDlg limitFree = UI<LimitFreeCarDlg>(popups, "LimitFreeCar", UIType.Popup, null);
+            foreach (Transform panel in new[] { limitFree.limitCarNamePanel, limitFree.limitCarPicPanel })
+                for (int i = 1; i <= 2; i++) Prefab.Child(panel.gameObject, "Group" + i);
+            OnClick(Prefab.Child(limitFree.gameObject, "CloseBtn").transform, limitFree.onClose);
+
+            RecommendCarTip recommend = UI<RecommendCarTip>(tips, "RecommendCar", UIType.Tip, null);
+            recommend.transform.Find("goBuyBtn").name = "BtnGoto";
+            recommend.transform.Find("upgradeBtn").name = "BtnUpgrade";
+            recommend.transform.Find("continueBtn").name = "BtnContinue";
+            recommend.transform.Find("carLimitContent").gameObject.AddComponent<Text>();
+            Prefab.Wire(recommend, "OnClick", "BtnGoto", "BtnUpgrade", "BtnContinue", "CloseBtn");
+            UI<NoMoneyTip>(tips, "NoMoney", UIType.Tip, "OnClick", "VideoBtn", "BtnClose");
+            UI<RateTip>(tips, "Rate", UIType.Tip, "OnClick", "SubmitBtn", "LatterBtn");
+            WeekendGiftTip weekend = UI<WeekendGiftTip>(tips, "WeekendGift", UIType.Tip, "OnClick", "SaleContent", "CloseBtn");
+
+            RemoveAdsDlg removeAds = UI<RemoveAdsDlg>(popups, "RemoveAds", UIType.Popup, null);
+            OnClick(Prefab.Child(removeAds.gameObject, "BuyBtn").transform, removeAds.onBuyRemoveAds);
+            OnClick(Prefab.Child(removeAds.gameObject, "CloseBtn").transform, removeAds.onClose);
+            UI<RemoveAds2019Dlg>(popups, "RemoveAds2019", UIType.Popup, "onClick", "CloseBtn", "Pack1", "Pack2", "Pack3");
+            ReturnGiftDlg returnGift = UI<ReturnGiftDlg>(popups, "ReturnGift", UIType.Popup, "onClick", "ClaimBtn");
+            foreach (string child in new[] { "Coins", "Diamonds" }) Prefab.Child(returnGift.rewardPrefab, child);
+            Prefab.Child(returnGift.rewardPrefab, "Text").AddComponent<Text>();
+            returnGift.rewardPrefab.SetActive(false);
+            EasterPackDlg easter = UI<EasterPackDlg>(popups, "EasterPack", UIType.Popup, "onClick", "CloseBtn", "BuyBtn");
+            Inspector(easter, "Config/EasterPackScene");
+        }
+
+        // toggles of one group, each telling the dialog's handler when it changes
+        static void Tabs(System.Action<Toggle> handler, params Toggle[] toggles)
+        {
+            ToggleGroup group = toggles[0].gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle toggle in toggles)
+            {
+                toggle.group = group;
+                toggle.onValueChanged.AddListener(on => handler(toggle));
+            }
+        }
+
+        static void MissionRows(MissionDlg missions, string list, int count, System.Collections.Generic.List<MissionItem> items)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                MissionItem item = Prefab.Create<MissionItem>("Item" + i, Prefab.Child(missions.gameObject, list).transform);
+                item.nameTxt.gameObject.AddComponent<I2.Loc.Localize>();
+                item.describTxt.gameObject.AddComponent<I2.Loc.Localize>();
+                item.describTxt.gameObject.AddComponent<I2.Loc.LocalizationParamsManager>();
+                foreach (XGlobal.GoodType type in new[] { XGlobal.GoodType.Gold, XGlobal.GoodType.Diamond }) Prefab.Child(item.iconContent.gameObject, type.ToString());
+                OnClick(item.getRewardBtn.transform, item.onGetReward);
+                items.Add(item);
+            }
+        }
+
+        // the free video button of a shop, with its time, count and marks
+        static void FreeCoinBtn(Transform button)
+        {
+            foreach (string path in new[] { "FreeCoinTime", "FreeDiamond/bg/num", "New/FreeCoinCount" })
+                Prefab.Child(button.gameObject, path).AddComponent<Text>();
+            Prefab.Child(button.gameObject, "FreeDiamond").AddComponent<Image>();
+            Prefab.Child(button.gameObject, "TextFree");
+            Prefab.Child(button.gameObject, "VideoMask");
+            if (button.GetComponent<Button>() == null) button.gameObject.AddComponent<Button>();
         }
 
         // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method

@@ -55,6 +55,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 }
                 UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
                 break;
+            case MsgType.ShowDriverInfoDlg:
+                UIManager.Instance.ShowUI(UIType.Popup, "DriverInfo");
+                break;
             default:
                 break;
         }
