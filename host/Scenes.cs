@@ -97,7 +97,61 @@ namespace Host
             UI<NeedCarTip>(tips, "NeedCar", UIType.Tip, "OnClick", "CloseBtn");
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
-            UI<SeasonLimitedTip>(tips, "SeasonLimited", UIType.Tip, "OnClick", "BtnClose");
+            UI<SeasonLimitedTip>(tips, UITip.EventClose.ToString(), UIType.Tip, "OnClick", "BtnClose");
+            BuildEvents(screens);
+        }
+
+        // the event screens: the event select (opened by the garage's event button, not in src), the battle and the rank
+        static void BuildEvents(Transform screens)
+        {
+            GameObject select = UI<UIEventSelectDlg>(screens, "EventSelect", UIType.Screen, "OnClick", "BattlepassEvent", "Activity", "Info", "ActivityLock").gameObject;
+            foreach (string path in new[] { "battlepassEventContent/Time_text", "activityContent/Time_text", "activityContent/Title" })
+                Prefab.Child(select, path).AddComponent<Text>();
+            Prefab.Child(select, "battlepassEventContent/Network");
+            Prefab.Child(select, "activityContent/NoActivity");
+            Prefab.Child(select, "activityContent/ActivityLock");
+            Prefab.Child(select, "activityContent").AddComponent<Button>();
+
+            UIEventBattle battle = UI<UIEventBattle>(screens, UIScreen.EventBattle.ToString(), UIType.Screen, "onClick", "RaceBtn");
+            battle.playerItems = new UIEventPlayerItem[4];
+            for (int i = 0; i < battle.playerItems.Length; i++)
+            {
+                UIEventPlayerItem item = Prefab.Create<UIEventPlayerItem>("PlayerItem" + i, battle.transform);
+                item.itemIdx = i;
+                item.toggleBtn.onValueChanged.AddListener(item.onToggleValueChange);
+                battle.playerItems[i] = item;
+            }
+            NameEffects(battle.opponentInfo.playerNameTxt);
+            Prefab.Child(battle.opponentInfo.avatarImg.gameObject, "VipIcon");
+
+            UIEventBattleRank rank = UI<UIEventBattleRank>(screens, UIScreen.EventRank.ToString(), UIType.Screen, null);
+            rank.verticalScroll.prefabSource = new RankItemSource { prefabName = "EventRankItem" };
+            GameObject rankItem = Resources.Load<GameObject>("EventRankItem");
+            (rankItem.GetComponent<UIEventBattleRankItem>() ?? rankItem.AddComponent<UIEventBattleRankItem>()).battleRankDlg = rank;
+            foreach (UIEventBattleRankItem item in new[] { Prefab.Add<UIEventBattleRankItem>(rankItem), rank.myExtraItem })
+                if (item.nameTxt.GetComponent<Outline>() == null) NameEffects(item.nameTxt);
+            rankItem.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
+        }
+
+        // the VIP name effects of a player's name
+        static void NameEffects(Text name)
+        {
+            name.gameObject.AddComponent<UiEffect.BlendColor>();
+            name.gameObject.AddComponent<UiEffect.GradientColor>();
+            name.gameObject.AddComponent<Outline>();
+        }
+
+        // the rank row's like button, wired to its method as the row's prefab is (copies keep no runtime listeners)
+        class RankItemSource : LoopScrollPrefabSource
+        {
+            public override GameObject GetObject()
+            {
+                GameObject go = base.GetObject();
+                UIEventBattleRankItem item = go.GetComponent<UIEventBattleRankItem>();
+                item.likeBtn.onClick.RemoveAllListeners();
+                item.likeBtn.onClick.AddListener(item.onLikeClick);
+                return go;
+            }
         }
 
         // a screen, popup or tip as its prefab holds it: inactive, named, its buttons wired to its click method

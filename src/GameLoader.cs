@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 游戏启动: 第一个场景里的启动脚本, 创建玩家数据, 显示开始界面, 再向SDK取透传参数并同步服务器
+/// 游戏启动: 第一个场景里的启动脚本, 创建玩家数据, 显示开始界面, 再向SDK取透传参数并同步服务器, 登录赛事云
 /// </summary>
 public class GameLoader : MonoBehaviour
 {
@@ -31,11 +31,12 @@ public class GameLoader : MonoBehaviour
         LocalDB.extraDataGetted = true;
         MsgFacade.sendMsg(MsgType.GetExtraDataSuccess, extraData);
 
-        //同步服务器时间, 拿到后才算同步成功
+        //同步服务器时间, 拿到后才算同步成功, 再登录赛事云
         LocalDB.requestTimeServer(10, () =>
         {
             LocalDB.eventSyncSuccess = true;
             MsgFacade.sendMsg(MsgType.SyncServerSuccess);
+            XGlobal.instance.loginEvvaraCloud();
         });
     }
 }

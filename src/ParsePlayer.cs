@@ -179,7 +179,29 @@ public class ParsePlayer
         }, LocalDB.serverTime, LocalDB.uniqueCloudUid, LocalDB.deviceCloudUid, EVENT_TABLE_TAG + rankTag, matchIdx, data);
     }
 
-    private void saveTable(string tableTag, Dictionary<string, string> dataDic, Action successAction)
+    //本地的战令积分同步到赛事 "E2689_" + 赛事tag 的排行榜, 成功后回调
+    public void syncEventTableScore(Action successAction)
+    {
+        string rankTag = EVENT_TABLE_TAG + XGameConfigs.instance.battlePassEvent.eventInfo.eventTag;
+        curEventScore = LocalDB.getEventScore(rankTag);
+        EvvaraCloud.Instance.SubmitScoreAES(answer =>
+        {
+            if (getAnswerData(answer) != null && successAction != null)
+            {
+                successAction();
+            }
+        }, LocalDB.serverTime, LocalDB.uniqueCloudUid, LocalDB.deviceCloudUid, rankTag, curEventScore);
+    }
+
+    //点赞数存进这个玩家在事件表 "E2689_" + eventTag 中的数据
+    public void saveEventLikeNumInfo(Action successAction, string eventTag)
+    {
+        Dictionary<string, string> eventDic = new Dictionary<string, string>();
+        eventDic[XGlobal.ParseEventData.likeNum.ToString()] = likeNum.ToString();
+        saveTable(EVENT_TABLE_TAG + eventTag, eventDic, successAction, uid);
+    }
+
+    private void saveTable(string tableTag, Dictionary<string, string> dataDic, Action successAction, string tableUid = null)
     {
         EvvaraCloud.Instance.SaveJsonDataAES(answer =>
         {
@@ -192,7 +214,7 @@ public class ParsePlayer
             {
                 successAction();
             }
-        }, LocalDB.serverTime, LocalDB.uniqueCloudUid, LocalDB.deviceCloudUid, tableTag, RiseJson.Serialize(dataDic));
+        }, LocalDB.serverTime, tableUid ?? LocalDB.uniqueCloudUid, LocalDB.deviceCloudUid, tableTag, RiseJson.Serialize(dataDic));
     }
 
     //{"status":1,"data":..} 的 data, 失败时 null
