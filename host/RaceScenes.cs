@@ -241,10 +241,48 @@ namespace Host
             Prefab.Wire(rating, "onClick", "GoSpinLottery");
             rating.stars = new[] { Prefab.Child(rating.gameObject, "Stars/1"), Prefab.Child(rating.gameObject, "Stars/2"), Prefab.Child(rating.gameObject, "Stars/3") };
             ui.ratingDlg = rating;
-            ui.eventRatingDlg = UI<EventRatingDlg>(t, "EventRatingDlg", UIType.Popup, "onClick", "BtnRestart", "BtnNext", "GoSpinLottery", "UpgradeBtn");
+            ui.eventRatingDlg = EventRating(t);
             ui.spinLotteryDlg = UI<SpinLotteryDlg>(t, "SpinLotteryDlg", UIType.Popup, null);
             Prefab.Add<GameUI>(hud);
             return ui;
+        }
+
+        // the event race's results: the race panel, the event level bar, the reward to claim (variantB), the board
+        // around the player, and the casino's settlement
+        static EventRatingDlg EventRating(Transform hud)
+        {
+            EventRatingDlg dlg = UI<EventRatingDlg>(hud, "EventRatingDlg", UIType.Popup, "onClick", "BtnRestart", "Panel/UpgradeBtn");
+            dlg.nextBtn.name = "BtnNext";
+            dlg.goSpinLotteryBtn.name = "GoSpinLottery";
+            Prefab.Wire(dlg, "onClick", "BtnNext", "GoSpinLottery");
+            Prefab.Child(dlg.goSpinLotteryBtn, "VideoMask");
+            dlg.transform.Find("Panel").gameObject.AddComponent<Animator>();
+            foreach (string path in new[] { "CasinoReward/Coins", "CasinoReward/Lost", "CasinoReward/Win" }) Prefab.Child(dlg.rankPanel.gameObject, path);
+            Prefab.Child(dlg.rankPanel.gameObject, "CasinoReward/Num").AddComponent<Text>();
+            Prefab.Child(dlg.bestTimeTxt.gameObject, "New");
+            foreach (string path in new[] { "BtnNext/RewardBg/Text", "Double/RewardBg/Text" }) Prefab.Child(dlg.variantB, path).AddComponent<Text>();
+            foreach (string path in new[] { "Double/x2", "Double/+5Diamond", "BtnDouble/VideoMask" }) Prefab.Child(dlg.variantB, path);
+            OnClick(dlg.variantB.transform.Find("BtnNext"), dlg.onNormalClaimClick);
+            OnClick(dlg.variantB.transform.Find("BtnDouble"), dlg.onVarianBDoubleClick);
+            Prefab.Child(dlg.gameObject, "AnimationBg1").AddComponent<Image>();
+            dlg.myselfItem.gameObject.AddComponent<LayoutElement>();
+            RatePos(dlg.myselfItem.gameObject, dlg);
+            RatePos(dlg.rankChangeAnimationItem.gameObject, dlg);
+            dlg.verticalScroll.prefabSource.prefabName = "RatePosItem";
+            GameObject item = Resources.Load<GameObject>("RatePosItem");
+            if (item.GetComponent<RatePosItem>() == null) RatePos(item, dlg);
+            return dlg;
+        }
+
+        // a row of the board: its name text with the VIP effects and its level star
+        static void RatePos(GameObject go, EventRatingDlg dlg)
+        {
+            RatePosItem item = go.GetComponent<RatePosItem>() ?? go.AddComponent<RatePosItem>();
+            item.eventRatingDlg = dlg;
+            Prefab.Add<RatePosItem>(go);
+            foreach (System.Type t in new[] { typeof(UiEffect.BlendColor), typeof(UiEffect.GradientColor), typeof(Outline) })
+                item.playerNameTxt.gameObject.AddComponent(t);
+            Prefab.Child(item.topStar.gameObject, "StarNum").AddComponent<Text>();
         }
 
         // a HUD button that drives an XCarInput while it is held

@@ -74,6 +74,12 @@ public class RaceScene : MonoBehaviour
     void Start()
     {
         initControl();
+        //赛事比赛: 对手的赛道记录回放成一辆车
+        if (XGlobal.eventRacing)
+        {
+            PlayerRecord.Instance.initCar();
+            PlayerRecord.Instance.setOpponentCarToStartPos();
+        }
     }
 
     //引擎使用的属性: 最大速度, 0-100km/h加速时间换算的加速度, 氮气额外速度, 转向角
@@ -115,6 +121,10 @@ public class RaceScene : MonoBehaviour
         for (int i = 0; i < racers.Length; i++)
         {
             racers[i].updateRankIdx(i + 1);
+        }
+        if (XGlobal.eventRacing)
+        {
+            playerCarEngine.updateRankIdx(PlayerRecord.Instance.checkMyselfRank(getPlayerCarNodeCount(), getPlayerCarTargetNodeDis10()));
         }
         if (XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.Elimination && playerCarEngine.car.enabled)
         {
@@ -185,6 +195,11 @@ public class RaceScene : MonoBehaviour
             GameUI.isReady = true;
             playerCarEngine.resetInputNitro();
             playerCarEngine.readyGo();
+            if (XGlobal.eventRacing)
+            {
+                //开始记录自己的赛道, 回放对手的
+                PlayerRecord.Instance.updateStartState(true);
+            }
             foreach (XCarController car in aiCars)
             {
                 car.readyGo();

@@ -220,7 +220,7 @@ namespace UnityEngine
                     if (co.Ready(phase)) co.Advance();
         }
 
-        // tests start each case from an empty scene, no loaded assets and the clock at zero; what the old
+        // tests start each case from an empty scene, no loaded assets, the clock at zero, no tilt and Random's first seed; what the old
         // scene's OnDestroy throws stays in errors
         public static void Reset()
         {
@@ -233,6 +233,7 @@ namespace UnityEngine
             Resources.cache.Clear();
             Application.quitRequested = false;
             Input.acceleration = Vector3.zero;
+            Random.InitState(0);
             Time.ResetClock();
         }
     }

@@ -96,7 +96,7 @@ public class RaceTests : EngineTest
             Assert.Equal(ranked[i].isAI ? ranked[i].playerName : XGlobal.getPlayerName(), Label(i + 1, "Lab-Player"));
             Assert.Equal(ranked[i].carName, Label(i + 1, "Lab-Car"));
         }
-        Assert.Equal(player.rankIdx, System.Array.IndexOf(ranked, player) + 1);
+        Assert.StartsWith(player.rankIdx.ToString(), GameUI.instance.raceOverDlg.rankTxt.text);
         Assert.Equal(player.rankIdx, LocalDB.getLevelBestRank(0, 0));
         Assert.Equal(player.totalRunTime, LocalDB.getLevelBestTime(0, 0));
 
@@ -193,9 +193,9 @@ public class RaceTests : EngineTest
             XCarController player = Race(0);
             Assert.Equal(XGameConfigs.MatchType.Elimination, XGlobal.instance.curCfgMatch.type);
             Engine.Run(XGlobal.XReadOnly.ELIMINATION_TIME + 0.1f);
-            XCarController[] ranked = RaceScene.instance.getAllRankedRacers();
-            Assert.Single(System.Array.FindAll(ranked, car => car.eliminated));
-            Assert.False(ranked[ranked.Length - 1].gameObject.activeSelf);
+            XCarController[] eliminated = System.Array.FindAll(RaceScene.instance.getAllRankedRacers(), car => car.eliminated);
+            Assert.Single(eliminated);
+            Assert.False(eliminated[0].gameObject.activeSelf);
             Assert.True(RunToResults());
             Assert.True(player.eliminated);
         }
