@@ -220,8 +220,8 @@ namespace UnityEngine
                     if (co.Ready(phase)) co.Advance();
         }
 
-        // tests start each case from an empty scene, no loaded assets, the clock at zero, no tilt and Random's first seed; what the old
-        // scene's OnDestroy throws stays in errors
+        // tests start each case from an empty scene, no loaded assets, the clock at zero, no tilt and Random's first
+        // seed; what the old scene's OnDestroy throws stays in errors
         public static void Reset()
         {
             errors.Clear();
