@@ -56,6 +56,19 @@ namespace Host
                 Car(XGameConfigs.instance.cars[match.racers[i].carIndex].carRacePrefabName, road.startingPoints[slot], true);
             }
 
+            // the traffic: obstacle cars spread along the road, each driving its config's way
+            road.obstacleAiCarPoints = new GameObject("ObstacleAiCarPoints").transform;
+            for (int i = 0; i < match.obstacleAiCars.Length; i++)
+            {
+                Transform point = Prefab.Child(road.obstacleAiCarPoints.gameObject, "Point " + i).transform;
+                Transform node = nodes[(i + 1) * nodes.Length / (match.obstacleAiCars.Length + 1)];
+                point.position = node.position;
+                XAICar obstacle = Car("ObstacleCar", point, true).GetComponent<XAICar>();
+                obstacle.obstacleAI = true;
+                obstacle.clockwise = match.obstacleAiCars[i].clockwise;
+                obstacle.detectable = match.obstacleAiCars[i].detectable;
+            }
+
             XCarCamera cam = new GameObject("CarCamera").AddComponent<XCarCamera>();
             GameObject sceneCam = Prefab.Child(cam.gameObject, "SceneCamera");
             foreach (System.Type t in new[] { typeof(Camera), typeof(CC_RadialBlur), typeof(CC_PhotoFilter), typeof(CC_Grayscale), typeof(BloomPro) })

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -198,6 +199,26 @@ public class RaceTests : EngineTest
             Assert.False(eliminated[0].gameObject.activeSelf);
             Assert.True(RunToResults());
             Assert.True(player.eliminated);
+        }
+        finally { XGlobal.curBigLv = 0; }
+    }
+
+    [Fact]
+    public void ObstacleCarsOfTheMatchStartWhenTheLeaderComesNear()
+    {
+        for (int i = 0; i < 3; i++) LocalDB.updateLevelBestRank(0, i, 1);
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        XGlobal.curBigLv = 1;
+        try
+        {
+            Race(1);
+            Transform[] points = XRoadSystem.instance.obstacleAiCarPoints.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Point")).ToArray();
+            Assert.Equal(XGlobal.instance.curCfgMatch.obstacleAiCars.Length, points.Length);
+            Transform first = points.OrderBy(p => Vector3.Distance(p.position, RaceScene.instance.playerCarEngine.trans.position)).First();
+            XCarController obstacle = Object.FindObjectsOfType<XAICar>().Select(c => c.GetComponent<XCarController>()).First(c => c.trans.position == first.position);
+            Assert.True(RunUntil(() => obstacle.currentSpeedKPH > 1f, 60f));
+            float leader = Vector3.Distance(RaceScene.instance.getAllRankedRacers()[0].trans.position, first.position);
+            Assert.InRange(leader, 0f, obstacle.car.activeDis);
         }
         finally { XGlobal.curBigLv = 0; }
     }
