@@ -56,9 +56,10 @@ namespace Host
                 Car(XGameConfigs.instance.cars[match.racers[i].carIndex].carRacePrefabName, road.startingPoints[slot], true);
             }
 
-            // the traffic: obstacle cars spread along the road, each driving its config's way
+            // the traffic: obstacle cars spread along the road, each driving its config's way (an event's match, a copy,
+            // holds none)
             road.obstacleAiCarPoints = new GameObject("ObstacleAiCarPoints").transform;
-            for (int i = 0; i < match.obstacleAiCars.Length; i++)
+            for (int i = 0; match.obstacleAiCars != null && i < match.obstacleAiCars.Length; i++)
             {
                 Transform point = Prefab.Child(road.obstacleAiCarPoints.gameObject, "Point " + i).transform;
                 Transform node = nodes[(i + 1) * nodes.Length / (match.obstacleAiCars.Length + 1)];
