@@ -40,6 +40,7 @@ namespace Host
             foreach (XGlobal.AvatarInfo avatar in xglobal.defAvatarSpriteList.Concat(xglobal.brandList))
                 avatar.sprite = Resources.Load<Sprite>("Avatar/" + avatar.name);
             GarageTemplates(global);
+            ActivityTemplates(global);
 
             // the loading screen, hidden until a scene load shows it
             var loadingInit = new GameObject("UILodingInit");
@@ -123,6 +124,7 @@ namespace Host
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, UITip.EventClose.ToString(), UIType.Tip, "OnClick", "BtnClose");
             BuildEvents(screens);
+            BuildCasino(screens, popups);
         }
 
         // the event screens: the event select (opened by the garage's event button, not in src), the battle and the rank

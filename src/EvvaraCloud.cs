@@ -1,6 +1,6 @@
 // The game's own backend client: its requests go to the game server at RiseSdk.Instance.GetConfig(2) through
 // EvvaraHttpHelper. The server's time; the size of a file on the CDN; the event leaderboards (submit a score, the
-// player's rank, the list around the player); the cloud tables of the players (user table "U2689_", event tables
+// player's rank, the list around the player, the players within a score range); the cloud tables of the players (user table "U2689_", event tables
 // "E2689_<tag>"), saved and read by uid; the upload of a ghost-track file.
 using System;
 using System.Collections.Generic;
@@ -54,6 +54,18 @@ public class EvvaraCloud
         dic["up"] = upCount.ToString();
         dic["down"] = downCount.ToString();
         EvvaraHttpHelper.Instance.MakeRequest(ServerUrl + "/Rank/getListAroundUser", listener, dic);
+    }
+
+    //分数在 minScore..maxScore 之间的玩家, 按 order 排列, 最多 count 个: {"status":1,"data":[{"uid":"..","score":分数}, ...]}
+    public void RequestRankListWithScoreAES(Action<string> listener, long serverTime, string uniqueUid, string deviceUid, string rankTag, RankOrder order, int minScore, int maxScore, int count, int tryCount, int timeoutSecond)
+    {
+        Dictionary<string, string> dic = getBaseDic(serverTime, uniqueUid, deviceUid);
+        dic["rankTag"] = rankTag;
+        dic["order"] = order.ToString();
+        dic["min"] = minScore.ToString();
+        dic["max"] = maxScore.ToString();
+        dic["count"] = count.ToString();
+        makeRequest(ServerUrl + "/Rank/getListByScore", listener, dic, tryCount, timeoutSecond);
     }
 
     //uids (逗号分隔) 在表 tableTag 中的数据, 按 uids 的顺序: {"status":1,"data":{"uid":{表数据}, ...}}; 没有数据的 uid 不在其中

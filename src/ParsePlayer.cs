@@ -51,10 +51,11 @@ public class ParsePlayer
     {
     }
 
-    //排行榜上的玩家, index: 名次
-    public ParsePlayer(EvvaraUserTable userTable, int index)
+    //排行榜上的玩家, index: 名次, isRevenge: 要复仇的对手, isMe: 自己 (同 UIEventPlayerInfo.updatePlayerEventInfo)
+    public ParsePlayer(EvvaraUserTable userTable, int index, bool isRevenge = false, bool isMe = false)
     {
         this.index = index;
+        this.isRevenge = isRevenge;
         uid = userTable.uid;
         fbUid = userTable.fbUid;
         name = userTable.name;
@@ -177,6 +178,30 @@ public class ParsePlayer
             eventDic[XGlobal.ParseEventData.trackFile.ToString() + matchIdx] = fileUrl;
             saveTable(EVENT_TABLE_TAG + rankTag, eventDic, null);
         }, LocalDB.serverTime, LocalDB.uniqueCloudUid, LocalDB.deviceCloudUid, EVENT_TABLE_TAG + rankTag, matchIdx, data);
+    }
+
+    //取自己在当前赛事 (对赌时是这场对赌) 的事件表: 车, 赛道记录; excludeSelf: 不用表里的积分覆盖自己的 (积分以存档为准). 请求有回答后回调
+    public void fetchCurEventParseObj(Action successAction, bool excludeSelf)
+    {
+        string rankTag = EVENT_TABLE_TAG + (XGlobal.eventType == XGlobal.EventType.Casino
+            ? XGlobal.instance.casinoMatchList[XGlobal.curCasinoIdx].newRankTag : XGameConfigs.instance.battlePassEvent.eventInfo.eventTag);
+        EvvaraCloud.Instance.RequestAllJsonDataAES(answer =>
+        {
+            if (answer == null)
+            {
+                return;
+            }
+            int score = curEventScore;
+            setEventTable(EvvaraEventTable.createEventTable(uid, rankTag, answer));
+            if (excludeSelf)
+            {
+                curEventScore = score;
+            }
+            if (successAction != null)
+            {
+                successAction();
+            }
+        }, LocalDB.serverTime, uid, LocalDB.deviceCloudUid, rankTag, 1, 15);
     }
 
     //本地的战令积分同步到赛事 "E2689_" + 赛事tag 的排行榜, 成功后回调

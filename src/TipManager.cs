@@ -12,9 +12,9 @@ public static class TipManager
     }
 
     /// <summary>
-    /// 领取奖励: 发放金币和钻石, 然后回调
+    /// 领取奖励: 发放金币和钻石, 提示 (content, 没有时提示模式名), 然后回调, 提示关闭时 closeAction
     /// </summary>
-    public static void showTip(TipMode mode, List<XGlobal.GoodsData> reward, bool save, Action action)
+    public static void showTip(TipMode mode, List<XGlobal.GoodsData> reward, bool save, Action action, Action closeAction = null, string content = null)
     {
         foreach (XGlobal.GoodsData data in reward)
         {
@@ -27,10 +27,14 @@ public static class TipManager
                 LocalDB.updateDiamond(data.goodsNum, save);
             }
         }
-        NoticeManager.SetNotice(UINoticeType.Normal, mode.ToString());
+        NoticeManager.SetNotice(UINoticeType.Normal, content ?? mode.ToString());
         if (action != null)
         {
             action();
+        }
+        if (closeAction != null)
+        {
+            closeAction();
         }
     }
 }

@@ -159,6 +159,11 @@ public class UIActivityMatchDlg : BaseUI {
         {
             curActivityMatchData.UpdateWinCount_Show(winCount);
             PlayWinAnimation();
+            //新赢下的关卡的奖励
+            GetGoodTip.GetGoodTipDataPack pack = new GetGoodTip.GetGoodTipDataPack();
+            pack.goodSource = XGlobal.GoodSource.Activity;
+            pack.goods = curActivityMatchData.activityLevels.GetRange(showWinCount, winCount - showWinCount).ConvertAll(l => new XGlobal.GoodData(l.reward));
+            UIManager.Instance.ShowUI(UIType.Tip, UITip.GetGood.ToString(), pack);
         }
         else
         {
@@ -584,6 +589,7 @@ public class UIActivityMatchDlg : BaseUI {
 
             XGlobal.eventRacing = false;
             XGlobal.gameType = XGlobal.GameType.Activity;
+            curActivityMatchData.AddTotalCount(1);
             MsgFacade.sendMsg(MsgType.RaceNow);
         }
     }

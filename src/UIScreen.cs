@@ -7,5 +7,6 @@ public enum UIScreen
     EventBattle,
     ActivityMatch,
     EventRank,
-    EventBattlePass
+    EventBattlePass,
+    EventCasino
 }

@@ -4,7 +4,9 @@
 // bundles, as the CDN's folder tree); POST /Cdn/getFileSize (field url = a /cdn/ address) answers that file's size
 // as {"status":1,"data":bytes}. The event leaderboards: POST /Rank/submitScore (uid, rankTag, score) keeps the
 // player's last score; /Rank/getUserRank (uid, rankTag) answers the rank from 1 by score, high first (-1 when not
-// ranked); /Rank/getListAroundUser (uid, rankTag, up, down) answers [{"uid","score"}] around the player. The cloud
+// ranked); /Rank/getListAroundUser (uid, rankTag, up, down) answers [{"uid","score"}] around the player;
+// /Rank/getListByScore (rankTag, order = Asc or Desc, min, max, count) answers at most count [{"uid","score"}] whose
+// score is within min..max, by score in that order. The cloud
 // tables: POST /Table/saveJsonData (uid, tableTag, data = a JSON object) merges its fields into that uid's table and
 // answers the table; /Table/getAllJsonData (uid = uids with commas, tableTag) answers {uid: table} for those that
 // have one. Ghost tracks: POST /Track/upload (multipart: uid, rankTag, matchIdx, file) keeps the file and answers its
@@ -59,6 +61,7 @@ public static class Server
         ("POST", "/Rank/submitScore", RankSubmitScore),
         ("POST", "/Rank/getUserRank", RankUserRank),
         ("POST", "/Rank/getListAroundUser", RankListAroundUser),
+        ("POST", "/Rank/getListByScore", RankListByScore),
         ("POST", "/Table/saveJsonData", TableSave),
         ("POST", "/Table/getAllJsonData", TableGetAll),
         ("POST", "/Track/upload", TrackUpload),
@@ -262,6 +265,20 @@ public static class Server
             int from = Math.Max(0, at - up), to = Math.Min(order.Count - 1, at + down);
             var data = new List<object>();
             for (int i = from; i <= to; i++) data.Add(new Dictionary<string, object> { { "uid", order[i].uid }, { "score", order[i].score } });
+            return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", data } }));
+        }
+    }
+
+    static Answer RankListByScore(Request request)
+    {
+        long.TryParse(Field(request, "min"), out long min);
+        long.TryParse(Field(request, "max"), out long max);
+        int.TryParse(Field(request, "count"), out int count);
+        lock (ranks)
+        {
+            var order = RankOrder(Field(request, "rankTag")).Where(e => e.score >= min && e.score <= max);
+            if (Field(request, "order") == "Asc") order = order.Reverse();
+            var data = order.Take(count).Select(e => (object)new Dictionary<string, object> { { "uid", e.uid }, { "score", e.score } }).ToList();
             return Answer.Json(RiseJson.Serialize(new Dictionary<string, object> { { "status", 1 }, { "data", data } }));
         }
     }

@@ -1,6 +1,8 @@
 // Unity engine stand-in: AssetBundle, AssetBundleManifest and their load requests. A bundle is a UTF-8 text file in
 // the stand-in's own format: the first line "UnityStandInBundle", then one asset a line, "Type<TAB>name" (GameObject
-// prefabs, Material, Texture2D, Sprite... made as blank placeholders named as listed; "Scene<TAB>name" marks a scene
+// prefabs, Material, Texture2D, Sprite... made as blank placeholders named as listed; a GameObject line may go on with
+// "<TAB>Component,Component<TAB>child/path,child/path", the scripts and the children that the prefab carries, a car's
+// show model with CarInGarage and its wheels for instance; "Scene<TAB>name" marks a scene
 // bundle's scene and gives no asset). The main bundle holds "AssetBundleManifest<TAB>AssetBundleManifest" and one line
 // "Bundle<TAB>name[<TAB>dependency,dependency...]" for each bundle of the build. Loads finish on the next frame.
 using System;
@@ -47,7 +49,7 @@ namespace UnityEngine
             {
                 if (cols[0] == "Bundle") manifest.bundles[cols[1]] = cols.Length > 2 ? cols[2].Split(',', StringSplitOptions.RemoveEmptyEntries) : new string[0];
                 else if (cols[0] == "AssetBundleManifest") bundle.Add(manifest, cols[1]);
-                else if (cols[0] == "GameObject") bundle.assets.Add(new GameObject(cols[1], false));
+                else if (cols[0] == "GameObject") bundle.assets.Add(Prefab(cols));
                 else if (cols[0] == "Scene") continue;
                 else
                 {
@@ -57,6 +59,25 @@ namespace UnityEngine
                 }
             }
             return bundle;
+        }
+
+        // a prefab: its scripts (by type name, from any loaded assembly) and its children
+        static GameObject Prefab(string[] cols)
+        {
+            var go = new GameObject(cols[1], false);
+            foreach (string script in cols.Length > 2 ? cols[2].Split(',', StringSplitOptions.RemoveEmptyEntries) : new string[0])
+                go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script)).First(t => t != null));
+            foreach (string path in cols.Length > 3 ? cols[3].Split(',', StringSplitOptions.RemoveEmptyEntries) : new string[0])
+            {
+                Transform t = go.transform;
+                foreach (string part in path.Split('/'))
+                {
+                    Transform child = t.Find(part);
+                    if (child == null) (child = new GameObject(part, false).transform).SetParent(t, false);
+                    t = child;
+                }
+            }
+            return go;
         }
 
         void Add(Object asset, string assetName)
