@@ -88,14 +88,15 @@ namespace Host
             hub.uiBattleRank = screens.Find(UIScreen.EventRank.ToString()).GetComponent<UIEventBattleRank>();
             hub.uiCasino = casino;
             Transform battlePass = screens.Find(UIScreen.EventBattlePass.ToString());
+            // the battle pass screen (UIScreen.EventBattlePass), where the scene holds it
             if (battlePass != null)
             {
                 Object.DestroyImmediate(hub.uIBattlePass.gameObject);
                 hub.uIBattlePass = battlePass.GetComponent<UIBattlePass>();
+                OnClick(Prefab.Child(hub.gameObject, "BattlePassBtn").transform, hub.showUIBattlePass);
             }
             foreach (BaseUI panel in new BaseUI[] { hub.uIBattlePass, hub.uIEventEndDlg, hub.battlePassLevelDlg, hub.uiBattleReward }) panel.gameObject.SetActive(false);
             OnClick(Prefab.Child(hub.gameObject, "RankBtn").transform, hub.showUIEventBattleRank);
-            OnClick(Prefab.Child(hub.gameObject, "BattlePassBtn").transform, hub.showUIBattlePass);
             OnClick(hub.racingCasino, () => hub.enterRacingPanel(10001));
             Prefab.Child(hub.racingCasino.gameObject, "Lock");
             foreach (string mail in new[] { "New", "Unread", "Read" }) Prefab.Child(hub.mailBtn.gameObject, mail);
