@@ -45,13 +45,11 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 break;
             case MsgType.RaceNow:
                 //赛事比赛的配置由赛事界面设置
-                if (XGlobal.gameType == XGlobal.GameType.Activity)
+                if (!XGlobal.eventRacing)
                 {
-                    XGlobal.instance.curCfgMatch = XGlobal.instance.activityMatchData.GetCurMatch();
-                }
-                else if (!XGlobal.eventRacing)
-                {
-                    XGlobal.instance.curCfgMatch = XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[XGlobal.curSubLv];
+                    XGlobal.instance.curCfgMatch = XGlobal.gameType == XGlobal.GameType.Activity
+                        ? XGlobal.instance.activityMatchData.GetCurMatch()
+                        : XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[XGlobal.curSubLv];
                 }
                 UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
                 break;
