@@ -122,11 +122,12 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, UITip.EventClose.ToString(), UIType.Tip, "OnClick", "BtnClose");
-            BuildEvents(screens);
+            BuildEvents(screens, popups);
         }
 
-        // the event screens: the event select (opened by the garage's event button, not in src), the battle and the rank
-        static void BuildEvents(Transform screens)
+        // the event screens: the event select (opened by the garage's event button, not in src), the battle, the rank, the
+        // battle pass and the season's end
+        static void BuildEvents(Transform screens, Transform popups)
         {
             GameObject select = UI<UIEventSelectDlg>(screens, "EventSelect", UIType.Screen, "OnClick", "BattlepassEvent", "Activity", "Info", "ActivityLock").gameObject;
             foreach (string path in new[] { "battlepassEventContent/Time_text", "activityContent/Time_text", "activityContent/Title" })
@@ -155,6 +156,41 @@ namespace Host
             foreach (UIEventBattleRankItem item in new[] { Prefab.Add<UIEventBattleRankItem>(rankItem), rank.myExtraItem })
                 if (item.nameTxt.GetComponent<Outline>() == null) NameEffects(item.nameTxt);
             rankItem.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
+
+            // the battle pass: its level items (copies of XGamePrefabs.battlePassItem) and the champion's, the VIP buy
+            // button, and the player's avatar with its markers to either side, which scroll back to him
+            UIBattlePass pass = UI<UIBattlePass>(screens, UIScreen.EventBattlePass.ToString(), UIType.Screen, null);
+            pass.battlePassVipBuyBtn.name = "BattlePassVipBtn";
+            Prefab.Child(pass.battlePassVipBuyBtn.gameObject, "VipBtn/VipActived").AddComponent<Animator>();
+            pass.extraMyselfAvatarLeft.name = "LeftPoint";
+            pass.extraMyselfAvatarRight.name = "RightPoint";
+            Prefab.Wire(pass, "onClick", "BattlePassVipBtn", "LeftPoint", "RightPoint");
+            foreach (string path in new[] { "myselfAvatarRectTrans/Avatar", "LeftPoint/PlayerAvatar", "RightPoint/PlayerAvatar" })
+                Prefab.Child(pass.gameObject, path).AddComponent<Image>();
+            pass.battlePassItemContent.gameObject.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
+            PassItem(pass.championItem);
+            UI<BasePopupUI>(popups, UIPopup.BattlePassBilling.ToString(), UIType.Popup, null);
+
+            // the season's end: the player's level, the rank and the battle pass
+            UIEventEndDlg end = UI<UIEventEndDlg>(popups, UIPopup.BattlePassEnd.ToString(), UIType.Popup, "onClick", "Btn-Leaderboard", "Btn-BattlePass");
+            Prefab.Child(end.eventLevelImg.gameObject, "Text").AddComponent<Text>();
+            end.updateGameBtn.name = "BtnUpdate";
+            Prefab.Wire(end, "onClick", "BtnUpdate");
+        }
+
+        // a battle pass level: its size on the bar, its reward intros and current-level flag off, its reward buttons wired
+        static BattlePassItem PassItem(BattlePassItem item)
+        {
+            item.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 200f);
+            foreach (Component closed in new Component[] { item.freeItemIntro, item.vipItemIntro, item.curLevelFlag.transform }) closed.gameObject.SetActive(false);
+            item.gameObject.AddComponent<PassItemButtons>();
+            return item;
+        }
+
+        // the reward buttons as the item's prefab wires them to its onClick, in every copy (copies keep no runtime listeners)
+        class PassItemButtons : MonoBehaviour
+        {
+            void Awake() { Prefab.Wire(GetComponent<BattlePassItem>(), "onClick", "FreeReward", "VipReward"); }
         }
 
         // the VIP name effects of a player's name
@@ -197,6 +233,7 @@ namespace Host
             matchItem.stars = new[] { Prefab.Child(matchItem.gameObject, "Star1"), Prefab.Child(matchItem.gameObject, "Star2"), Prefab.Child(matchItem.gameObject, "Star3") };
             Prefab.Child(matchItem.lockImage.gameObject, "Text").AddComponent<Text>();
             prefabs.uiMatchListItem = matchItem.gameObject;
+            prefabs.battlePassItem = PassItem(Prefab.Create<BattlePassItem>("battlePassItem", templates.transform)).gameObject;
 
             // the mod tab's car rows, from the loop list's pool
             GameObject carRow = Resources.Load<GameObject>("InventoryCarItem");
