@@ -24,7 +24,8 @@ namespace Host
         }
 
         // the casino and the activity matches (screens), the old event hub (popup EventRacing) with its panels: the
-        // UIManager's event screens, its rank reward popup and its daily participation rewards
+        // UIManager's event screens and season-end popup, its own rank reward and level-up, its daily participation
+        // rewards
         static void BuildCasino(Transform screens, Transform popups)
         {
             UIEventCasino casino = UI<UIEventCasino>(screens, UIScreen.EventCasino.ToString(), UIType.Screen, "onClick");
@@ -87,15 +88,12 @@ namespace Host
             hub.uiBattle = screens.Find(UIScreen.EventBattle.ToString()).GetComponent<UIEventBattle>();
             hub.uiBattleRank = screens.Find(UIScreen.EventRank.ToString()).GetComponent<UIEventBattleRank>();
             hub.uiCasino = casino;
-            Transform battlePass = screens.Find(UIScreen.EventBattlePass.ToString());
-            // the battle pass screen (UIScreen.EventBattlePass), where the scene holds it
-            if (battlePass != null)
-            {
-                Object.DestroyImmediate(hub.uIBattlePass.gameObject);
-                hub.uIBattlePass = battlePass.GetComponent<UIBattlePass>();
-                OnClick(Prefab.Child(hub.gameObject, "BattlePassBtn").transform, hub.showUIBattlePass);
-            }
-            foreach (BaseUI panel in new BaseUI[] { hub.uIBattlePass, hub.uIEventEndDlg, hub.battlePassLevelDlg, hub.uiBattleReward }) panel.gameObject.SetActive(false);
+            Object.DestroyImmediate(hub.uIBattlePass.gameObject);
+            hub.uIBattlePass = screens.Find(UIScreen.EventBattlePass.ToString()).GetComponent<UIBattlePass>();
+            OnClick(Prefab.Child(hub.gameObject, "BattlePassBtn").transform, hub.showUIBattlePass);
+            Object.DestroyImmediate(hub.uIEventEndDlg.gameObject);
+            hub.uIEventEndDlg = popups.Find(UIPopup.BattlePassEnd.ToString()).GetComponent<UIEventEndDlg>();
+            foreach (BaseUI panel in new BaseUI[] { hub.battlePassLevelDlg, hub.uiBattleReward }) panel.gameObject.SetActive(false);
             OnClick(Prefab.Child(hub.gameObject, "RankBtn").transform, hub.showUIEventBattleRank);
             OnClick(hub.racingCasino, () => hub.enterRacingPanel(10001));
             Prefab.Child(hub.racingCasino.gameObject, "Lock");

@@ -1,7 +1,7 @@
 // The race scenes (London, where the tutorial runs, NewYork and Tokyo): the stand-in for their scene files. One plain
 // road serves them all: a closed loop of path nodes on flat ground between walls, its start line (the EndFlag item),
-// the start camera path, the cars of the current match on the starting grid (the save's car, the match's AI
-// racers), the race camera and the HUD GameUI with its dialogs. In London, the tutorial's guide triggers.
+// the start camera path, the cars of the current race on the starting grid (the save's car, the race's AI racers:
+// the match's, or an event's AI opponent), the race camera and the HUD GameUI with its dialogs. In London, the tutorial's guide triggers.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -50,10 +50,11 @@ namespace Host
             road.startCamPath = road.startCamPath_OneVsOne = new RaceScene.CameraPath { callBack = camPath.AddComponent<CameraPathEventCallBack>() };
 
             Car(XGameConfigs.instance.cars[LocalDB.curCarIdx].carRacePrefabName, road.startingPoints[match.playerStartIdx], false);
-            for (int i = 0, slot = 0; i < match.racers.Length; i++, slot++)
+            XGameConfigs.Racer[] racers = RaceScene.getRacers();
+            for (int i = 0, slot = 0; i < racers.Length; i++, slot++)
             {
                 if (slot == match.playerStartIdx) slot++;
-                Car(XGameConfigs.instance.cars[match.racers[i].carIndex].carRacePrefabName, road.startingPoints[slot], true);
+                Car(XGameConfigs.instance.cars[racers[i].carIndex].carRacePrefabName, road.startingPoints[slot], true);
             }
 
             // the traffic: obstacle cars spread along the road, each driving its config's way (an event's match, a copy,
@@ -279,6 +280,7 @@ namespace Host
             OnClick(dlg.variantB.transform.Find("BtnNext"), dlg.onNormalClaimClick);
             OnClick(dlg.variantB.transform.Find("BtnDouble"), dlg.onVarianBDoubleClick);
             Prefab.Child(dlg.gameObject, "AnimationBg1").AddComponent<Image>();
+            dlg.rewardNumTxt.transform.SetParent(Prefab.Child(dlg.gameObject, "Reward").transform, false);
             dlg.myselfItem.gameObject.AddComponent<LayoutElement>();
             RatePos(dlg.myselfItem.gameObject, dlg);
             RatePos(dlg.rankChangeAnimationItem.gameObject, dlg);

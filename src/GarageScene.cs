@@ -16,13 +16,33 @@ public class GarageScene : MonoBehaviour, MsgMediator
         MsgFacade.registorMediator(this);
     }
 
+    /// <summary>
+    /// 开赛前的赛事等级, 回来后比较是否升级
+    /// </summary>
+    static int eventLevelBeforeRace;
+
     void Start()
     {
         //从比赛回到车库 (首个场景由标题界面打开车库)
         if (Application.loadedLevelName == "Garage")
         {
             UIManager.Instance.ShowUI(UIType.Screen, UIScreen.Garage.ToString());
+            //从赛事界面进的比赛: 回到赛事界面, 赢了并升级时显示战令升级
+            if (enterEventFlag)
+            {
+                UIManager.Instance.ShowUI(UIType.Popup, "EventRacing");
+                if (XGlobal.lastGameState == XGlobal.LastGameState.EventSuccess && getEventLevel() > eventLevelBeforeRace)
+                {
+                    ((EventRacingDlg)UIManager.Instance.GetUI("EventRacing")).shoBattlePassLevelUp();
+                }
+                XGlobal.lastGameState = XGlobal.LastGameState.None;
+            }
         }
+    }
+
+    static int getEventLevel()
+    {
+        return XGlobal.instance.getEventTotalLevel(LocalDB.getEventScore("E2689_" + XGameConfigs.instance.battlePassEvent.eventInfo.eventTag), true);
     }
 
     void OnDestroy()
@@ -51,6 +71,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
                         ? XGlobal.instance.activityMatchData.GetCurMatch()
                         : XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[XGlobal.curSubLv];
                 }
+                //赛事界面只在赛事比赛后回来
+                enterEventFlag &= XGlobal.eventRacing;
+                eventLevelBeforeRace = getEventLevel();
                 UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
                 break;
             case MsgType.ShowDriverInfoDlg:

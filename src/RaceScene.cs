@@ -60,8 +60,8 @@ public class RaceScene : MonoBehaviour
         playerCarEngine.carName = XGlobal.instance.getCarNameByIdx(LocalDB.curCarIdx);
         playerCarEngine.playerName = XGlobal.getPlayerName();
         setCarData(playerCarEngine, XUser.instance.GetCarData(LocalDB.curCarIdx));
-        //AI车: 按比赛配置的顺序
-        XGameConfigs.Racer[] racers = XGlobal.instance.curCfgMatch.racers;
+        //AI车: 按本局赛车的顺序
+        XGameConfigs.Racer[] racers = getRacers();
         for (int i = 0; i < aiCars.Count && i < racers.Length; i++)
         {
             XUser.CarData data = new XUser.CarData(racers[i]);
@@ -71,11 +71,35 @@ public class RaceScene : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 赛事比赛的对手是AI假玩家 (没有赛道记录, 由AI车代替)
+    /// </summary>
+    public static bool opponentIsAI()
+    {
+        return XGlobal.eventType == XGlobal.EventType.Casino ? XGlobal.eventCasinoRacerIsAI : XGlobal.instance.IsAIPlayer(XGlobal.instance.opponentPlayer);
+    }
+
+    /// <summary>
+    /// 本局的AI赛车: 比赛配置的; 赛事比赛只有AI假玩家对手的一辆
+    /// </summary>
+    public static XGameConfigs.Racer[] getRacers()
+    {
+        if (!XGlobal.eventRacing)
+        {
+            return XGlobal.instance.curCfgMatch.racers;
+        }
+        if (!opponentIsAI())
+        {
+            return new XGameConfigs.Racer[0];
+        }
+        return new[] { XGlobal.eventType == XGlobal.EventType.Casino ? XGlobal.instance.dummyAICasinoRacer : XGlobal.instance.getRacerByParsePlayer(XGlobal.instance.opponentPlayer) };
+    }
+
     void Start()
     {
         initControl();
         //赛事比赛: 对手的赛道记录回放成一辆车
-        if (XGlobal.eventRacing)
+        if (XGlobal.eventRacing && !opponentIsAI())
         {
             PlayerRecord.Instance.initCar();
             PlayerRecord.Instance.setOpponentCarToStartPos();
@@ -122,7 +146,7 @@ public class RaceScene : MonoBehaviour
         {
             racers[i].updateRankIdx(i + 1);
         }
-        if (XGlobal.eventRacing)
+        if (XGlobal.eventRacing && !opponentIsAI())
         {
             playerCarEngine.updateRankIdx(PlayerRecord.Instance.checkMyselfRank(getPlayerCarNodeCount(), getPlayerCarTargetNodeDis10()));
         }

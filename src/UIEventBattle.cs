@@ -92,6 +92,13 @@ public class UIEventBattle : BaseUI
             return;
         }
         waitMask.SetActive(false);
+        //没有有赛道记录的对手时, 与AI假玩家比赛
+        if (opponentList.Count == 0)
+        {
+            XGlobal.instance.dummyAIParsePlayer_New = XGlobal.instance.getDummyPlayer(DummyPlayerType.Middle, XGameConfigs.instance.battlePassEvent.eventInfo.eventTag);
+            XGlobal.instance.dummyAIParsePlayer_New.curEventScore = XGlobal.instance.myselfPlayer.curEventScore;
+            opponentList.Add(XGlobal.instance.dummyAIParsePlayer_New);
+        }
         updatePlayerItems();
     }
 

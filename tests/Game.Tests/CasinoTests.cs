@@ -77,10 +77,24 @@ public class CasinoTests : EngineTest
             Assert.Equal(XGlobal.EventType.Casino, XGlobal.eventType);
             Assert.Equal(new[] { 400, 200 }, new[] { XGlobal.casinoInfo.allBetMoney, XGlobal.casinoInfo.playerBetMoney });
             Assert.Same(XGlobal.instance.casinoMatchList[XGlobal.curCasinoIdx], XGlobal.instance.curCfgMatch);
+
+            // the race against his AI car, then the winner takes the jackpot
+            Assert.True(RunUntil(() => RaceScene.instance != null && GameUI.isReady, 30f));
+            Assert.Equal(1, RaceScene.instance.getAICarsCount());
+            Assert.True(RunUntil(() => GameUI.instance.eventRatingDlg.isShow, 120f));
+            Engine.Run(3f);
+            bool won = RaceScene.instance.playerCarEngine.rankIdx < 2;
+            Assert.Equal(4800 + (won ? 400 : 0), LocalDB.gold);
+            Assert.Equal(won, GameObject.Find("GameUI/EventRatingDlg/rankPanel/CasinoReward/Win") != null);
+            Assert.True(RunUntil(() => GameObject.Find("GameUI/EventRatingDlg/BtnNext") != null, 5f));
+            Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
+            // back in the garage, at the event hub that the race was started from
+            Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopUIName() == "EventRacing"));
         }
         finally
         {
             MsgFacade.removeMediator(listener);
+            GarageScene.enterEventFlag = false;
             XGlobal.eventRacing = false;
             XGlobal.eventType = XGlobal.EventType.None;
         }

@@ -33,6 +33,7 @@ public class EventTests : EngineTest
         LoadFirstScene();
         string tag = "T" + Guid.NewGuid().ToString("N");
         XGameConfigs.instance.battlePassEvent.eventInfo.eventTag = tag;
+        foreach (XGameConfigs.Match match in XGameConfigs.instance.battlePassEvent.eventMatches) match.newRankTag = tag;
         LocalDB.updateDeviceCloudUid("me" + tag);
         Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer != null));
         return tag;
@@ -145,5 +146,98 @@ public class EventTests : EngineTest
         Assert.True(Commands.Show("Screen", UIScreen.EventRank.ToString()));
         Assert.True(RunUntil(() => Rows(rank).Length == 2));
         Assert.Equal(new[] { "1 Ann 4", "2 Player 0" }, Rows(rank));
+    }
+
+    // the event battle's race against the listed opponent, to its results, claimed, and back to the garage
+    static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent")
+    {
+        Assert.True(Commands.Show("Screen", "EventSelect"));
+        Assert.True(Commands.Click(open));
+        Assert.True(RunUntil(() => UI(UIScreen.EventBattle.ToString()).transform.Find("PlayerItem0").gameObject.activeSelf));
+        Assert.True(Commands.Click("UIManager/stateUIParent/EventBattle/RaceBtn"));
+        Assert.True(RunUntil(() => RaceScene.instance != null && GameUI.isReady, 30f));
+        duringRace();
+        Assert.True(RunUntil(() => GameUI.instance.eventRatingDlg.isShow, 90f));
+        XCarController player = RaceScene.instance.playerCarEngine;
+        Assert.Equal(player.rankIdx < 2 ? "1st" : "2nd", GameUI.instance.eventRatingDlg.raceRankIdxTxt.text);
+        Engine.Run(3f);
+        int gold = LocalDB.gold;
+        Assert.True(Commands.Click("GameUI/EventRatingDlg/variantB/BtnNext"));
+        Assert.True(LocalDB.gold > gold);
+        Engine.Run(2f);
+        Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
+        Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopScreenName() == UIScreen.Garage.ToString()));
+        return player;
+    }
+
+    [Fact]
+    public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost()
+    {
+        LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
+        LocalDB.updateInnerGameForceGuide(false);
+        string tag = StartLoggedIn();
+        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        try
+        {
+            // nobody with a track: the AI dummy, raced by an AI car
+            XCarController player = RaceTheOpponent(() =>
+            {
+                Assert.True(XGlobal.instance.IsAIPlayer(XGlobal.instance.opponentPlayer));
+                Assert.Equal(1, RaceScene.instance.getAICarsCount());
+                Assert.Null(PlayerRecord.Instance.getOpponentCarTrans());
+            });
+            Assert.Equal(player.rankIdx < 2 ? 1 : 0, LocalDB.get1stCount);
+            string table = Post("/Table/getAllJsonData", "uid", "me" + tag, "tableTag", "E2689_" + tag);
+            Assert.Contains("\"trackFile0\":\"http", table);
+            Assert.Equal("{\"status\":1,\"data\":1}", Post("/Rank/getUserRank", "uid", "me" + tag, "rankTag", "E2689_" + tag));
+
+            // another player: the first one is his opponent, his recorded track the ghost
+            LocalDB.updateDeviceCloudUid("other" + tag);
+            XGlobal.instance.loginEvvaraCloud();
+            Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer.uid == "other" + tag));
+            RaceTheOpponent(() =>
+            {
+                Assert.Equal("me" + tag, XGlobal.instance.opponentPlayer.uid);
+                Assert.Equal(0, RaceScene.instance.getAICarsCount());
+                Transform ghost = PlayerRecord.Instance.getOpponentCarTrans();
+                Vector3 start = ghost.position;
+                Engine.Run(5f);
+                Assert.True(Vector3.Distance(start, ghost.position) > 20f);
+            });
+            Assert.Contains("\"other" + tag + "\"", Post("/Table/getAllJsonData", "uid", "other" + tag, "tableTag", "E2689_" + tag));
+        }
+        finally
+        {
+            XGlobal.eventRacing = false;
+            XGlobal.eventType = XGlobal.EventType.None;
+        }
+    }
+
+    [Fact]
+    public void BackFromARaceTheHubStartedTheHubShowsTheLevelUpOfAWinThatPassedALevel()
+    {
+        LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
+        LocalDB.updateInnerGameForceGuide(false);
+        string tag = StartLoggedIn();
+        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
+        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        int score = 18;
+        LocalDB.updateEventScore("E2689_" + tag, score);
+        Assert.True(Commands.Show("Popup", "EventRacing"));
+        try
+        {
+            XCarController player = RaceTheOpponent(() => { }, "UIManager/popupUIParent/EventRacing/Event01");
+            bool passed = XGlobal.instance.getEventTotalLevel(LocalDB.getEventScore("E2689_" + tag), true) > XGlobal.instance.getEventTotalLevel(score, true);
+            Assert.Equal(player.rankIdx < 2, passed);
+            Assert.Equal("EventRacing", UIManager.Instance.GetTopUIName());
+            Assert.Equal(passed, GameObject.Find("UIManager/popupUIParent/EventRacing/battlePassLevelDlg") != null);
+        }
+        finally
+        {
+            XGlobal.eventRacing = false;
+            XGlobal.eventType = XGlobal.EventType.None;
+            GarageScene.enterEventFlag = false;
+        }
     }
 }
