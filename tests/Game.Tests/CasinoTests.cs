@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,15 +9,6 @@ public class CasinoTests : EngineTest
 {
     const string Casino = "UIManager/stateUIParent/EventCasino/";
     const string Hub = "UIManager/popupUIParent/EventRacing/";
-    static readonly HttpClient http = new HttpClient();
-
-    static void Post(string path, params string[] fields)
-    {
-        var form = new Dictionary<string, string>();
-        for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-        http.PostAsync(RiseSdk.Instance.GetConfig(2) + path, new FormUrlEncodedContent(form)).Result.Dispose();
-    }
-
     class RaceListener : MsgMediator
     {
         public bool raced;

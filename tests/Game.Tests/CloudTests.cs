@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,16 +9,6 @@ using Xunit;
 
 public class CloudTests : EngineTest
 {
-    static readonly HttpClient http = new HttpClient();
-
-    // another player's request, sent to the server stand-in as the game would
-    static void Post(string path, params string[] fields)
-    {
-        var form = new Dictionary<string, string>();
-        for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-        http.PostAsync(RiseSdk.Instance.GetConfig(2) + path, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
-    }
-
     [Fact]
     public void StartTakesTheServersTimeForTheDailyCounters()
     {

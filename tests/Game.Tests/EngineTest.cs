@@ -1,6 +1,8 @@
 // Each test starts from an empty scene, the clock at zero and its own save folder.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +29,16 @@ public abstract class EngineTest : IDisposable
     {
         Host.Scenes.Register();
         Host.Scenes.LoadFirst();
+    }
+
+    static readonly HttpClient http = new HttpClient();
+
+    // another player's request to the server stand-in, as the game would send it; its answer
+    protected static string Post(string path, params string[] fields)
+    {
+        var form = new Dictionary<string, string>();
+        for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+        return http.PostAsync(RiseSdk.Instance.GetConfig(2) + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
     }
 
     // runs frames until the condition holds, at most the given simulated seconds

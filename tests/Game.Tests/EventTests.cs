@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,16 +8,6 @@ using Xunit;
 
 public class EventTests : EngineTest
 {
-    static readonly HttpClient http = new HttpClient();
-
-    // another player's request, sent to the server stand-in as the game would
-    static string Post(string path, params string[] fields)
-    {
-        var form = new Dictionary<string, string>();
-        for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-        return http.PostAsync(RiseSdk.Instance.GetConfig(2) + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-    }
-
     // a player of the event: his board score, user table and event table
     static void AddPlayer(string tag, string uid, string name, int score, string eventTable)
     {
