@@ -8,14 +8,10 @@ public class ActivityTests : EngineTest
     const string Activity = "UIManager/stateUIParent/ActivityMatch/";
 
     // a returning player with the Evo (the ladder allows the Evo and the Bumblebee), on this control, in the garage
-    static ActivityMatchData ToGarage(LocalDB.ControlMode mode)
+    static ActivityMatchData ToGarageWithTheEvo(LocalDB.ControlMode mode)
     {
-        LocalDB.updateInnerGameForceGuide(false);
-        LocalDB.updateControlMode(mode);
         LocalDB.updateCarUnlocked(-1, "Evo", true);
-        LoadFirstScene();
-        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        ToGarage(mode);
         return XGlobal.instance.activityMatchData;
     }
 
@@ -38,7 +34,7 @@ public class ActivityTests : EngineTest
     [Fact]
     public void LadderRaceWonMovesOnAndGivesItsRewardLostCountsAFail()
     {
-        ActivityMatchData data = ToGarage(LocalDB.ControlMode.AutoDrive);
+        ActivityMatchData data = ToGarageWithTheEvo(LocalDB.ControlMode.AutoDrive);
         OpenActivity();
         Assert.Equal(new[] { "Evo", "Bumblebee locked" }, Cars());
         Assert.Equal(3, Find("rewardItemContent").GetComponentsInChildren<ActivityMatchRewardItem>().Length);
@@ -70,7 +66,7 @@ public class ActivityTests : EngineTest
     [Fact]
     public void CarInRepairCantRaceUntilRepairedAndTooManyFailsAskDiamondsToReplay()
     {
-        ActivityMatchData data = ToGarage(LocalDB.ControlMode.AutoDrive);
+        ActivityMatchData data = ToGarageWithTheEvo(LocalDB.ControlMode.AutoDrive);
         data.UpdateFreePlayState(false);
         LocalDB.updateCarReducedMaintainNum("Evo", 100f);
         OpenActivity();

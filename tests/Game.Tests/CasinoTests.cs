@@ -24,8 +24,8 @@ public class CasinoTests : EngineTest
         PlayerPrefs.SetInt("CasinoFailCount", fails);
         LoadFirstScene();
         LocalDB.updateGold(gold - LocalDB.gold);
-        Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer != null && GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer != null));
+        TouristLogin();
         XGlobal.instance.casinoMatchList[0].newRankTag = "C" + Guid.NewGuid().ToString("N");
     }
 

@@ -31,6 +31,22 @@ public abstract class EngineTest : IDisposable
         Host.Scenes.LoadFirst();
     }
 
+    // the title's login buttons, once the car bundles are loaded, then the tourist login into the garage
+    protected static void TouristLogin()
+    {
+        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
+        Assert.True(Host.Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+    }
+
+    // a returning player with this control, in the garage
+    protected static void ToGarage(LocalDB.ControlMode mode)
+    {
+        LocalDB.updateInnerGameForceGuide(false);
+        LocalDB.updateControlMode(mode);
+        LoadFirstScene();
+        TouristLogin();
+    }
+
     static readonly HttpClient http = new HttpClient();
 
     // another player's request to the server stand-in, as the game would send it; its answer

@@ -165,8 +165,7 @@ public class EventTests : EngineTest
         LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
         LocalDB.updateInnerGameForceGuide(false);
         string tag = StartLoggedIn();
-        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        TouristLogin();
         try
         {
             // nobody with a track: the AI dummy, raced by an AI car
@@ -209,8 +208,7 @@ public class EventTests : EngineTest
         LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
         LocalDB.updateInnerGameForceGuide(false);
         string tag = StartLoggedIn();
-        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        TouristLogin();
         int score = 18;
         LocalDB.updateEventScore("E2689_" + tag, score);
         Assert.True(Commands.Show("Popup", "EventRacing"));

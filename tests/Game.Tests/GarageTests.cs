@@ -12,8 +12,7 @@ public class GarageTests : EngineTest
     {
         LocalDB.updateInnerGameForceGuide(false);
         LoadFirstScene();
-        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
+        TouristLogin();
         Assert.True(RunUntil(() => CarView.Instance.CurCarTrans != null));
     }
 

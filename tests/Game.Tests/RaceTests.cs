@@ -10,16 +10,6 @@ public class RaceTests : EngineTest
 {
     const string MatchList = "UIManager/stateUIParent/SelectMatch/listRoot/";
 
-    // a returning player with this control, in the garage
-    static void ToGarage(LocalDB.ControlMode mode)
-    {
-        LocalDB.updateInnerGameForceGuide(false);
-        LocalDB.updateControlMode(mode);
-        LoadFirstScene();
-        Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
-        Assert.True(Commands.Click("UIManager/stateUIParent/MainMenu/touristBtn"));
-    }
-
     // the match picked on the match list, until its race is under way
     static XCarController Race(int match)
     {

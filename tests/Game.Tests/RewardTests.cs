@@ -38,7 +38,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void DailyLoginRewardIsClaimedOnceADayIntoTheSaveAndShownInGetGood()
     {
-        ToGarage();
+        GarageTests.ToGarage();
         Popup<LoginRewardDlg>("LoginReward");
         Assert.False(Claimable(2));
         // the guide's match list (SelectMatch) is not in this build: UIManager only logs it
@@ -66,7 +66,7 @@ public class RewardTests : EngineTest
     {
         LocalDB.updateLoginRewardGotCount(2);
         LocalDB.updateModUnlocked(LocalDB.UpStateCar.WHEEL, "", 1, true);
-        ToGarage();
+        GarageTests.ToGarage();
         Popup<LoginRewardDlg>("LoginReward");
         Assert.True(Shown(Days + "3/Reward2") && !Shown(Days + "3/Reward1"));
         Assert.True(Commands.Click(Days + 3));
@@ -77,7 +77,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void VipClaimIsOnlyForASubscribedSaveAndTakesTheDayWithIt()
     {
-        ToGarage();
+        GarageTests.ToGarage();
         Popup<LoginRewardDlg>("LoginReward");
         Assert.False(GameObject.Find(Login + "Bg/VIPReward/VipClaimBtn").GetComponent<Button>().interactable);
         Assert.True(Commands.Click(Login + "Bg/VIPReward/VipClaimBtn"));
@@ -97,7 +97,7 @@ public class RewardTests : EngineTest
     {
         GameObject prefab = Resources.Load<GameObject>("GolfWithWheels");
         foreach (string wheel in new[] { "WHEEL/0", "WHEEL/1", "WHEEL/2" }) Prefab.Child(prefab, wheel);
-        ToGarage();
+        GarageTests.ToGarage();
         XGameConfigs.instance.cars[0].standard = prefab;
         CarView.Instance.updateCurCar(0, true);
         var pack = new GetGoodTip.GetGoodTipDataPack
@@ -130,7 +130,7 @@ public class RewardTests : EngineTest
     {
         const string dlg = "UIManager/popupUIParent/LockedCarTip/";
         LocalDB.updateGold(7999);
-        ToGarage();
+        GarageTests.ToGarage();
         Assert.Equal(DrivingLicense.D, XGlobal.DrivingLicense);
         Show(UIType.Popup, "LockedCarTip", new DataStruct { intAttr = 2 });
         Assert.False(Shown(dlg + "buyCarBtn") || Shown(dlg + "Price"));
@@ -162,7 +162,7 @@ public class RewardTests : EngineTest
         LocalDB.updateDiamond(54);
         LocalDB.updateCarUnlocked(1, "Evo", true);
         LocalDB.updateCarUnlocked(4, "458", true);
-        ToGarage();
+        GarageTests.ToGarage();
         Assert.Equal(DrivingLicense.C, XGlobal.DrivingLicense);
         Show(UIType.Popup, "LockedCarTip", new DataStruct { intAttr = 2 });
         Assert.Equal("54", Text("UIManager/popupUIParent/LockedCarTip/Price/priceTxt"));
@@ -201,7 +201,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void UnsuitableCarTipNamesTheMatchLimitAsTheMatchListDoes()
     {
-        ToGarage();
+        GarageTests.ToGarage();
         var match = new XGameConfigs.Match { needCarRange = XGameConfigs.CarRange.C };
         Show(UIType.Tip, "RecommendCar", new RecommendCarTip.RecommendCarTipData { type = RecommendCarTip.RecommendCarType.CarNotSuitable, recomendCar = -1, match = match });
         Assert.Equal("C-class cars only", Text("UIManager/tipUIParent/RecommendCar/carLimitContent"));
@@ -212,7 +212,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void PacksGoToBillingWhichAnswersUnpaidTheReturnGiftIsClaimedOnceAndTheWeekendTimeCountsDown()
     {
-        ToGarage();
+        GarageTests.ToGarage();
         List<string> calls = Sdk(() =>
         {
             Popup<RemoveAdsDlg>("RemoveAds");
@@ -251,7 +251,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void RateSubmitGoesToTheStoreAndLaterCloses()
     {
-        ToGarage();
+        GarageTests.ToGarage();
         Assert.Equal(new[] { "RiseSdk Rate" }, Sdk(() =>
         {
             Assert.True(Commands.Show("Tip", "Rate"));
