@@ -242,6 +242,8 @@ namespace Host
             over.gameObject.AddComponent<Animator>();
             Prefab.Child(over.bestTimeTxt.gameObject, "New");
             foreach (string path in new[] { "BtnReplay", "Complete/Win_text", "Complete/Lose_text" }) Prefab.Child(over.gameObject, path);
+            // the activity race's way back, shown only after one
+            over.transform.Find("BtnBack").gameObject.SetActive(false);
             for (int i = 0; i < 6; i++)
             {
                 GameObject row = Prefab.Child(over.gameObject, "Ranks/Rank" + (i + 1));
