@@ -31,7 +31,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
             if (enterEventFlag)
             {
                 UIManager.Instance.ShowUI(UIType.Popup, "EventRacing");
-                if (XGlobal.lastGameState == XGlobal.LastGameState.EventSuccess && getEventLevel() > eventLevelBeforeRace)
+                if (XGlobal.lastGameState == XGlobal.LastGameState.EventSuccess && getEventTotalLevel() > eventLevelBeforeRace)
                 {
                     ((EventRacingDlg)UIManager.Instance.GetUI("EventRacing")).shoBattlePassLevelUp();
                 }
@@ -40,7 +40,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
         }
     }
 
-    static int getEventLevel()
+    static int getEventTotalLevel()
     {
         return XGlobal.instance.getEventTotalLevel(LocalDB.getEventScore("E2689_" + XGameConfigs.instance.battlePassEvent.eventInfo.eventTag), true);
     }
@@ -73,7 +73,10 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 }
                 //赛事界面只在赛事比赛后回来
                 enterEventFlag &= XGlobal.eventRacing;
-                eventLevelBeforeRace = getEventLevel();
+                if (XGlobal.eventRacing)
+                {
+                    eventLevelBeforeRace = getEventTotalLevel();
+                }
                 UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
                 break;
             case MsgType.ShowDriverInfoDlg:

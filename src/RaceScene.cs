@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 比赛场景: 玩家车, AI车, 障碍车, 操控方式, 实时排名, 开赛与淘汰赛
+/// 比赛场景: 玩家车, AI车, 障碍车, 操控方式, 实时排名, 开赛与淘汰赛, 赛事比赛的对手
 /// </summary>
 public class RaceScene : MonoBehaviour
 {
@@ -158,20 +158,6 @@ public class RaceScene : MonoBehaviour
                 eliminationTimer = 0f;
                 eliminateLast(racers);
             }
-        }
-    }
-
-    void FixedUpdate()
-    {
-        //手动驾驶时记录玩家经过的路点 (自动驾驶时XPlayerCar自己记录)
-        XCar car = playerCarEngine.car;
-        if (!GameUI.isReady || GameUI.gamePaused || !car.enabled || car.autoDrive)
-            return;
-        Transform node = XRoadSystem.instance.pathNodes[playerCarEngine.curTargetIdx];
-        if ((node.position - playerCarEngine.trans.position).sqrMagnitude < car.pathNodeDetectDistance * car.pathNodeDetectDistance)
-        {
-            playerCarEngine.addDetectedPoint(playerCarEngine.curTargetIdx);
-            playerCarEngine.curTargetIdx = XRoadSystem.instance.GetNextIndex(playerCarEngine.curTargetIdx);
         }
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 普通比赛的结算界面 (GameUI.ratingDlg): 本局名次的比赛奖励, 本关的星级, 领取后回车库
+/// 普通比赛的结算界面 (GameUI.ratingDlg): 本局名次的比赛奖励 (VIP 有加成), 本关的星级, 领取后回车库
 /// </summary>
 public class RatingDlg : BasePopupUI
 {
@@ -12,16 +12,21 @@ public class RatingDlg : BasePopupUI
     public Text goldTxt;
     public Text diamondTxt;
 
-    private XGameConfigs.Reward reward;
+    private int gold;
+    private int diamond;
 
     public override void show(Action showCompleteEvent, Action hideCompleteEvent, object data = null)
     {
         base.show(showCompleteEvent, hideCompleteEvent, data);
         XGameConfigs.Reward[] rewards = XGlobal.instance.curCfgMatch.rankRewards;
         int rank = GameUI.instance.raceRank;
-        reward = rank >= 1 && rank <= rewards.Length ? rewards[rank - 1] : new XGameConfigs.Reward();
-        goldTxt.text = "+" + reward.gold;
-        diamondTxt.text = "+" + reward.diamond;
+        XGameConfigs.Reward reward = rank >= 1 && rank <= rewards.Length ? rewards[rank - 1] : new XGameConfigs.Reward();
+        //VIP 的比赛奖励加成
+        float vip = LocalDB.vipLv >= 0 ? XGlobal.instance.vipSet[LocalDB.vipLv].levelReward : 0f;
+        gold = Mathf.RoundToInt(reward.gold * (1f + vip));
+        diamond = Mathf.RoundToInt(reward.diamond * (1f + vip));
+        goldTxt.text = "+" + gold;
+        diamondTxt.text = "+" + diamond;
 
         int star = LocalDB.getSubLevelStar(XGlobal.curBigLv, XGlobal.curSubLv);
         for (int i = 0; i < stars.Length; i++)
@@ -36,8 +41,8 @@ public class RatingDlg : BasePopupUI
         switch (obj.name)
         {
             case "BtnNext":
-                LocalDB.updateGold(reward.gold);
-                LocalDB.updateDiamond(reward.diamond);
+                LocalDB.updateGold(gold);
+                LocalDB.updateDiamond(diamond);
                 hide();
                 GameUI.instance.gameSettle("Chapter_Rating_Next");
                 break;
