@@ -137,6 +137,16 @@ public class EventTests : EngineTest
         Assert.Equal(new[] { "1 Ann 4", "2 Player 0" }, Rows(rank));
     }
 
+    // a returning player on auto drive, logged into the event's cloud, in the garage
+    static string ToGarageLoggedIn()
+    {
+        LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
+        LocalDB.updateInnerGameForceGuide(false);
+        string tag = StartLoggedIn();
+        TouristLogin();
+        return tag;
+    }
+
     // the event battle's race against the listed opponent, to its results, claimed, and back to the garage
     static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent")
     {
@@ -162,10 +172,7 @@ public class EventTests : EngineTest
     [Fact]
     public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost()
     {
-        LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
-        LocalDB.updateInnerGameForceGuide(false);
-        string tag = StartLoggedIn();
-        TouristLogin();
+        string tag = ToGarageLoggedIn();
         try
         {
             // nobody with a track: the AI dummy, raced by an AI car
@@ -205,10 +212,7 @@ public class EventTests : EngineTest
     [Fact]
     public void BackFromARaceTheHubStartedTheHubShowsTheLevelUpOfAWinThatPassedALevel()
     {
-        LocalDB.updateControlMode(LocalDB.ControlMode.AutoDrive);
-        LocalDB.updateInnerGameForceGuide(false);
-        string tag = StartLoggedIn();
-        TouristLogin();
+        string tag = ToGarageLoggedIn();
         int score = 18;
         LocalDB.updateEventScore("E2689_" + tag, score);
         Assert.True(Commands.Show("Popup", "EventRacing"));

@@ -173,15 +173,21 @@ public class RaceTests : EngineTest
         Assert.Equal(match.racers.Length, RaceScene.instance.getAICarsCount());
     }
 
-    [Fact]
-    public void EliminationTakesOutTheLastRacerInTurnUntilThePlayerIsAlone()
+    // a match of chapter 2, unlocked by the stars of chapter 1, raced on auto drive
+    static void RaceInChapter2(int match, System.Action<XCarController> race)
     {
         for (int i = 0; i < 3; i++) LocalDB.updateLevelBestRank(0, i, 1);
         ToGarage(LocalDB.ControlMode.AutoDrive);
         XGlobal.curBigLv = 1;
-        try
+        try { race(Race(match)); }
+        finally { XGlobal.curBigLv = 0; }
+    }
+
+    [Fact]
+    public void EliminationTakesOutTheLastRacerInTurnUntilThePlayerIsAlone()
+    {
+        RaceInChapter2(0, player =>
         {
-            XCarController player = Race(0);
             Assert.Equal(XGameConfigs.MatchType.Elimination, XGlobal.instance.curCfgMatch.type);
             Engine.Run(XGlobal.XReadOnly.ELIMINATION_TIME + 0.1f);
             XCarController[] eliminated = System.Array.FindAll(RaceScene.instance.getAllRankedRacers(), car => car.eliminated);
@@ -189,19 +195,14 @@ public class RaceTests : EngineTest
             Assert.False(eliminated[0].gameObject.activeSelf);
             Assert.True(RunToResults());
             Assert.True(player.eliminated);
-        }
-        finally { XGlobal.curBigLv = 0; }
+        });
     }
 
     [Fact]
     public void ObstacleCarsOfTheMatchStartWhenTheLeaderComesNear()
     {
-        for (int i = 0; i < 3; i++) LocalDB.updateLevelBestRank(0, i, 1);
-        ToGarage(LocalDB.ControlMode.AutoDrive);
-        XGlobal.curBigLv = 1;
-        try
+        RaceInChapter2(1, player =>
         {
-            Race(1);
             Transform[] points = XRoadSystem.instance.obstacleAiCarPoints.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Point")).ToArray();
             Assert.Equal(XGlobal.instance.curCfgMatch.obstacleAiCars.Length, points.Length);
             Transform first = points.OrderBy(p => Vector3.Distance(p.position, RaceScene.instance.playerCarEngine.trans.position)).First();
@@ -209,7 +210,6 @@ public class RaceTests : EngineTest
             Assert.True(RunUntil(() => obstacle.currentSpeedKPH > 1f, 60f));
             float leader = Vector3.Distance(RaceScene.instance.getAllRankedRacers()[0].trans.position, first.position);
             Assert.InRange(leader, 0f, obstacle.car.activeDis);
-        }
-        finally { XGlobal.curBigLv = 0; }
+        });
     }
 }
