@@ -45,6 +45,11 @@ public class BaseUI : MonoBehaviour
     {
         hideCompleteAction = hideCompleteEvent;
         isShow = false;
+        // a popup or tip that closes itself leaves UIManager's stack, as HideUI would take it off
+        if ((uIType == UIType.Popup || uIType == UIType.Tip) && UIManager.Instance != null)
+        {
+            UIManager.Instance.RemoveUI(uIType, uiName);
+        }
         HideAnimationEnd();
     }
 

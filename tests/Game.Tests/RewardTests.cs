@@ -149,7 +149,8 @@ public class RewardTests : EngineTest
         Assert.Equal(0, LocalDB.gold);
         Assert.Equal(1, LocalDB.curCarIdx);
 
-        Assert.True(Commands.Click("UIManager/TopBar/backBtn"));
+        // the buy closed the popup itself: off the stack, the back button off over the bare garage, and it opens again
+        Assert.False(Shown("UIManager/TopBar/backBtn"));
         Show(UIType.Popup, "LockedCarTip", new DataStruct { intAttr = 1 });
         Assert.True(Commands.Click(dlg + "maintainBtn"));
         Assert.Equal("Maintain", UIManager.Instance.GetTopUIName());
