@@ -12,7 +12,7 @@ public static class TipManager
     }
 
     /// <summary>
-    /// 领取奖励: 发放金币和钻石, 提示 (content, 没有时提示模式名), 然后回调 action 和 closeAction
+    /// 领取奖励: 发放金币和钻石 (刷新顶栏), 提示 (content, 没有时提示模式名), 然后回调 action 和 closeAction
     /// </summary>
     public static void showTip(TipMode mode, List<XGlobal.GoodsData> reward, bool save, Action action, Action closeAction = null, string content = null)
     {
@@ -27,6 +27,7 @@ public static class TipManager
                 LocalDB.updateDiamond(data.goodsNum, save);
             }
         }
+        MsgFacade.sendMsg(MsgType.UpdateNums);
         NoticeManager.SetNotice(UINoticeType.Normal, content ?? mode.ToString());
         if (action != null)
         {

@@ -62,6 +62,20 @@ public class RewardTests : EngineTest
     }
 
     [Fact]
+    public void GoldOfTheHubsDayRewardAndOfTheGetGoodTipReachesTheTopBar()
+    {
+        GarageTests.ToGarage();
+        LocalDB.updateEventDayPlayCount();
+        LocalDB.updateEventDayPlayCount();
+        Popup<EventRacingDlg>("EventRacing");
+        Assert.True(Commands.Click("UIManager/popupUIParent/EventRacing/BgReward_1"));
+        Assert.Equal("200", Text("UIManager/TopBar/goldTxt"));
+        Show(UIType.Tip, UITip.GetGood.ToString(), new GetGoodTip.GetGoodTipDataPack
+            { goodSource = XGlobal.GoodSource.Activity, goods = new List<Good> { new Good { goodType = Type.Gold, good_Value_Int = 1000 } } });
+        Assert.Equal("1200", Text("UIManager/TopBar/goldTxt"));
+    }
+
+    [Fact]
     public void LoginRewardTheSaveOwnsTurnsIntoItsReplacement()
     {
         LocalDB.updateLoginRewardGotCount(2);
