@@ -97,8 +97,22 @@ namespace Host
 
             UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",
-                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "VipBuy", "Box Free 1", "Box Free 2");
+                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "vipContent/Btn/VipBuy", "Box Free 1", "Box Free 2");
             FreeCoinBtn(shop.freeCoinBtn);
+            // the tabs: the diamond page open, the VIP page with its level card and subscription, the car gifts' list
+            shop.goldCountDownTxt.transform.SetParent(shop.transform.Find("Box Free 1"), false);
+            shop.diamondCountDownTxt.transform.SetParent(shop.transform.Find("Box Free 2"), false);
+            foreach (Transform page in new[] { shop.transform.Find("cardVipLvTxt"), shop.subscribeBtn.transform }) page.SetParent(shop.vipContent, false);
+            foreach (string child in new[] { "Subscribed", "Price" }) Prefab.Child(shop.subscribeBtn.gameObject, child);
+            shop.subscribeBtn.gameObject.AddComponent<Animator>();
+            Prefab.Child(shop.carGiftContent.gameObject, "MatchList/Content").AddComponent<Animator>();
+            shop.diamondTg.isOn = true;
+            foreach (Transform page in new[] { shop.vipContent, shop.carGiftContent }) page.gameObject.SetActive(false);
+            ToggleGroup tabs = shop.diamondTg.gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle tab in new[] { shop.diamondTg, shop.vipTg, shop.carGiftTg }) tab.group = tabs;
+            shop.diamondTg.onValueChanged.AddListener(shop.onDiamondTab);
+            shop.vipTg.onValueChanged.AddListener(shop.onVipTab);
+            shop.carGiftTg.onValueChanged.AddListener(shop.onCarGiftTab);
             RankDlg rank = UI<RankDlg>(popups, "Rank", UIType.Popup, "commonClick", "Close", "Change");
             foreach (string path in new[] { "BG/Player/RankNum", "BG/Player/Name", "BG/Player/Time" })
                 Prefab.Child(rank.gameObject, path).AddComponent<Text>();

@@ -60,6 +60,25 @@ public class GarageTests : EngineTest
     }
 
     [Fact]
+    public void ShopTabsSwitchTheirPagesAndVipBuyShowsTheNextLevel()
+    {
+        const string shop = "UIManager/popupUIParent/Shop/";
+        LocalDB.updateDiamond(230);
+        ToGarage();
+        Popup<ShopDlg>(UIPopup.Shop.ToString());
+        Assert.True(Commands.Click(shop + "vipTg"));
+        Assert.Null(GameObject.Find(shop + "diamondContent"));
+        Assert.True(Commands.Click(shop + "vipContent/Btn/VipBuy"));
+        Assert.Equal("1", Text(shop + "vipContent/cardVipLvTxt"));
+        Assert.Equal("10", Text("UIManager/TopBar/diamondTxt"));
+        Assert.True(Commands.Click(shop + "vipContent/Btn/VipBuy"));
+        Assert.NotNull(GameObject.Find(shop + "diamondContent"));
+        Assert.True(Commands.Click(shop + "carGiftTg"));
+        Assert.NotNull(GameObject.Find(shop + "carGiftContent"));
+        Assert.Null(GameObject.Find(shop + "diamondContent"));
+    }
+
+    [Fact]
     public void InventoryListsOwnedModsEquipsThemAndOffersUnlockForALockedCar()
     {
         ToGarage();
