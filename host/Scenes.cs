@@ -137,6 +137,8 @@ namespace Host
             UI<NetworkErrorTip>(tips, "NetworkError", UIType.Tip, "OnClick", "BtnClose");
             UI<NoEnoughKeyTip>(tips, "NoEnoughKey", UIType.Tip, "OnClick", "Confirm");
             UI<SeasonLimitedTip>(tips, UITip.EventClose.ToString(), UIType.Tip, "OnClick", "BtnClose");
+            // the settings' redeem code tip: its script is not in src, a plain tip
+            UI<BaseTip>(tips, UITip.CDKTip.ToString(), UIType.Tip, null);
             BuildEvents(screens, popups);
             BuildCasino(screens, popups);
         }

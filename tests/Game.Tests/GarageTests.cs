@@ -197,6 +197,15 @@ public class GarageTests : EngineTest
     }
 
     [Fact]
+    public void RedeemOpensTheCodeTip()
+    {
+        ToGarage();
+        Popup<SettingDlg>("Setting");
+        Assert.True(Commands.Click("UIManager/popupUIParent/Setting/Redeem_Btn"));
+        Assert.Equal(UITip.CDKTip.ToString(), UIManager.Instance.GetTopUIName());
+    }
+
+    [Fact]
     public void TopBarAndBackFollowTheirMessages()
     {
         ToGarage();
