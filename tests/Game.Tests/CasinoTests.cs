@@ -112,6 +112,16 @@ public class CasinoTests : EngineTest
     }
 
     [Fact]
+    public void LessGoldThanTheBaseBetOpensTheShopInsteadOfTheCasino()
+    {
+        ToGarage(50, 0, 0);
+        Assert.True(Commands.Show("Popup", "EventRacing"));
+        Assert.True(Commands.Click(Hub + "racingCasino"));
+        Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
+        Assert.Equal(50, LocalDB.gold);
+    }
+
+    [Fact]
     public void APlayerOfTheCasinosBoardIsTheOpponentAndABetThatCantReachHisRaceIsGivenBack()
     {
         // a good record: the opponents are sought 11..32 above the car's performance (442)
