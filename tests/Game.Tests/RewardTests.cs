@@ -62,6 +62,23 @@ public class RewardTests : EngineTest
     }
 
     [Fact]
+    public void DayClaimedShowsReceivedWhenTheRewardOpensAgainThatDayAlsoTheSeventhThenTheNextWeekFollows()
+    {
+        GarageTests.ToGarage();
+        LocalDB.updateLoginRewardGotCount(6);
+        Popup<LoginRewardDlg>("LoginReward");
+        Assert.True(Commands.Click(Days + 7));
+        Popup<LoginRewardDlg>("LoginReward");
+        Assert.True(Shown(Days + "7/Received"));
+
+        Assert.True(Commands.Click(Login + "CloseBtn"));
+        LocalDB.updateServerTime(LocalDB.serverTime + 86400);
+        Popup<LoginRewardDlg>("LoginReward");
+        Assert.True(Claimable(1));
+        Assert.Equal("Day 8", Text(Days + "1/Head/Day/day"));
+    }
+
+    [Fact]
     public void GoldOfTheHubsDayRewardAndOfTheGetGoodTipReachesTheTopBar()
     {
         GarageTests.ToGarage();
