@@ -1,6 +1,7 @@
 // The start's commands: wait S, click PATH, press PATH, release PATH, tilt X, set PATH VALUE, show Screen|Popup|Tip
-// NAME, load SCENE, dump [PATH].
+// NAME, load SCENE, dump [PATH]. A name in a PATH may end in #N: the Nth active one of that name among its siblings.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -57,7 +58,7 @@ namespace Host
         // as in Unity, no input arrives while no EventSystem is active
         public static bool Click(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             if (go == null || EventSystem.current == null) return false;
             var data = new PointerEventData(EventSystem.current);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
@@ -70,7 +71,7 @@ namespace Host
         // a finger put down on (press) or lifted from (release) the object at that path, then a frame: a button held
         public static bool Press(string path, bool down)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             if (go == null || EventSystem.current == null) return false;
             var data = new PointerEventData(EventSystem.current);
             if (down) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
@@ -82,7 +83,7 @@ namespace Host
         // a drag of a slider to the value, or an edit of an input field ending with the text, then a frame
         public static bool Set(string path, string value)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             if (go == null || EventSystem.current == null) return false;
             Slider slider = go.GetComponent<Slider>();
             InputField input = go.GetComponent<InputField>();
@@ -110,13 +111,31 @@ namespace Host
         {
             if (path.Length > 0)
             {
-                GameObject go = GameObject.Find(path);
+                GameObject go = Find(path);
                 if (go == null) return false;
                 Write(go.transform, 0, output);
                 return true;
             }
             foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects()) if (root.activeInHierarchy) Write(root.transform, 0, output);
             return true;
+        }
+
+        // the active object at a path as GameObject.Find finds it; a name ending in #N stands for the Nth active one of
+        // that name among its siblings, as dump lists them (InventoryItem(Clone)#2, a list's second row)
+        static GameObject Find(string path)
+        {
+            if (!path.Contains('#')) return GameObject.Find(path);
+            Transform t = null;
+            IEnumerable<Transform> level = SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.transform);
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                string[] nameNth = part.Split('#');
+                int nth = nameNth.Length > 1 && int.TryParse(nameNth[1], out int n) ? n : 1;
+                t = level.Where(c => c.name == nameNth[0] && c.gameObject.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
+                if (t == null) return null;
+                level = t.Cast<Transform>();
+            }
+            return t.gameObject;
         }
 
         static void Write(Transform t, int depth, TextWriter output)

@@ -70,7 +70,7 @@ public class GarageTests : EngineTest
         Assert.True(Commands.Click("UIManager/popupUIParent/Inventory/Tabs/Wheel"));
         UIInventoryItem[] wheels = Object.FindObjectsOfType<UIInventoryItem>();
         Assert.Equal(new[] { "Stock Wheels", "Racing Rims" }, wheels.Select(w => w.itemName.text));
-        wheels[1].button.onClick.Invoke();
+        Assert.True(Commands.Click("UIManager/popupUIParent/Inventory/extraModPanel/inventoryItemParent/InventoryItem(Clone)#2/button"));
         Assert.Equal(0, TopBar.inventoryNewCount);
         Assert.True(Commands.Click("UIManager/popupUIParent/Inventory/EquipBtn"));
         Assert.Equal(2, LocalDB.getCarCurState("Golf", LocalDB.UpStateCar.WHEEL));
