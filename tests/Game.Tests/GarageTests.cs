@@ -90,14 +90,11 @@ public class GarageTests : EngineTest
     [Fact]
     public void CarOnShowWearsTheSavedMods()
     {
-        GameObject prefab = Resources.Load<GameObject>("GolfWithWheels");
-        foreach (string wheel in new[] { "WHEEL/0", "WHEEL/1", "WHEEL/2" }) Prefab.Child(prefab, wheel);
         LocalDB.updateCarCurSTATE("Golf", 2, LocalDB.UpStateCar.WHEEL);
+        LocalDB.updateCarCurSTATE("Golf", 1, LocalDB.UpStateCar.Hood);
         ToGarage();
-        XGameConfigs.instance.cars[0].standard = prefab;
-        CarView.Instance.updateCurCar(0, true);
-        Transform wheels = CarView.Instance.CurCarTrans.Find("WHEEL");
-        Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(i => wheels.GetChild(i).gameObject.activeSelf));
+        Assert.Equal(new[] { "Racing Rims", "Carbon Hood" }, new[] { "WHEEL", "Hood" }.Select(part =>
+            CarView.Instance.CurCarTrans.Find(part).Cast<Transform>().Single(v => v.gameObject.activeSelf).name));
     }
 
     [Fact]

@@ -95,11 +95,7 @@ public class RewardTests : EngineTest
     [Fact]
     public void ChestGivesAGoodOfItsConfigThenNextShowsTheNextGoodAndPreviewPutsItOnTheCar()
     {
-        GameObject prefab = Resources.Load<GameObject>("GolfWithWheels");
-        foreach (string wheel in new[] { "WHEEL/0", "WHEEL/1", "WHEEL/2" }) Prefab.Child(prefab, wheel);
         GarageTests.ToGarage();
-        XGameConfigs.instance.cars[0].standard = prefab;
-        CarView.Instance.updateCurCar(0, true);
         var pack = new GetGoodTip.GetGoodTipDataPack
         {
             goodSource = XGlobal.GoodSource.DailyReward,
