@@ -228,14 +228,17 @@ public class RaceScene : MonoBehaviour
     }
 
     /// <summary>
-    /// 按圈数, 本圈经过的节点数, 离目标节点的距离排名, [0]为第一名
+    /// 按圈数, 本圈经过的节点数, 离目标节点的距离排名, [0]为第一名; 到终点的按到达先后 (到终点时总用时停止)
     /// </summary>
     public XCarController[] getAllRankedRacers()
     {
         List<XCarController> racers = new List<XCarController>(aiCars);
         racers.Add(playerCarEngine);
+        int finishLap = XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.Elimination ? int.MaxValue : XGlobal.instance.curCfgMatch.lap;
         racers.Sort((a, b) =>
         {
+            if (a.getCurLap() >= finishLap && b.getCurLap() >= finishLap)
+                return a.totalRunTime.CompareTo(b.totalRunTime);
             if (a.getCurLap() != b.getCurLap())
                 return b.getCurLap().CompareTo(a.getCurLap());
             if (a.curLapDetectList.Count != b.curLapDetectList.Count)

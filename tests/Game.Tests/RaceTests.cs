@@ -105,6 +105,22 @@ public class RaceTests : EngineTest
     }
 
     [Fact]
+    public void RaceOverTableFollowsTheFinishAndAgreesWithTheRank()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        XCarController player = Race(0);
+        Assert.True(Commands.Press("GameUI/AutoDriftBtn", true));
+        Engine.Run(30f);
+        Commands.Press("GameUI/AutoDriftBtn", false);
+        Assert.True(RunToResults());
+        Engine.Run(30f);
+        Assert.StartsWith(player.rankIdx.ToString(), GameUI.instance.raceOverDlg.rankTxt.text);
+        Assert.Equal(XGlobal.getPlayerName(), Label(player.rankIdx, "Lab-Player"));
+        string[] times = Enumerable.Range(1, 4).Select(row => Label(row, "Lab-Time")).ToArray();
+        Assert.Equal(times.OrderBy(t => t), times);
+    }
+
+    [Fact]
     public void DriftFillsTheNitroBarAndTheNitroButtonSpendsIt()
     {
         ToGarage(LocalDB.ControlMode.Touch);
