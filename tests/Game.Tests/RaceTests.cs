@@ -34,17 +34,23 @@ public class RaceTests : EngineTest
     {
         LoadFirstScene();
         var steps = new List<GuideItem.GuideType>();
+        var texts = new List<string>();
         bool postShown = false;
         Assert.True(RunUntil(() =>
         {
             if (GameUI.instance != null && GameUI.instance.guideTxt.gameObject.activeSelf && !steps.Contains(GuideItem.curGuideType))
+            {
                 steps.Add(GuideItem.curGuideType);
+                texts.Add(GameUI.instance.guideTxt.text);
+            }
             postShown |= GameObject.Find("GameUI/InnerGameGuide/" + GuidePostType.Drift) != null;
             return GameUI.instance != null && GameUI.instance.raceOverDlg.isShow;
         }, 120f));
         Assert.Equal(XGlobal.XReadOnly.GUIDE_SCENE, SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { GuideItem.GuideType.Welcome, GuideItem.GuideType.TurnLeft, GuideItem.GuideType.Drift,
             GuideItem.GuideType.Nitro1, GuideItem.GuideType.Nitro2, GuideItem.GuideType.GuideEnd }, steps);
+        Assert.Equal(steps.Select(step => I2.Loc.LocalizationManager.GetTranslation(step.ToString())), texts);
+        Assert.DoesNotContain(null, texts);
         Assert.False(GuideItem.forceGuiding);
         Assert.True(postShown);
         Assert.Null(GameObject.Find("GameUI/InnerGameGuide/" + GuidePostType.Drift));
