@@ -35,6 +35,8 @@ public class UISelectMatchDlg : BaseUI
             {
                 item.index = i;
                 item.updateUnlockedState(stars >= matches[i].unlockStarNum, matches[i].unlockStarNum);
+                item.matchType.text = I2.Loc.LocalizationManager.GetTranslation(XGlobal.instance.GetMatchLanguageTerm(matches[i].type).ToString());
+                item.fieldName.text = I2.Loc.LocalizationManager.GetTranslation(XGlobal.getSceneNameKey(matches[i]));
             }
         }
     }

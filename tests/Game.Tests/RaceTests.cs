@@ -74,6 +74,16 @@ public class RaceTests : EngineTest
     }
 
     [Fact]
+    public void MatchListRowsShowTheMatchTypeAndPlace()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        UIManager.Instance.ShowUI(UIType.Screen, UIScreen.SelectMatch.ToString());
+        UIMatchListItem item = GameObject.Find(MatchList + "Match0").GetComponent<UIMatchListItem>();
+        Assert.Equal("Classic", item.matchType.text);
+        Assert.Equal("New York", item.fieldName.text);
+    }
+
+    [Fact]
     public void MatchRaceRanksTheRacersThenRatingPaysTheRankRewardInTheGarage()
     {
         ToGarage(LocalDB.ControlMode.AutoDrive);
