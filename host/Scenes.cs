@@ -141,10 +141,12 @@ namespace Host
 
             UIEventBattle battle = UI<UIEventBattle>(screens, UIScreen.EventBattle.ToString(), UIType.Screen, "onClick", "RaceBtn");
             battle.playerItems = new UIEventPlayerItem[4];
+            ToggleGroup opponents = battle.gameObject.AddComponent<ToggleGroup>();
             for (int i = 0; i < battle.playerItems.Length; i++)
             {
                 UIEventPlayerItem item = Prefab.Create<UIEventPlayerItem>("PlayerItem" + i, battle.transform);
                 item.itemIdx = i;
+                item.toggleBtn.group = opponents;
                 item.toggleBtn.onValueChanged.AddListener(item.onToggleValueChange);
                 battle.playerItems[i] = item;
             }

@@ -100,6 +100,7 @@ public class EventTests : EngineTest
             Assert.Equal(new[] { "Ann", "40", "Evo" }, new[] { Shown(battle, "opponentInfo/playerNameTxt"), Shown(battle, "opponentInfo/scoreTxt"), Shown(battle, "opponentInfo/carNameTxt") });
 
             Assert.True(Commands.Click("UIManager/stateUIParent/EventBattle/PlayerItem1/toggleBtn"));
+            Assert.False(battle.transform.Find("PlayerItem0/toggleBtn").GetComponent<Toggle>().isOn);
             Assert.Equal(new[] { "Bob", "25", "Golf" }, new[] { Shown(battle, "opponentInfo/playerNameTxt"), Shown(battle, "opponentInfo/scoreTxt"), Shown(battle, "opponentInfo/carNameTxt") });
             Assert.True(Commands.Click("UIManager/stateUIParent/EventBattle/RaceBtn"));
             Assert.Equal("bob" + tag + " True BattlePassEvent 2 True", listener.raced);
