@@ -289,6 +289,7 @@ namespace Host
             dlg.verticalScroll.prefabSource.prefabName = "RatePosItem";
             GameObject item = Resources.Load<GameObject>("RatePosItem");
             if (item.GetComponent<RatePosItem>() == null) RatePos(item, dlg);
+            item.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
             return dlg;
         }
 

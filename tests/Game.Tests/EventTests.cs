@@ -149,7 +149,7 @@ public class EventTests : EngineTest
     }
 
     // the event battle's race against the listed opponent, to its results, claimed, and back to the garage
-    static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent")
+    static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent", Action atBoard = null)
     {
         Assert.True(Commands.Show("Screen", "EventSelect"));
         Assert.True(Commands.Click(open));
@@ -165,6 +165,7 @@ public class EventTests : EngineTest
         Assert.True(Commands.Click("GameUI/EventRatingDlg/variantB/BtnNext"));
         Assert.True(LocalDB.gold > gold);
         Engine.Run(2f);
+        atBoard?.Invoke();
         Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
         Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopScreenName() == UIScreen.Garage.ToString()));
         return player;
@@ -202,6 +203,24 @@ public class EventTests : EngineTest
                 Assert.True(Vector3.Distance(start, ghost.position) > 20f);
             });
             Assert.Contains("\"other" + tag + "\"", Post("/Table/getAllJsonData", "uid", "other" + tag, "tableTag", "E2689_" + tag));
+        }
+        finally
+        {
+            XGlobal.eventRacing = false;
+            XGlobal.eventType = XGlobal.EventType.None;
+        }
+    }
+
+    [Fact]
+    public void EventResultsBoardListsThePlayersAroundThePlayer()
+    {
+        string tag = ToGarageLoggedIn();
+        AddPlayer(tag, "ann" + tag, "Ann", 40, "{\"carName\":\"Evo\"}");
+        AddPlayer(tag, "bob" + tag, "Bob", 2, "{\"carName\":\"Golf\"}");
+        try
+        {
+            RaceTheOpponent(() => { }, atBoard: () => Assert.Equal(new[] { "1 Ann", "2 Player", "3 Bob" },
+                GameObject.Find("GameUI/EventRatingDlg/verticalScroll/m_Content").GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text)));
         }
         finally
         {
