@@ -1,7 +1,8 @@
 // The race scenes (London, where the tutorial runs, NewYork and Tokyo): the stand-in for their scene files. One plain
 // road serves them all: a closed loop of path nodes on flat ground between walls, its start line (the EndFlag item),
 // the start camera path, the cars of the current race on the starting grid (the save's car, the race's AI racers:
-// the match's, or an event's AI opponent), the race camera and the HUD GameUI with its dialogs. In London, the tutorial's guide triggers.
+// the match's, or an event's AI opponent), the race camera, the HUD GameUI with its dialogs and UIManager with the
+// maintain popup. In London, the tutorial's guide triggers.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -81,6 +82,9 @@ namespace Host
 
             RaceScene race = new GameObject("RaceScene").AddComponent<RaceScene>();
             GameUI ui = Hud(race);
+            // the maintain popup over the race (a worn car after an event race), under the UIManager whose Init registers it
+            new GameObject("UICamera").AddComponent<Camera>();
+            UI<TipMaintainDlg>(Parent(Prefab.Create<UIManager>("UIManager"), "popupUIParent"), "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == XGlobal.XReadOnly.GUIDE_SCENE) Guides(road);
             new GameObject("EventSystem").AddComponent<EventSystem>();
         }

@@ -149,7 +149,7 @@ public class EventTests : EngineTest
     }
 
     // the event battle's race against the listed opponent, to its results, claimed, and back to the garage
-    static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent", Action atBoard = null)
+    static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent", Action atBoard = null, Action afterNext = null)
     {
         Assert.True(Commands.Show("Screen", "EventSelect"));
         Assert.True(Commands.Click(open));
@@ -167,6 +167,7 @@ public class EventTests : EngineTest
         Engine.Run(2f);
         atBoard?.Invoke();
         Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
+        afterNext?.Invoke();
         Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopScreenName() == UIScreen.Garage.ToString()));
         return player;
     }
@@ -221,6 +222,26 @@ public class EventTests : EngineTest
         {
             RaceTheOpponent(() => { }, atBoard: () => Assert.Equal(new[] { "1 Ann", "2 Player", "3 Bob" },
                 GameObject.Find("GameUI/EventRatingDlg/verticalScroll/m_Content").GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text)));
+        }
+        finally
+        {
+            XGlobal.eventRacing = false;
+            XGlobal.eventType = XGlobal.EventType.None;
+        }
+    }
+
+    [Fact]
+    public void AWornCarAfterAnEventRaceGoesThroughTheMaintainPopupToTheGarage()
+    {
+        ToGarageLoggedIn();
+        LocalDB.updateCarReducedMaintainNum(XGlobal.instance.getCarNameByIdx(LocalDB.curCarIdx), 80f);
+        try
+        {
+            RaceTheOpponent(() => { }, afterNext: () =>
+            {
+                Assert.True(RunUntil(() => GameObject.Find("UIManager/popupUIParent/Maintain") != null));
+                Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/BtnNot"));
+            });
         }
         finally
         {
