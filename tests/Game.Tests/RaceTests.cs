@@ -34,17 +34,23 @@ public class RaceTests : EngineTest
     {
         LoadFirstScene();
         var steps = new List<GuideItem.GuideType>();
+        var texts = new List<string>();
         bool postShown = false;
         Assert.True(RunUntil(() =>
         {
             if (GameUI.instance != null && GameUI.instance.guideTxt.gameObject.activeSelf && !steps.Contains(GuideItem.curGuideType))
+            {
                 steps.Add(GuideItem.curGuideType);
+                texts.Add(GameUI.instance.guideTxt.text);
+            }
             postShown |= GameObject.Find("GameUI/InnerGameGuide/" + GuidePostType.Drift) != null;
             return GameUI.instance != null && GameUI.instance.raceOverDlg.isShow;
         }, 120f));
         Assert.Equal(XGlobal.XReadOnly.GUIDE_SCENE, SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { GuideItem.GuideType.Welcome, GuideItem.GuideType.TurnLeft, GuideItem.GuideType.Drift,
             GuideItem.GuideType.Nitro1, GuideItem.GuideType.Nitro2, GuideItem.GuideType.GuideEnd }, steps);
+        Assert.Equal(steps.Select(step => I2.Loc.LocalizationManager.GetTranslation(step.ToString())), texts);
+        Assert.DoesNotContain(null, texts);
         Assert.False(GuideItem.forceGuiding);
         Assert.True(postShown);
         Assert.Null(GameObject.Find("GameUI/InnerGameGuide/" + GuidePostType.Drift));
@@ -65,6 +71,16 @@ public class RaceTests : EngineTest
         LoadFirstScene();
         Assert.True(RunUntil(() => GameObject.Find("UIManager/stateUIParent/MainMenu/touristBtn") != null));
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void MatchListRowsShowTheMatchTypeAndPlace()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        UIManager.Instance.ShowUI(UIType.Screen, UIScreen.SelectMatch.ToString());
+        UIMatchListItem item = GameObject.Find(MatchList + "Match0").GetComponent<UIMatchListItem>();
+        Assert.Equal("Classic", item.matchType.text);
+        Assert.Equal("New York", item.fieldName.text);
     }
 
     [Fact]
@@ -102,6 +118,22 @@ public class RaceTests : EngineTest
 
         UIManager.Instance.ShowUI(UIType.Screen, UIScreen.SelectMatch.ToString());
         Assert.Equal(4 - player.rankIdx, GameObject.Find(MatchList + "Match0").GetComponent<UIMatchListItem>().StarCount);
+    }
+
+    [Fact]
+    public void RaceOverTableFollowsTheFinishAndAgreesWithTheRank()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        XCarController player = Race(0);
+        Assert.True(Commands.Press("GameUI/AutoDriftBtn", true));
+        Engine.Run(30f);
+        Commands.Press("GameUI/AutoDriftBtn", false);
+        Assert.True(RunToResults());
+        Engine.Run(30f);
+        Assert.StartsWith(player.rankIdx.ToString(), GameUI.instance.raceOverDlg.rankTxt.text);
+        Assert.Equal(XGlobal.getPlayerName(), Label(player.rankIdx, "Lab-Player"));
+        string[] times = Enumerable.Range(1, 4).Select(row => Label(row, "Lab-Time")).ToArray();
+        Assert.Equal(times.OrderBy(t => t), times);
     }
 
     [Fact]
