@@ -91,8 +91,6 @@ public class GameUI : MonoBehaviour, MsgMediator
     void Start()
     {
         updateLap(0);
-        //比赛场景的UIManager初始化时注册维修弹窗 (赛事比赛后车辆磨损时显示)
-        UIManager.Instance.GetUIRoot();
     }
 
     void OnDestroy()
