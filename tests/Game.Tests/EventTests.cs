@@ -151,65 +151,65 @@ public class EventTests : EngineTest
     // the event battle's race against the listed opponent, to its results, claimed, and back to the garage
     static XCarController RaceTheOpponent(Action duringRace, string open = "UIManager/stateUIParent/EventSelect/BattlepassEvent", Action atBoard = null, Action afterNext = null)
     {
-        Assert.True(Commands.Show("Screen", "EventSelect"));
-        Assert.True(Commands.Click(open));
-        Assert.True(RunUntil(() => UI(UIScreen.EventBattle.ToString()).transform.Find("PlayerItem0").gameObject.activeSelf));
-        Assert.True(Commands.Click("UIManager/stateUIParent/EventBattle/RaceBtn"));
-        Assert.True(RunUntil(() => RaceScene.instance != null && GameUI.isReady, 30f));
-        duringRace();
-        Assert.True(RunUntil(() => GameUI.instance.eventRatingDlg.isShow, 90f));
-        XCarController player = RaceScene.instance.playerCarEngine;
-        Assert.Equal(player.rankIdx < 2 ? "1st" : "2nd", GameUI.instance.eventRatingDlg.raceRankIdxTxt.text);
-        Engine.Run(3f);
-        int gold = LocalDB.gold;
-        Assert.True(Commands.Click("GameUI/EventRatingDlg/variantB/BtnNext"));
-        Assert.True(LocalDB.gold > gold);
-        Engine.Run(2f);
-        atBoard?.Invoke();
-        Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
-        afterNext?.Invoke();
-        Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopScreenName() == UIScreen.Garage.ToString()));
-        return player;
-    }
-
-    [Fact]
-    public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost()
-    {
-        string tag = ToGarageLoggedIn();
         try
         {
-            // nobody with a track: the AI dummy, raced by an AI car
-            XCarController player = RaceTheOpponent(() =>
-            {
-                Assert.True(XGlobal.instance.IsAIPlayer(XGlobal.instance.opponentPlayer));
-                Assert.Equal(1, RaceScene.instance.getAICarsCount());
-                Assert.Null(PlayerRecord.Instance.getOpponentCarTrans());
-            });
-            Assert.Equal(player.rankIdx < 2 ? 1 : 0, LocalDB.get1stCount);
-            string table = Post("/Table/getAllJsonData", "uid", "me" + tag, "tableTag", "E2689_" + tag);
-            Assert.Contains("\"trackFile0\":\"http", table);
-            Assert.Equal("{\"status\":1,\"data\":1}", Post("/Rank/getUserRank", "uid", "me" + tag, "rankTag", "E2689_" + tag));
-
-            // another player: the first one is his opponent, his recorded track the ghost
-            LocalDB.updateDeviceCloudUid("other" + tag);
-            XGlobal.instance.loginEvvaraCloud();
-            Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer.uid == "other" + tag));
-            RaceTheOpponent(() =>
-            {
-                Assert.Equal("me" + tag, XGlobal.instance.opponentPlayer.uid);
-                Assert.Equal(0, RaceScene.instance.getAICarsCount());
-                Transform ghost = PlayerRecord.Instance.getOpponentCarTrans();
-                Vector3 start = ghost.position;
-                Engine.Run(5f);
-                Assert.True(Vector3.Distance(start, ghost.position) > 20f);
-            });
-            Assert.Contains("\"other" + tag + "\"", Post("/Table/getAllJsonData", "uid", "other" + tag, "tableTag", "E2689_" + tag));
+            Assert.True(Commands.Show("Screen", "EventSelect"));
+            Assert.True(Commands.Click(open));
+            Assert.True(RunUntil(() => UI(UIScreen.EventBattle.ToString()).transform.Find("PlayerItem0").gameObject.activeSelf));
+            Assert.True(Commands.Click("UIManager/stateUIParent/EventBattle/RaceBtn"));
+            Assert.True(RunUntil(() => RaceScene.instance != null && GameUI.isReady, 30f));
+            duringRace();
+            Assert.True(RunUntil(() => GameUI.instance.eventRatingDlg.isShow, 90f));
+            XCarController player = RaceScene.instance.playerCarEngine;
+            Assert.Equal(player.rankIdx < 2 ? "1st" : "2nd", GameUI.instance.eventRatingDlg.raceRankIdxTxt.text);
+            Engine.Run(3f);
+            int gold = LocalDB.gold;
+            Assert.True(Commands.Click("GameUI/EventRatingDlg/variantB/BtnNext"));
+            Assert.True(LocalDB.gold > gold);
+            Engine.Run(2f);
+            atBoard?.Invoke();
+            Assert.True(Commands.Click("GameUI/EventRatingDlg/BtnNext"));
+            afterNext?.Invoke();
+            Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetTopScreenName() == UIScreen.Garage.ToString()));
+            return player;
         }
         finally
         {
             XGlobal.eventRacing = false;
             XGlobal.eventType = XGlobal.EventType.None;
         }
+    }
+
+    [Fact]
+    public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost()
+    {
+        string tag = ToGarageLoggedIn();
+        // nobody with a track: the AI dummy, raced by an AI car
+        XCarController player = RaceTheOpponent(() =>
+        {
+            Assert.True(XGlobal.instance.IsAIPlayer(XGlobal.instance.opponentPlayer));
+            Assert.Equal(1, RaceScene.instance.getAICarsCount());
+            Assert.Null(PlayerRecord.Instance.getOpponentCarTrans());
+        });
+        Assert.Equal(player.rankIdx < 2 ? 1 : 0, LocalDB.get1stCount);
+        string table = Post("/Table/getAllJsonData", "uid", "me" + tag, "tableTag", "E2689_" + tag);
+        Assert.Contains("\"trackFile0\":\"http", table);
+        Assert.Equal("{\"status\":1,\"data\":1}", Post("/Rank/getUserRank", "uid", "me" + tag, "rankTag", "E2689_" + tag));
+
+        // another player: the first one is his opponent, his recorded track the ghost
+        LocalDB.updateDeviceCloudUid("other" + tag);
+        XGlobal.instance.loginEvvaraCloud();
+        Assert.True(RunUntil(() => XGlobal.instance.myselfPlayer.uid == "other" + tag));
+        RaceTheOpponent(() =>
+        {
+            Assert.Equal("me" + tag, XGlobal.instance.opponentPlayer.uid);
+            Assert.Equal(0, RaceScene.instance.getAICarsCount());
+            Transform ghost = PlayerRecord.Instance.getOpponentCarTrans();
+            Vector3 start = ghost.position;
+            Engine.Run(5f);
+            Assert.True(Vector3.Distance(start, ghost.position) > 20f);
+        });
+        Assert.Contains("\"other" + tag + "\"", Post("/Table/getAllJsonData", "uid", "other" + tag, "tableTag", "E2689_" + tag));
     }
 
     [Fact]
@@ -218,16 +218,8 @@ public class EventTests : EngineTest
         string tag = ToGarageLoggedIn();
         AddPlayer(tag, "ann" + tag, "Ann", 40, "{\"carName\":\"Evo\"}");
         AddPlayer(tag, "bob" + tag, "Bob", 2, "{\"carName\":\"Golf\"}");
-        try
-        {
-            RaceTheOpponent(() => { }, atBoard: () => Assert.Equal(new[] { "1 Ann", "2 Player", "3 Bob" },
-                GameObject.Find("GameUI/EventRatingDlg/verticalScroll/m_Content").GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text)));
-        }
-        finally
-        {
-            XGlobal.eventRacing = false;
-            XGlobal.eventType = XGlobal.EventType.None;
-        }
+        RaceTheOpponent(() => { }, atBoard: () => Assert.Equal(new[] { "1 Ann", "2 Player", "3 Bob" },
+            GameObject.Find("GameUI/EventRatingDlg/verticalScroll/m_Content").GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text)));
     }
 
     [Fact]
@@ -235,19 +227,11 @@ public class EventTests : EngineTest
     {
         ToGarageLoggedIn();
         LocalDB.updateCarReducedMaintainNum(XGlobal.instance.getCarNameByIdx(LocalDB.curCarIdx), 80f);
-        try
+        RaceTheOpponent(() => { }, afterNext: () =>
         {
-            RaceTheOpponent(() => { }, afterNext: () =>
-            {
-                Assert.True(RunUntil(() => GameObject.Find("UIManager/popupUIParent/Maintain") != null));
-                Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/BtnNot"));
-            });
-        }
-        finally
-        {
-            XGlobal.eventRacing = false;
-            XGlobal.eventType = XGlobal.EventType.None;
-        }
+            Assert.True(RunUntil(() => GameObject.Find("UIManager/popupUIParent/Maintain") != null));
+            Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/BtnNot"));
+        });
     }
 
     [Fact]
@@ -267,8 +251,6 @@ public class EventTests : EngineTest
         }
         finally
         {
-            XGlobal.eventRacing = false;
-            XGlobal.eventType = XGlobal.EventType.None;
             GarageScene.enterEventFlag = false;
         }
     }
