@@ -151,6 +151,7 @@ namespace Host
             string s = "";
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) s += " \"" + text.text + "\"";
+            if (text != null && text.enabled && !text.color.Equals(Color.white)) s += " " + text.color;
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle != null) s += toggle.isOn ? " [x]" : " [ ]";
             Slider slider = go.GetComponent<Slider>();

@@ -84,7 +84,7 @@ namespace Host
             GameUI ui = Hud(race);
             // the maintain popup over the race (a worn car after an event race), under the UIManager whose Init registers it
             new GameObject("UICamera").AddComponent<Camera>();
-            UI<TipMaintainDlg>(Parent(Prefab.Create<UIManager>("UIManager"), "popupUIParent"), "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
+            Maintain(Parent(Prefab.Create<UIManager>("UIManager"), "popupUIParent"));
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == XGlobal.XReadOnly.GUIDE_SCENE) Guides(road);
             new GameObject("EventSystem").AddComponent<EventSystem>();
         }
@@ -293,6 +293,7 @@ namespace Host
             dlg.verticalScroll.prefabSource.prefabName = "RatePosItem";
             GameObject item = Resources.Load<GameObject>("RatePosItem");
             if (item.GetComponent<RatePosItem>() == null) RatePos(item, dlg);
+            if (item.GetComponent<LayoutElement>() == null) item.AddComponent<LayoutElement>();
             item.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 20f);
             return dlg;
         }

@@ -95,14 +95,27 @@ namespace Host
             UI<BaseUI>(screens, UIScreen.Garage.ToString(), UIType.Screen, null);
             UI<UISelectMatchDlg>(screens, UIScreen.SelectMatch.ToString(), UIType.Screen, null);
 
-            UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot", "Btn-Repair", "Btn-Subs_Repair");
-            ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick",
-                "Box 1", "Box 2", "Box 3", "Box 4", "Box 5", "Box 6", "Box 7", "Box 8", "vipContent/Btn/VipBuy", "Box Free 1", "Box Free 2");
+            Maintain(popups);
+            ShopDlg shop = UI<ShopDlg>(popups, UIPopup.Shop.ToString(), UIType.Popup, "commonClick", "diamondContent/Box 1", "diamondContent/Box 2",
+                "diamondContent/Box 3", "diamondContent/Box 4", "diamondContent/Box 5", "diamondContent/Box 6", "diamondContent/Box 7", "diamondContent/Box 8",
+                "diamondContent/Box Free 1", "diamondContent/Box Free 2", "vipContent/Btn/VipBuy", "vipContent/Btn-ArrowL", "vipContent/Btn-ArrowR", "RestoreBtn",
+                "carGiftContent/MatchList/Content/Car1", "carGiftContent/MatchList/Content/Car2", "carGiftContent/MatchList/Content/Car3",
+                "carGiftContent/MatchList/Content/Car4", "carGiftContent/MatchList/Content/Car5");
             FreeCoinBtn(shop.freeCoinBtn);
-            // the tabs: the diamond page open, the VIP page with its level card and subscription, the car gifts' list
-            shop.goldCountDownTxt.transform.SetParent(shop.transform.Find("Box Free 1"), false);
-            shop.diamondCountDownTxt.transform.SetParent(shop.transform.Find("Box Free 2"), false);
+            // the tabs: the diamond page open with its boxes, the VIP page with its level card, a detail per level and
+            // the subscription, the car gifts' list
+            shop.goldCountDownTxt.transform.SetParent(shop.diamondContent.Find("Box Free 1"), false);
+            shop.diamondCountDownTxt.transform.SetParent(shop.diamondContent.Find("Box Free 2"), false);
             foreach (Transform page in new[] { shop.transform.Find("cardVipLvTxt"), shop.subscribeBtn.transform }) page.SetParent(shop.vipContent, false);
+            shop.vipDetails = new ShopDlg.VipDetail[5];
+            for (int lv = 0; lv < shop.vipDetails.Length; lv++)
+            {
+                Text detail = Prefab.Child(shop.vipContent.gameObject, "Details/Vip" + (lv + 1)).AddComponent<Text>();
+                detail.text = "VIP " + (lv + 1);
+                shop.vipDetails[lv] = new ShopDlg.VipDetail { details = new[] { detail } };
+            }
+            shop.subscribeBtn.name = "SubscribeBtn";
+            Prefab.Wire(shop, "commonClick", "vipContent/SubscribeBtn");
             foreach (string child in new[] { "Subscribed", "Price" }) Prefab.Child(shop.subscribeBtn.gameObject, child);
             shop.subscribeBtn.gameObject.AddComponent<Animator>();
             Prefab.Child(shop.carGiftContent.gameObject, "MatchList/Content").AddComponent<Animator>();
@@ -474,6 +487,15 @@ namespace Host
             if (clickMethod != null) Prefab.Wire(ui, clickMethod, buttons);
             ui.gameObject.SetActive(false);
             return ui;
+        }
+
+        // the maintain popup: each repair field is its button, so that only the one that fits the save shows
+        static void Maintain(Transform popups)
+        {
+            TipMaintainDlg maintain = UI<TipMaintainDlg>(popups, "Maintain", UIType.Popup, "commonClick", "BtnNot");
+            maintain.normalRepairBtn.name = "Btn-Repair";
+            maintain.subscriptionRepairBtn.name = "Btn-Subs_Repair";
+            Prefab.Wire(maintain, "commonClick", "Btn-Repair", "Btn-Subs_Repair");
         }
 
         static void Skeleton(BaseUI ui, string path)

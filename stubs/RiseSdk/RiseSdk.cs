@@ -51,7 +51,7 @@ public sealed class RiseSdk
 
     // billing
     public void Pay(int billingId) { Debug.Log("RiseSdk Pay " + billingId + ": unpaid"); }
-    public void RestorePayments() { }
+    public void RestorePayments() { Debug.Log("RiseSdk RestorePayments: nothing paid, nothing restored"); }
 
     // Facebook sign-in
     public bool IsLogin() { return loggedIn; }

@@ -216,10 +216,16 @@ public class EventTests : EngineTest
     public void EventResultsBoardListsThePlayersAroundThePlayer()
     {
         string tag = ToGarageLoggedIn();
-        AddPlayer(tag, "ann" + tag, "Ann", 40, "{\"carName\":\"Evo\"}");
-        AddPlayer(tag, "bob" + tag, "Bob", 2, "{\"carName\":\"Golf\"}");
-        RaceTheOpponent(() => { }, atBoard: () => Assert.Equal(new[] { "1 Ann", "2 Player", "3 Bob" },
-            GameObject.Find("GameUI/EventRatingDlg/verticalScroll/m_Content").GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text)));
+        // five players above and four below: on a board of 7 rows or more the player's new rank moves into place
+        for (int i = 1; i <= 9; i++) AddPlayer(tag, "p" + i + tag, "P" + i, i <= 5 ? 40 + i : 2, "{\"carName\":\"Evo\"}");
+        RaceTheOpponent(() => { }, atBoard: () =>
+        {
+            EventRatingDlg dlg = GameUI.instance.eventRatingDlg;
+            Assert.Contains("6 Player", dlg.verticalScroll.content.GetComponentsInChildren<RatePosItem>().Select(r => r.rankNumTxt.text + " " + r.playerNameTxt.text));
+            Assert.True(RunUntil(() => dlg.myselfItem.transform.localScale == Vector3.one, 5f));
+            Assert.Equal(1f, dlg.rankListCanvasGroup.alpha);
+            Assert.Empty(Engine.errors);
+        });
     }
 
     [Fact]

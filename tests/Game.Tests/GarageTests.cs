@@ -70,6 +70,8 @@ public class GarageTests : EngineTest
         Assert.Null(GameObject.Find(shop + "diamondContent"));
         Assert.True(Commands.Click(shop + "vipContent/Btn/VipBuy"));
         Assert.Equal("1", Text(shop + "vipContent/cardVipLvTxt"));
+        Assert.True(Commands.Click(shop + "vipContent/Btn-ArrowR"));
+        Assert.Equal(Color.yellow, GameObject.Find(shop + "vipContent/Details/Vip2").GetComponent<Text>().color);
         Assert.Equal("10", Text("UIManager/TopBar/diamondTxt"));
         Assert.True(Commands.Click(shop + "vipContent/Btn/VipBuy"));
         Assert.NotNull(GameObject.Find(shop + "diamondContent"));

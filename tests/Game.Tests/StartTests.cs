@@ -99,16 +99,16 @@ public class StartTests : EngineTest
         LocalDB.updateDiamond(4 - LocalDB.diamond);
         int gold = LocalDB.gold;
         UIManager.Instance.ShowUI(UIType.Popup, UIPopup.Shop.ToString());
-        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 1"));
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/diamondContent/Box 1"));
         Assert.Equal(gold, LocalDB.gold);
         Assert.Equal(4, LocalDB.diamond);
 
         LocalDB.updateDiamond(1);
-        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 1"));
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/diamondContent/Box 1"));
         Assert.Equal(gold + 2500, LocalDB.gold);
         Assert.Equal(0, LocalDB.diamond);
 
-        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/Box 2"));
+        Assert.True(Commands.Click("UIManager/popupUIParent/Shop/diamondContent/Box 2"));
         Engine.Run(0.1f);
         Assert.Equal(gold + 2500, LocalDB.gold);
         Assert.Equal(0, LocalDB.diamond);
@@ -129,6 +129,7 @@ public class StartTests : EngineTest
         BaseUI maintain = UIManager.Instance.GetUI("Maintain");
         Assert.True(maintain.isShow);
         Assert.Equal(price.ToString(), maintain.transform.Find("goldNumTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.False(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Subs_Repair"));
         Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair"));
         Assert.Equal(price - 1, LocalDB.gold);
         Assert.Equal(UIPopup.Shop.ToString(), UIManager.Instance.GetTopUIName());
@@ -139,6 +140,16 @@ public class StartTests : EngineTest
         Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair"));
         Assert.Equal(0, LocalDB.gold);
         Assert.False(maintain.isShow);
+
+        // a subscriber's repair is free
+        LocalDB.subscribed = true;
+        LocalDB.updateCarReducedMaintainNum("Evo", 50f);
+        MsgFacade.sendMsg(MsgType.ShowMaintainDlg);
+        Assert.False(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Repair"));
+        Assert.True(Commands.Click("UIManager/popupUIParent/Maintain/Btn-Subs_Repair"));
+        Assert.True(RunUntil(() => !maintain.isShow));
+        Assert.Equal(0f, LocalDB.getCarReducedMaintainNum("Evo"));
+        Assert.Equal(0, LocalDB.gold);
     }
 
     [Fact]
