@@ -12,7 +12,7 @@ using UnityEngine.Networking;
 public class AssetBundleDownloadHelper
 {
 	private AssetBundleTool abTool = AssetBundleTool.Instance;
-	private int curLoadingLocalABCount;
+	private static int curLoadingLocalABCount;
 	
 	public AssetBundle ab;
 
@@ -409,7 +409,9 @@ public class AssetBundleDownloadHelper
 
 	private void DownloadFailed(string abName, AssetBundleGroup abGroup)
 	{
-		EvvaraHttpHelper.totalRequestCount--;
+		//only a sent request counts, and it stays in webRequestCache until it ends
+		if (abTool.webRequestCache.ContainsKey(abName))
+			EvvaraHttpHelper.totalRequestCount--;
 		if (EvvaraHttpHelper.totalRequestCount < 0)
 		{
 			EvvaraHttpHelper.totalRequestCount = 0;

@@ -231,7 +231,7 @@ public class AssetBundleGroup
 	public float GetGroupDownloadProgress()
 	{
 		if (dependencies.Count < 1)
-			return 1f;
+			return groupProgress = 1f;
 		
 		downloadedCount = CheckGroupDownloadedCount();
 		groupProgress = 1f * downloadedCount / dependencies.Count;

@@ -252,6 +252,7 @@ public class AssetBundleTool : MonoBehaviour
 	            mainABDownstate = ABDownloadState.Downloading;
 	            AssetBundleDownloadHelper helper = new AssetBundleDownloadHelper();
                 yield return StartCoroutine(helper.LoadABByNameAsync("Android@" + CurABVersion, () => { mainAB = helper.ab; }, null, null, true, 10));
+	            mainABDownstate = ABDownloadState.None;
 	        }
 
             if (mainAB != null)
@@ -509,6 +510,8 @@ public class AssetBundleTool : MonoBehaviour
                             {
                                 startSuccessAction(curGroup);
                             }
+                            StartCoroutine(curGroup.CheckGetABSizeComplete(completeAction));
+                            return;
                         }
                     }
                 }
@@ -612,6 +615,7 @@ public class AssetBundleTool : MonoBehaviour
         }
         string tmpPath = string.Empty;
         bool isExist = false;
+        bool allExist = true;
         for (int j = 0; j < abnames.Length; j++)
         {
             string tmpName = GetABFullName(abnames[j]);
@@ -619,7 +623,8 @@ public class AssetBundleTool : MonoBehaviour
             isExist = File.Exists(tmpPath);
             if (!isExist)
             {
-                if (tmpName.Contains("@"))
+                allExist = false;
+                if (tmpName != null && tmpName.Contains("@"))
                 {
                     DirectoryInfo direction = new DirectoryInfo(abSavePath);
                     FileInfo[] files = direction.GetFiles();
@@ -627,7 +632,7 @@ public class AssetBundleTool : MonoBehaviour
                     for (int i = 0; i < files.Length; i++)
                     {
                         string[] tmps = tmpName.Split("@".ToCharArray());
-                        if (files[i].Name.Contains(tmps[0]))
+                        if (files[i].Name.StartsWith(tmps[0] + "@"))
                         {
                             //表示存在旧版本ab包 需要更新
                             return AbGroupWillDownState.willupdate;
@@ -636,7 +641,7 @@ public class AssetBundleTool : MonoBehaviour
                 }
             }
         }
-        if (isExist)
+        if (isExist && allExist)
         {
             return AbGroupWillDownState.newest;
         }
@@ -667,7 +672,7 @@ public class AssetBundleTool : MonoBehaviour
             return null;
         }
         for (int i = 0; i < allAssetBundleNames.Count; i++) {
-            if (allAssetBundleNames[i].Contains(abName)) {
+            if (allAssetBundleNames[i].Equals(abName) || allAssetBundleNames[i].StartsWith(abName + "@")) {
                 return allAssetBundleNames[i];
             }
         }
@@ -727,7 +732,7 @@ public class AssetBundleTool : MonoBehaviour
                         string tmpStr = tmps[0];
                         for (int i = 0, len = files.Length; i < len; i++) {
                             curFile = files[i];
-                            if (curFile != null && curFile.Name.Contains (tmpStr)) {
+                            if (curFile != null && curFile.Name.StartsWith (tmpStr + "@")) {
                                 tmpResult = true;
                                 break;
                             }
@@ -783,7 +788,7 @@ public class AssetBundleTool : MonoBehaviour
                                     if (!string.IsNullOrEmpty (tmpStr = tmps [0])) {
                                         for (int j = 0, tmpLen = files.Length; j < tmpLen; j++ ) {
                                             curFile = files [j];
-                                            if (curFile != null && curFile.Name.Contains(tmpStr)) {
+                                            if (curFile != null && curFile.Name.StartsWith(tmpStr + "@")) {
                                                 tmpResult [i] = true;
                                                 break;
                                             }
@@ -824,7 +829,7 @@ public class AssetBundleTool : MonoBehaviour
                         string tmpStr = tmps[0];
                         for (int i = 0, len = files.Length; i < len; i++) {
                             curFile = files[i];
-                            if (curFile != null && curFile.Name.Contains (tmpStr)) {
+                            if (curFile != null && curFile.Name.StartsWith (tmpStr + "@")) {
                                 curFile.Delete ();
                                 ULog.LogError("Deleted Old AB:::" + curFile.Name);
                             }

@@ -107,7 +107,7 @@ public class DownloadABDlg : BasePopupUI
                     downloadedABSize = curDownloadingABGroup.GetTotalDownloadedSize();
 
                     //计算赛道进度
-                    if (curMatchData != null)
+                    if (curMatchData != null && totalABSize > 0)
                     {
                         progressValue = (float)downloadedABSize / totalABSize;
                         progressValue = Mathf.Clamp01(progressValue);

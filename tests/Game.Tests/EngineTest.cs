@@ -18,9 +18,10 @@ public abstract class EngineTest : IDisposable
         Server.Start();
         Engine.Reset();
         PlayerPrefs.Load();
-        // as in a new process: no request that an earlier test's teardown cut off counts as running, and no HTTP
-        // helper destroyed by it is kept (IvyHttpHelper checks its instance by reference)
+        // as in a new process: no request or bundle load that an earlier test's teardown cut off counts as running, and
+        // no HTTP helper destroyed by it is kept (IvyHttpHelper checks its instance by reference)
         EvvaraHttpHelper.totalRequestCount = 0;
+        typeof(AssetBundleDownloadHelper).GetField("curLoadingLocalABCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         typeof(IvyHttpHelper).GetField("_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 

@@ -77,6 +77,17 @@ public class LeafTests : EngineTest
         Assert.False(go.activeSelf);
     }
 
+    [Fact]
+    public void BundleGroupWithNothingToLoadIsDoneAtOnce()
+    {
+        var group = new AssetBundleGroup();
+        group.LoadAB(new List<string>(), "none", true, 15);
+        bool? failed = null;
+        AssetBundleTool.Instance.StartCoroutine(group.CheckGroupDownloadProgress(f => failed = f));
+        Engine.Run(0.2f);
+        Assert.False(failed);
+    }
+
     class Cell : ScrollCellCallBack
     {
         public int index = -1;

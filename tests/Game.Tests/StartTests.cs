@@ -40,6 +40,31 @@ public class StartTests : EngineTest
         finally { System.Environment.SetEnvironmentVariable("GAME_CDN_URL", cdn); }
     }
 
+    [Fact]
+    public void DownloadPopupGetsItsSizeAfterTheMainBundleFailedAtTheTitle()
+    {
+        // the SDK names a bundle version that the CDN doesn't hold
+        AssetBundleTool.Instance.parseABData("{\"ABVersion\":{\"v9\":\"1\"}}");
+        StartToTitle();
+        Assert.Null(XGameConfigs.instance.cars[0].standard);
+        Engine.Run(1f);
+
+        UIManager.Instance.ShowUI(UIType.Tip, UITip.AssetBundleTip.ToString(),
+            new DownloadABDlg.DownloadData { carConfigData = XGameConfigs.instance.matchLevels[0].matches[0], rangeCarABNamesArray = new[] { "scene_newyork" } });
+        var download = GameObject.Find("UIManager/tipUIParent/AssetBundleTip/downloadBtn").GetComponent<UnityEngine.UI.Button>();
+        Assert.True(RunUntil(() => download.interactable));
+    }
+
+    [Fact]
+    public void BundleGroupIsNewestOnlyWhenAllItsBundlesAreSaved()
+    {
+        StartToTitle();
+        AssetBundleTool tool = AssetBundleTool.Instance;
+        Assert.Equal(AbGroupWillDownState.newest, tool.GetABDownloadGroupIsUpdate(new[] { "car_a", "car_b" }));
+        Assert.Equal(AbGroupWillDownState.willdownload, tool.GetABDownloadGroupIsUpdate(new[] { "scene_tokyo", "car_a" }));
+        Assert.Equal(AbGroupWillDownState.willdownload, tool.GetABDownloadGroupIsUpdate(new[] { "car_x", "car_a" }));
+    }
+
     class GuideListener : MsgMediator
     {
         public bool guideAsked;
