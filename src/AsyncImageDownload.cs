@@ -45,6 +45,7 @@ public class AsyncImageDownload
         {
             ULog.LogError("AsyncImageDownload failed, url: " + url + ", code: " + uwr.responseCode);
         }
+        uwr.Dispose();
         finish(url, tex, value, callback);
     }
 

@@ -145,6 +145,7 @@ public class ParsePlayer
         eventDic[XGlobal.ParseEventData.hoodIdx.ToString()] = hoodIdx.ToString();
         eventDic[XGlobal.ParseEventData.licenseIdx.ToString()] = licenseIdx.ToString();
         eventDic[XGlobal.ParseEventData.sideSkirtsIdx.ToString()] = sideSkirtsIdx.ToString();
+        eventDic[XGlobal.ParseEventData.nitroFxIdx.ToString()] = nitroFxIdx.ToString();
         eventDic[XGlobal.ParseEventData.curEvtMchIdx.ToString()] = matchIdx.ToString();
         eventDic[XGlobal.ParseEventData.score.ToString()] = curEventScore.ToString();
         saveTable(EVENT_TABLE_TAG + rankTag, eventDic, () =>

@@ -39,7 +39,7 @@ public class CloudTests : EngineTest
         File.WriteAllText(Path.Combine(folder, "mail.json"), "[{\"mailId\":\"" + first + "\",\"mailTitle\":\"Welcome\",\"goodsList\":[{\"goodType\":1,\"good_Value_Int\":500}]},"
             + "{\"mailId\":\"" + second + "\",\"mailTitle\":\"Sorry\"}]");
         File.WriteAllText(Path.Combine(folder, "notice.json"), "[{\"noticeId\":\"n1\",\"bigTitle\":\"Season 1\"}]");
-        File.WriteAllText(Path.Combine(folder, "activity.json"), "[{\"activityId\":\"a1\",\"goodsList\":[{\"goodsType\":2,\"goodsNum\":1}]}]");
+        File.WriteAllText(Path.Combine(folder, "activity.json"), "[{\"activityId\":\"a1\",\"goodsList\":[{\"goodsType\":2,\"goodsNum\":1},{\"goodsType\":3,\"goodsNum\":1}]}]");
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", folder);
         try
         {
@@ -50,6 +50,7 @@ public class CloudTests : EngineTest
             Assert.Equal(500, global.mailDataList[0].goodsList[0].good_Value_Int);
             Assert.Equal("Season 1", global.noticeDataList[0].bigTitle);
             Assert.Equal(XGlobal.GoodsType.Car, global.activityDataList[0].goodsList[0].goodsType);
+            Assert.NotEqual(XGlobal.GoodsType.Wheel, global.activityDataList[0].goodsList[1].goodsType);
 
             Assert.True(global.checkHasUnreadMail());
             global.mailDataList[0].updateReadState(true);
@@ -66,6 +67,14 @@ public class CloudTests : EngineTest
             Assert.False(global.checkHasUnreadMail());
         }
         finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+    }
+
+    [Fact]
+    public void ARefreshedFacebookUidIsTheOneSent()
+    {
+        LocalDB.updateFacebookUid("yin.evvara");
+        string uid = IvyCloud.Instance.GetUid(true);
+        Assert.Equal(LocalDB.facebookUid, uid);
     }
 
     [Fact]

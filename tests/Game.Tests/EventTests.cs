@@ -114,6 +114,23 @@ public class EventTests : EngineTest
         }
     }
 
+    [Fact]
+    public void AnEventTableReadsBackItsNitroEffectAndLikesByUid()
+    {
+        string tag = StartLoggedIn();
+        new ParsePlayer { carName = "Golf", nitroFxIdx = 2 }.saveAllEventInfo(null, tag, 0);
+        var other = new ParsePlayer { uid = "me" + tag };
+        bool fetched = false;
+        Engine.Run(0.5f);
+        other.fetchCurEventParseObj(() => fetched = true, true);
+        Assert.True(RunUntil(() => fetched));
+        Assert.Equal(2, other.nitroFxIdx);
+
+        var tables = new List<EvvaraEventTable> { EvvaraEventTable.createEventTableByUid("ann", tag), EvvaraEventTable.createEventTableByUid("bob", tag) };
+        EvvaraEventTable.updateEventTableListLikeNum(tables, "{\"status\":1,\"data\":{\"bob\":\"4\",\"ann\":\"7\",\"cid\":\"1\"}}");
+        Assert.Equal(new[] { 7, 4 }, tables.Select(t => t.likeNum));
+    }
+
     static string[] Rows(BaseUI rank)
     {
         return rank.GetComponentsInChildren<UIEventBattleRankItem>().Where(r => r.gameObject.activeInHierarchy)

@@ -25,6 +25,19 @@ public class FrameworkTests : EngineTest
     }
 
     [Fact]
+    public void ATipClosedUnderAnotherLeavesTheOtherOnTop()
+    {
+        LoadFirstScene();
+        UIManager.Instance.ShowUI(UIType.Tip, UITip.QuitGame.ToString());
+        UIManager.Instance.ShowUI(UIType.Tip, "NetworkError");
+        Assert.True(Commands.Click("UIManager/tipUIParent/QuitGame/NoBtn"));
+        Assert.Equal("NetworkError", UIManager.Instance.GetTopUIName());
+        Assert.True(Commands.Click("UIManager/tipUIParent/NetworkError/BtnClose"));
+        Assert.False(UIManager.Instance.GetUI("NetworkError").isShow);
+        Assert.Equal(UIScreen.MainMenu.ToString(), UIManager.Instance.GetTopUIName());
+    }
+
+    [Fact]
     public void ButtonExAndToggleExFollowTheirControl()
     {
         var go = new GameObject("Btn");

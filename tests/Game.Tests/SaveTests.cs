@@ -82,6 +82,20 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
+    public void AGrantedAvatarOrBrandIsOwned()
+    {
+        LoadFirstScene();
+        foreach (XGlobal.GoodType type in new[] { XGlobal.GoodType.Avatar, XGlobal.GoodType.Brand })
+        {
+            var good = new XGlobal.GoodData { goodType = type, good_Value_Int = 3 };
+            Assert.False(XGlobal.instance.checkHasGoodAlready(good));
+            XGlobal.getGood(good, XGlobal.GoodSource.Unkonw);
+            PlayerPrefs.Load();
+            Assert.True(XGlobal.instance.checkHasGoodAlready(good), type.ToString());
+        }
+    }
+
+    [Fact]
     public void ActivityMatchBuildsItsRaceAndCountsResults()
     {
         LoadFirstScene();

@@ -174,4 +174,24 @@ public class StartTests : EngineTest
         Assert.NotNull(XGameConfigs.instance);
         Assert.True(RunUntil(() => !loading.gameObject.activeSelf, 1f));
     }
+
+    [Fact]
+    public void LoadingScreenLetsGoWhenTheGarageSceneBundleFails()
+    {
+        StartToTitle();
+        // a build whose garage scene comes in its bundle, and the bundle's file is missing
+        AssetBundleTool.Instance.abLocalPath = dataPath + "/";
+        var scenes = (System.Collections.Generic.Dictionary<string, System.Action>)typeof(Engine)
+            .GetField("sceneBuilders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        scenes.Remove("Garage");
+        try
+        {
+            UILoading loading = UILoading.GetInstance();
+            UILoading.LoadGarageLevel("Garage");
+            Assert.True(loading.gameObject.activeSelf);
+            Assert.True(RunUntil(() => !loading.gameObject.activeSelf, 20f));
+            Assert.Equal(1f, AudioListener.volume);
+        }
+        finally { Scenes.Register(); }
+    }
 }
