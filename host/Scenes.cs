@@ -426,7 +426,9 @@ namespace Host
             recommend.transform.Find("continueBtn").name = "BtnContinue";
             recommend.transform.Find("carLimitContent").gameObject.AddComponent<Text>();
             Prefab.Wire(recommend, "OnClick", "BtnGoto", "BtnUpgrade", "BtnContinue", "CloseBtn");
-            UI<NoMoneyTip>(tips, "NoMoney", UIType.Tip, "OnClick", "VideoBtn", "BtnClose");
+            NoMoneyTip noMoney = UI<NoMoneyTip>(tips, "NoMoney", UIType.Tip, "OnClick", "VideoBtn", "BtnClose");
+            noMoney.transform.Find("coinsTxt").SetParent(noMoney.transform.Find("coinsLow"), false);
+            noMoney.transform.Find("diamondNumTxt").SetParent(noMoney.transform.Find("diamondLow"), false);
             UI<RateTip>(tips, "Rate", UIType.Tip, "OnClick", "SubmitBtn", "LatterBtn");
             WeekendGiftTip weekend = UI<WeekendGiftTip>(tips, "WeekendGift", UIType.Tip, "OnClick", "SaleContent", "CloseBtn");
 

@@ -204,7 +204,7 @@ public class InnerShop : BasePopupUI
 
 		if (freeCoinBtn != null) 
 		{
-			freeCoinBtn.gameObject.SetActive (false);
+			freeCoinBtn.gameObject.SetActive (true);
 
 			freeCoinBtn.Find ("TextFree").gameObject.SetActive (!rewardAdsFreeCoinCountingDown);
 			freeCoinBtn.Find ("VideoMask").gameObject.SetActive (rewardAdsFreeCoinCountingDown);

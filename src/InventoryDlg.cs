@@ -250,10 +250,10 @@ public class InventoryDlg : BasePopupUI
                 case InventoryType.NitroFx:
                 case InventoryType.License:
                     bool carUnlock = false;      // 车辆是否解锁
-                    var carName = inventoryItems[curSelectItemIdx].singleMod.carName;        // 购买栏物品指定的某一车辆
 
                     if (inventoryItems[curSelectItemIdx].singleMod != null)
                     {
+                        var carName = inventoryItems[curSelectItemIdx].singleMod.carName;        // 购买栏物品指定的某一车辆
                         if (string.IsNullOrEmpty(carName) || carName.Equals("All"))
                         {
                             // 判断的是物品预设对应车辆的解锁状态
@@ -574,7 +574,7 @@ public class InventoryDlg : BasePopupUI
         if (curSelectGrid != null)
         {
 			// 未指定车辆或All 按格子对应的车的解锁状态
-            if (string.IsNullOrEmpty(uIInventoryItem.singleMod.carName) || uIInventoryItem.singleMod.carName.Equals("All"))
+            if (uIInventoryItem.singleMod == null || string.IsNullOrEmpty(uIInventoryItem.singleMod.carName) || uIInventoryItem.singleMod.carName.Equals("All"))
             {
 				// 判断的是物品预设对应车辆的解锁状态
                 carUnlock = XGameConfigs.instance.cars[curCarIdx].standard != null && LocalDB.isCarUnlocked(curCarIdx, XGlobal.instance.getCarNameByIdx(curCarIdx));

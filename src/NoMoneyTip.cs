@@ -29,7 +29,7 @@ public class NoMoneyTip : BaseTip
     private void UpdateUI()
     {
         diamondLow.gameObject.SetActive(noMoneyType == PriceType.Diamond);
-        coinsTxt.gameObject.SetActive(noMoneyType == PriceType.Gold);
+        coinsLow.gameObject.SetActive(noMoneyType == PriceType.Gold);
         switch (noMoneyType)
         {
             case PriceType.Diamond:

@@ -48,15 +48,23 @@ public class GarageTests : EngineTest
         ToGarage();
         Assert.Equal("7", Text("UIManager/TopBar/diamondTxt"));
         InnerShop shop = Popup<InnerShop>("InnerShop");
-        Assert.False(shop.freeCoinBtn.gameObject.activeSelf);
+        Assert.True(shop.freeCoinBtn.gameObject.activeSelf);
         Assert.True(Commands.Click("UIManager/popupUIParent/InnerShop/Box 1"));
         Assert.Equal("2500", Text("UIManager/TopBar/goldTxt"));
         Assert.Equal("2", Text("UIManager/TopBar/diamondTxt"));
         Assert.True(Commands.Click("UIManager/popupUIParent/InnerShop/Box 1"));
         Assert.Equal(2500, LocalDB.gold);
         Assert.Equal(2, LocalDB.diamond);
-        shop.commonClick(shop.freeCoinBtn.gameObject);
+        Assert.True(Commands.Click("UIManager/popupUIParent/InnerShop/FreeCoinBtn"));
         Assert.Equal(2, LocalDB.diamond);
+        try
+        {
+            RiseSdk.Instance.rewardAdAvailable = true;
+            LocalDB.updateCurUIGuideIdx(-1);
+            Assert.True(Commands.Click("UIManager/popupUIParent/InnerShop/FreeCoinBtn"));
+            Assert.True(RunUntil(() => LocalDB.diamond == 4));
+        }
+        finally { RiseSdk.Instance.rewardAdAvailable = false; }
     }
 
     [Fact]

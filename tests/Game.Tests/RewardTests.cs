@@ -202,6 +202,17 @@ public class RewardTests : EngineTest
     }
 
     [Fact]
+    public void NoMoneyTipShowsOnlyThePanelOfTheMissingMoney()
+    {
+        GarageTests.ToGarage();
+        Show(UIType.Tip, "NoMoney", XGameConfigs.PriceType.Diamond);
+        Assert.True(Shown("UIManager/tipUIParent/NoMoney/diamondLow") && !Shown("UIManager/tipUIParent/NoMoney/coinsLow"));
+        Assert.True(Commands.Click("UIManager/tipUIParent/NoMoney/BtnClose"));
+        Show(UIType.Tip, "NoMoney", XGameConfigs.PriceType.Gold);
+        Assert.True(Shown("UIManager/tipUIParent/NoMoney/coinsLow") && !Shown("UIManager/tipUIParent/NoMoney/diamondLow"));
+    }
+
+    [Fact]
     public void LimitFreeCarShowsItsGroupAndRecommendedCarGoesToTheCarOrToTheUpgrade()
     {
         LocalDB.updateInnerGameForceGuide(false);
