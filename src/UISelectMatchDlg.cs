@@ -25,7 +25,7 @@ public class UISelectMatchDlg : BaseUI
         {
             UIMatchListItem item = ((GameObject)Instantiate(XGamePrefabs.instance.uiMatchListItem, listRoot)).GetComponent<UIMatchListItem>();
             item.name = "Match" + i;
-            item.toggle.onValueChanged.AddListener(isOn => onSelect(item));
+            item.toggle.onValueChanged.AddListener(isOn => { if (isOn) onSelect(item); });
         }
         for (int i = 0; i < listRoot.childCount; i++)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -180,8 +181,19 @@ public class EventTests : EngineTest
         }
     }
 
-    [Fact]
-    public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost()
+    // on a device whose culture writes decimal commas too, the track is recorded as on any other and replayed from it
+    [Theory]
+    [InlineData("")]
+    [InlineData("de-DE")]
+    public void EventRaceAgainstTheAIUploadsTheTrackThatTheNextPlayerRacesAsTheGhost(string culture)
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try { RaceTheAIThenTheGhostOfThatRace(); }
+        finally { CultureInfo.CurrentCulture = before; }
+    }
+
+    static void RaceTheAIThenTheGhostOfThatRace()
     {
         string tag = ToGarageLoggedIn();
         // nobody with a track: the AI dummy, raced by an AI car
@@ -195,6 +207,9 @@ public class EventTests : EngineTest
         string table = Post("/Table/getAllJsonData", "uid", "me" + tag, "tableTag", "E2689_" + tag);
         Assert.Contains("\"trackFile0\":\"http", table);
         Assert.Equal("{\"status\":1,\"data\":1}", Post("/Rank/getUserRank", "uid", "me" + tag, "rankTag", "E2689_" + tag));
+        // its records, time:x,y,z,angles,brake,nitro,node count,node distance:, read the same everywhere
+        string[] track = System.Text.Encoding.UTF8.GetString(PlayerRecord.Instance.getTrackRecordByteData()).Split(':');
+        Assert.All(track.Where((field, i) => i % 2 == 1), record => Assert.Equal(10, record.Split(',').Length));
 
         // another player: the first one is his opponent, his recorded track the ghost
         LocalDB.updateDeviceCloudUid("other" + tag);
@@ -206,6 +221,7 @@ public class EventTests : EngineTest
             Assert.Equal(0, RaceScene.instance.getAICarsCount());
             Transform ghost = PlayerRecord.Instance.getOpponentCarTrans();
             Vector3 start = ghost.position;
+            Assert.True(Vector3.Distance(start, RaceScene.instance.playerCarEngine.trans.position) < 10f);
             Engine.Run(5f);
             Assert.True(Vector3.Distance(start, ghost.position) > 20f);
         });

@@ -83,6 +83,31 @@ public class RaceTests : EngineTest
         Assert.Equal("New York", item.fieldName.text);
     }
 
+    class RaceNowCount : MsgMediator
+    {
+        public int count;
+        public void handleMsg(MsgType msgId, object body, System.Action action1, System.Action action2)
+        {
+            if (msgId == MsgType.RaceNow) count++;
+        }
+    }
+
+    [Fact]
+    public void ASecondTapOnTheChosenMatchStartsNoSecondRace()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        var races = new RaceNowCount();
+        MsgFacade.registorMediator(races);
+        try
+        {
+            UIManager.Instance.ShowUI(UIType.Screen, UIScreen.SelectMatch.ToString());
+            Assert.True(Commands.Click(MatchList + "Match0/toggle"));
+            Assert.True(Commands.Click(MatchList + "Match0/toggle"));
+            Assert.Equal(1, races.count);
+        }
+        finally { MsgFacade.removeMediator(races); }
+    }
+
     [Fact]
     public void MatchRaceRanksTheRacersThenRatingPaysTheRankRewardInTheGarage()
     {
@@ -156,6 +181,51 @@ public class RaceTests : EngineTest
         Assert.Equal(XCarController.NosState.Step1, player.nitroState);
         Engine.Run(1f);
         Assert.True(player.getTotalNitro() < nitro);
+    }
+
+    [Fact]
+    public void SpeedUpPadGivesBackTheNitroConsumptionOfEachCarThatCrossedIt()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        Race(0);
+        XRoadSystem road = XRoadSystem.instance;
+        Vector3 start = road.pathNodes[0].position, forward = (road.pathNodes[road.GetNextIndex(0)].position - start).normalized;
+        var pad = new GameObject("SpeedUp") { layer = LayerMask.NameToLayer("Item") };
+        pad.transform.position = start + forward * 15f + Vector3.up * 2f;
+        pad.transform.rotation = Quaternion.LookRotation(forward);
+        BoxCollider box = pad.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(24f, 4f, 1f);
+        pad.AddComponent<Item>().iType = Item.ItemType.SpeedUP;
+        XCarController[] cars = RaceScene.instance.getAllRankedRacers();
+        Assert.True(RunUntil(() => cars.All(car => Vector3.Dot(car.trans.position - pad.transform.position, forward) > 5f), 20f));
+        Engine.Run(3f);
+        Assert.All(cars, car => Assert.Equal(10f, car.nitro1Consume));
+    }
+
+    [Fact]
+    public void AutoDriveSteersLeftTowardANextNodeOnTheLeft()
+    {
+        LocalDB.updateLevelBestRank(0, 0, 1);
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        XCar car = Race(1).car;
+        Assert.False(XGlobal.instance.curCfgMatch.antiClockwise);
+        Assert.True(RunUntil(() => Mathf.Abs(car.sinA) <= 0.1f && car.nextSinA < -0.1f, 30f));
+        Assert.True(car.steerValue < 0f);
+    }
+
+    [Fact]
+    public void AnAICarsLandingLeavesThePlayersFlyTime()
+    {
+        ToGarage(LocalDB.ControlMode.AutoDrive);
+        XCarController player = Race(0);
+        XCarController ai = RaceScene.instance.getAllRankedRacers().First(car => car.isAI);
+        float flyTime = GameUI.instance.totalFlyTime;
+        ai.trans.position += Vector3.up * 3f;
+        Assert.True(RunUntil(() => ai.floating, 2f));
+        Assert.True(RunUntil(() => !ai.floating, 5f));
+        Assert.False(player.floating);
+        Assert.Equal(flyTime, GameUI.instance.totalFlyTime);
     }
 
     [Fact]
