@@ -455,7 +455,7 @@ public class UIActivityMatchDlg : BaseUI {
             canUse = !needMaintain;
         }
 
-        bool unlocked = LocalDB.isCarUnlocked(LocalDB.curCarIdx, carName);
+        bool unlocked = LocalDB.isCarUnlocked(carIdx, carName);
 
         startRacingBtn.GetComponent<Button>().interactable = canUseCar.Contains(curSelectCarIdx) ? unlocked && canUse : false;
 

@@ -16,6 +16,7 @@ public class UIEventBattleRank : BaseUI
     const int downRankCount = 9;
     private List<ParsePlayer> rankPlayerList = new List<ParsePlayer>();
     private int myRankIdx = -1;
+    private int showCount;
 
     public override void show(Action showCompleteEvent, Action hideCompleteEvent, object data = null)
     {
@@ -29,8 +30,13 @@ public class UIEventBattleRank : BaseUI
 
         string eventTag = XGameConfigs.instance.battlePassEvent.eventInfo.eventTag;
         string rankTag = "E2689_" + eventTag;
+        int showIdx = ++showCount;
         XGlobal.instance.queryMyselfRankIdx(rankTag, rankIdx =>
         {
+            if (showIdx != showCount)
+            {
+                return;
+            }
             myRankIdx = rankIdx;
             if (rankIdx < 1)
             {
@@ -39,6 +45,10 @@ public class UIEventBattleRank : BaseUI
             }
             EvvaraCloud.Instance.RequestRankListAroundUser(rankData =>
             {
+                if (showIdx != showCount)
+                {
+                    return;
+                }
                 List<EvvaraUserTable> userTables = EvvaraUserTable.createUserTableListByRankScore(rankData);
                 if (userTables == null || userTables.Count == 0)
                 {
@@ -51,6 +61,10 @@ public class UIEventBattleRank : BaseUI
                     EvvaraUserTable.setUserTableListByUserData(userTables, userData);
                     EvvaraCloud.Instance.RequestAllJsonDataAES(eventData =>
                     {
+                        if (showIdx != showCount)
+                        {
+                            return;
+                        }
                         List<EvvaraEventTable> eventTables = EvvaraEventTable.createEventTableList(eventTag, eventData) ?? new List<EvvaraEventTable>();
                         for (int i = 0; i < userTables.Count; i++)
                         {

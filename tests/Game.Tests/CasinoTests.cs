@@ -71,8 +71,13 @@ public class CasinoTests : EngineTest
             // the race against his AI car, then the winner takes the jackpot
             Assert.True(RunUntil(() => RaceScene.instance != null && GameUI.isReady, 30f));
             Assert.Equal(1, RaceScene.instance.getAICarsCount());
+            // a best time on the casino's board that this race can't beat: it stays, and shows no new record
+            string best = "E2689_" + XGlobal.instance.curCfgMatch.newRankTag;
+            LocalDB.updateEventBestMillisecond(1000, best);
             Assert.True(RunUntil(() => GameUI.instance.eventRatingDlg.isShow, 120f));
             Engine.Run(3f);
+            Assert.Equal(1000, PlayerPrefs.GetInt("EventBestMs_" + best, 0));
+            Assert.Null(GameObject.Find("GameUI/EventRatingDlg/bestTimeTxt/New"));
             bool won = RaceScene.instance.playerCarEngine.rankIdx < 2;
             Assert.Equal(4800 + (won ? 400 : 0), LocalDB.gold);
             Assert.Equal(won, GameObject.Find("GameUI/EventRatingDlg/rankPanel/CasinoReward/Win") != null);
@@ -93,7 +98,9 @@ public class CasinoTests : EngineTest
     [Fact]
     public void TooLittleMoneyCantRaiseAndLeavingAsksToConfirm()
     {
+        // a player whose country isn't known yet: the opponent is found all the same
         ToGarage(150, 4, 1);
+        XGlobal.instance.myselfPlayer.countryCode = null;
         OpenCasino();
         Assert.True(RunUntil(PlayersTurn, 30f));
         Assert.Equal(50, LocalDB.gold);
@@ -109,6 +116,18 @@ public class CasinoTests : EngineTest
         Assert.True(Commands.Click(Casino + "tipsPanel/Bg/Content/ExitConfirm/ExitConfirmExitBtn"));
         Assert.NotEqual(UIScreen.EventCasino.ToString(), UIManager.Instance.GetTopScreenName());
         Assert.Equal(50, LocalDB.gold);
+    }
+
+    [Fact]
+    public void TheDiamondCasinoTakesItsBetAndRaiseInDiamonds()
+    {
+        ToGarage(5000, 4, 1);
+        LocalDB.updateDiamond(10 - LocalDB.diamond);
+        OpenCasino();
+        ((UIEventCasino) UIManager.Instance.GetUI(UIScreen.EventCasino.ToString())).casinoType = XGlobal.GoodsId.Diamond;
+        Assert.True(RunUntil(PlayersTurn, 30f));
+        Assert.True(Commands.Click(Casino + "betPanel/BetBtn"));
+        Assert.Equal(new[] { 5000, 8 }, new[] { LocalDB.gold, LocalDB.diamond });
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -123,6 +124,7 @@ public class EventTests : EngineTest
     [Fact]
     public void RankListsTheEventsPlayersAndALikeIsSavedOncePerPlayer()
     {
+        LocalDB.updateInnerGameForceGuide(false);
         string tag = StartLoggedIn();
         AddPlayer(tag, "ann" + tag, "Ann", 40, "{\"carName\":\"Evo\",\"score\":\"40\",\"likeNum\":\"3\"}");
         Assert.True(Commands.Show("Screen", UIScreen.EventRank.ToString()));
@@ -132,9 +134,13 @@ public class EventTests : EngineTest
 
         Assert.True(Commands.Click("UIManager/stateUIParent/EventRank/verticalScroll/m_Content/EventRankItem/likeBtn"));
         Assert.True(RunUntil(() => Post("/Table/getAllJsonData", "uid", "ann" + tag, "tableTag", "E2689_" + tag).Contains("\"likeNum\":\"4\"")));
+        // shown again before its board came: the replies to the earlier showing add no rows
         UIManager.Instance.OnBack();
         Assert.True(Commands.Show("Screen", UIScreen.EventRank.ToString()));
+        Assert.True(Commands.Show("Screen", "EventSelect"));
+        Assert.True(Commands.Show("Screen", UIScreen.EventRank.ToString()));
         Assert.True(RunUntil(() => Rows(rank).Length == 2));
+        Engine.Run(0.5f);
         Assert.Equal(new[] { "1 Ann 4", "2 Player 0" }, Rows(rank));
     }
 
@@ -190,6 +196,12 @@ public class EventTests : EngineTest
             Assert.True(XGlobal.instance.IsAIPlayer(XGlobal.instance.opponentPlayer));
             Assert.Equal(1, RaceScene.instance.getAICarsCount());
             Assert.Null(PlayerRecord.Instance.getOpponentCarTrans());
+        }, atBoard: () =>
+        {
+            // a first win is a new best time: its reward holds the new-record bonus
+            EventRatingDlg dlg = GameUI.instance.eventRatingDlg;
+            Assert.True(RaceScene.instance.playerCarEngine.rankIdx < 2);
+            Assert.Equal(typeof(EventRatingDlg).GetMethod("getEventReward", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { true, true }).ToString(), dlg.rewardNumTxt.text);
         });
         Assert.Equal(player.rankIdx < 2 ? 1 : 0, LocalDB.get1stCount);
         string table = Post("/Table/getAllJsonData", "uid", "me" + tag, "tableTag", "E2689_" + tag);
