@@ -51,8 +51,8 @@ namespace XUtils
             {
                 second = 0;
             }
-            long day = second / 86400;
-            long hour = second % 86400 / 3600;
+            long day = second / KeyDatas.ONE_DAY_SECONDS;
+            long hour = second % KeyDatas.ONE_DAY_SECONDS / 3600;
             long minute = second % 3600 / 60;
             return string.Format("{0}d {1:D2}h {2:D2}m", day, hour, minute);
         }
