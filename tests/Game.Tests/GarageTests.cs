@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The garage (issue 9): the car on show, the top bar, inventory, driver profile, settings, inner shop
+// The garage: the car on show, the top bar, inventory, driver profile, settings, inner shop
 public class GarageTests : EngineTest
 {
     // a returning player logged in as tourist: the garage screen is up, the car bundles loaded

@@ -8,7 +8,7 @@ using static GarageTests;
 using Good = XGlobal.GoodData;
 using Type = XGlobal.GoodType;
 
-// The garage's rewards, offers and tips (issue 10): login reward, goods and chests, locked and free cars, packs, rate
+// The garage's rewards, offers and tips: login reward, goods and chests, locked and free cars, packs, rate
 public class RewardTests : EngineTest
 {
     const string Login = "UIManager/popupUIParent/LoginReward/";
