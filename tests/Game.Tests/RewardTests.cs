@@ -41,7 +41,7 @@ public class RewardTests : EngineTest
         GarageTests.ToGarage();
         Popup<LoginRewardDlg>("LoginReward");
         Assert.False(Claimable(2));
-        // the guide's match list (SelectMatch) is not in this build: UIManager only logs it
+        // the claim also opens the guide's match list (SelectMatch)
         Assert.True(Commands.Click(Days + 1));
         Assert.Equal(1000, LocalDB.gold);
         Assert.Equal("1000", Text(Got + "normalPanel/goodNum"));
