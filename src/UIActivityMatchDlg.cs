@@ -347,7 +347,7 @@ public class UIActivityMatchDlg : BaseUI {
             });
 
             //车辆可用性计算
-            needMaintain = LocalDB.getCarReducedMaintainNum(carName) >= 100f;
+            needMaintain = LocalDB.getCarReducedMaintainNum(carName) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
             maintaining = LocalDB.getCarStartMaintainTime(carName) > 0;
 
             canUse = false;
@@ -442,7 +442,7 @@ public class UIActivityMatchDlg : BaseUI {
         bool maintaining = false;
         bool canUse = false;
 
-        needMaintain = LocalDB.getCarReducedMaintainNum(carName) >= 100f;
+        needMaintain = LocalDB.getCarReducedMaintainNum(carName) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
         maintaining = LocalDB.getCarStartMaintainTime(carName) > 0;
 
         canUse = false;
