@@ -570,9 +570,8 @@ public class UIActivityMatchDlg : BaseUI {
         else
         {
             XUser.CarData carData = XUser.instance.GetCarData(LocalDB.curCarIdx);
-            float f = XGlobal.instance.calcCarPerformance(LocalDB.curCarIdx, carData.realAccLevel,
+            XGlobal.curCarPerformance = XGlobal.instance.calcCarPerformance(LocalDB.curCarIdx, carData.realAccLevel,
                 carData.realNosSpeedLevel, carData.realTopSpeedLevel, carData.realHandleLevel, false);
-            XGlobal.curCarPerformance = f;
 
             if (XGlobal.curCarPerformance >= matchConfigData.needPerformance)
             {
