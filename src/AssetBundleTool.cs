@@ -185,7 +185,7 @@ public class AssetBundleTool : MonoBehaviour
         {
             //use abVersion abversionDic
             if(string.IsNullOrEmpty(_curABVersion) && curAbVersionDic.Count > 0){
-                var listenerVersion = VersionCode.ToString();
+                var versionCodeStr = VersionCode.ToString();
                 foreach (var item in curAbVersionDic)
                 {
                     if(!string.IsNullOrEmpty(item.Value) && !string.IsNullOrEmpty(item.Key)){
@@ -193,13 +193,13 @@ public class AssetBundleTool : MonoBehaviour
                         if(item.Value.Contains(",")){
                             string[] abVC = item.Value.Split(',');
                             for(int i = 0 ,len = abVC.Length;i < len;i++){
-                                if(listenerVersion.Equals(abVC[i])){
+                                if(versionCodeStr.Equals(abVC[i])){
                                     _curABVersion = item.Key;
                                     break;
                                 }
                             }
                         }else{
-                            if(listenerVersion.Equals(item.Value)){
+                            if(versionCodeStr.Equals(item.Value)){
                                 _curABVersion = item.Key;
                             }
                         }
