@@ -24,7 +24,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
     void Start()
     {
         //从比赛回到车库 (首个场景由标题界面打开车库)
-        if (Application.loadedLevelName == "Garage")
+        if (Application.loadedLevelName == XGlobal.XReadOnly.GARAGE_SCENE_NAME)
         {
             UIManager.Instance.ShowUI(UIType.Screen, UIScreen.Garage.ToString());
             //从赛事界面进的比赛: 回到赛事界面, 赢了并升级时显示战令升级
