@@ -628,7 +628,7 @@ public class InventoryDlg : BasePopupUI
         // 单排的总高度
         float allHegiht = UIInventoryItem_Loop.gridHeight;
         // 算出来至少要有轮子数/每行的数量（计算行数）
-        int rowCount = Mathf.CeilToInt((float)targetGridCount / (float)UIInventoryItem_Loop.singleRowCount);
+        int rowCount = Mathf.CeilToInt((float)targetGridCount / UIInventoryItem_Loop.singleRowCount);
 
         // 根据规则，即使没有，也会留下两行的空间
         rowCount = Mathf.Clamp(rowCount, 2, rowCount);

@@ -25,11 +25,11 @@ public class KeyDropdownData : MonoBehaviour
 
         switch (range)
         {
-			case XGameConfigs.CarRange.D: num = (int)LocalDB.dKey;  iconTarget = XGlobal.instance.keyIcon.dKey;	break;
-			case XGameConfigs.CarRange.C: num = (int)LocalDB.cKey;  iconTarget = XGlobal.instance.keyIcon.cKey;  break;
-			case XGameConfigs.CarRange.B: num = (int)LocalDB.bKey;  iconTarget = XGlobal.instance.keyIcon.bKey;  break;
-			case XGameConfigs.CarRange.A: num = (int)LocalDB.aKey;  iconTarget = XGlobal.instance.keyIcon.aKey;  break;
-			case XGameConfigs.CarRange.S: num = (int)LocalDB.sKey;  iconTarget = XGlobal.instance.keyIcon.sKey;  break;
+			case XGameConfigs.CarRange.D: num = LocalDB.dKey;  iconTarget = XGlobal.instance.keyIcon.dKey;	break;
+			case XGameConfigs.CarRange.C: num = LocalDB.cKey;  iconTarget = XGlobal.instance.keyIcon.cKey;  break;
+			case XGameConfigs.CarRange.B: num = LocalDB.bKey;  iconTarget = XGlobal.instance.keyIcon.bKey;  break;
+			case XGameConfigs.CarRange.A: num = LocalDB.aKey;  iconTarget = XGlobal.instance.keyIcon.aKey;  break;
+			case XGameConfigs.CarRange.S: num = LocalDB.sKey;  iconTarget = XGlobal.instance.keyIcon.sKey;  break;
         }
 
         keyIcon.sprite = iconTarget;
@@ -45,11 +45,11 @@ public class KeyDropdownData : MonoBehaviour
 
         switch (curRange)
         {
-			case XGameConfigs.CarRange.D:  num = (int)LocalDB.dKey;  break;
-			case XGameConfigs.CarRange.C:  num = (int)LocalDB.cKey;  break;
-			case XGameConfigs.CarRange.B:  num = (int)LocalDB.bKey;  break;
-			case XGameConfigs.CarRange.A:  num = (int)LocalDB.aKey;  break;
-			case XGameConfigs.CarRange.S:  num = (int)LocalDB.sKey;  break;
+			case XGameConfigs.CarRange.D:  num = LocalDB.dKey;  break;
+			case XGameConfigs.CarRange.C:  num = LocalDB.cKey;  break;
+			case XGameConfigs.CarRange.B:  num = LocalDB.bKey;  break;
+			case XGameConfigs.CarRange.A:  num = LocalDB.aKey;  break;
+			case XGameConfigs.CarRange.S:  num = LocalDB.sKey;  break;
         }
 
         numTxt.text = num.ToString();

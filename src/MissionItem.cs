@@ -100,7 +100,7 @@ public class MissionItem : MonoBehaviour
         completed = progress >= set.completeNum;
         if( progressFill != null )
         {
-            progressFill.fillAmount = (float)progress / (float)set.completeNum;
+            progressFill.fillAmount = (float)progress / set.completeNum;
         }
         if( progressBarContent != null )
         {
